@@ -1,0 +1,17 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SelviLia.Framework.Mobile.UI.Views.MasterDetail
+{
+
+    [XamlFilePath("Views/MasterDetail/MasterView.xaml")]
+    public partial class MasterView : ContentPage
+    {
+        public MasterView()
+        {
+            InitializeComponent();
+            // Hides the navigation bar when this page is hosted in a NavigationPage.
+            NavigationPage.SetHasNavigationBar(this, false);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SelviLia.Framework.Mobile.UI.Views.Tabbed
+{
+    [XamlFilePath("Views/Tabbed/CustomTabbedPage.xaml")]
+    public partial class CustomTabbedPage : TabbedPage
+    {
+        /// <summary>
+        /// Adds nothing beyond the behaviour of TabbedPage.
+        /// </summary>
+        public CustomTabbedPage()
+        {
+        }
+    }
+}

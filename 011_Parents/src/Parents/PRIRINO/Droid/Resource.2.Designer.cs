@@ -1,0 +1,21 @@
+#pragma warning disable 1591
+
+namespace Parents.PRIRINO.Droid {
+    
+    
+    /// <summary>
+    ///  Application-defined resource ids 
+    /// </summary>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.0.0.73")]
+    public partial class Resource {
+        public partial class Style {
+            
+            static Style() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Style() {
+            }
+        }
+    }
+}

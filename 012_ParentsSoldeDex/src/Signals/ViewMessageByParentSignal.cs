@@ -1,0 +1,22 @@
+using Common.SoldeDex.Signals;
+using SelviLia.Framework.Mobile.Signaling.Base;
+
+namespace Parents.SoldeDex.Signals
+{
+    /// <summary>
+    /// Also implements IReconnectableSignal. Success starts false and is not set by the
+    /// constructor.
+    /// </summary>
+    public class ViewMessageByParentSignal : BaseSignal, IReconnectableSignal
+    {
+        public int MessageId { get; set; }
+        public int ParentId { get; set; }
+        public bool Success { get; set; }
+
+        public ViewMessageByParentSignal(int messageId, int parentId)
+        {
+            MessageId = messageId;
+            ParentId = parentId;
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using Parents.SoldeDex.Interfaces;
+using Parents.SoldeDex.Signals;
+using Parents.SoldeDex.ViewModels;
+using System;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Parents.SoldeDex.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class HomeView : ContentPage, IHomePage, IRefreshablePage
+    {
+        private HomeViewModel _viewModel;
+
+        public HomeView()
+        {
+            InitializeComponent();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            _viewModel = (HomeViewModel)BindingContext;
+            _viewModel.OnInitialize();
+
+            this.ChildsList.ForceLayout();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+
+            // The same view model instance from the XAML is disposed here and initialized again on
+            // the next OnAppearing.
+            _viewModel.Dispose();
+        }
+
+        #region Public methods
+
+        public Task RefreshAsync(Enum reason, object payload = null)
+        {
+            // Only a GetChildSignal payload triggers a reload. The reason and any other payload
+            // are ignored.
+            var resultSignal = payload as GetChildSignal;
+
+            if(resultSignal != null)
+            {
+                _viewModel.IsBusy = true;
+                _viewModel.SignalDispatcher.SendSignal(resultSignal, null);
+            }
+
+            return Task.CompletedTask;
+        }
+
+        #endregion
+    }
+}

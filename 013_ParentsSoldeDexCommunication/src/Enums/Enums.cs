@@ -1,0 +1,108 @@
+using Xamarin.CommunityToolkit.ObjectModel;
+
+namespace Parents.SoldeDex.Communication.Enums
+{
+    /// <summary>
+    /// Values after the first are implicit, so inserting a member shifts every later number.
+    /// </summary>
+    public enum Actions
+    {
+        Ignore = 0,
+        UpdateSchedule,
+        Remove,
+        UpdateRequest
+    }
+
+    public enum ChildProfileMenu
+    {
+        None = 0,
+        Shedule,
+        Profile,
+        Gallery
+    }
+
+    public enum DayPart
+    {
+        None = 0,
+        Morning,
+        Afternoon
+    }
+
+    public enum DocumentsMenu
+    {
+        None = 0,
+        Documents,
+        Bookshelf
+    }
+
+    public enum EventType
+    {
+        None = 0,
+        Unavailable,
+        Request,
+        Attended,
+        Reserve
+    }
+
+    public enum FinanceMenu
+    {
+        None = 0,
+        Invoices,
+        YearlyReports
+    }
+
+    /// <summary>
+    /// Nothing is assigned explicitly, so Male is 0 and also the default value.
+    /// </summary>
+    public enum Gender
+    {
+        Male,
+        Female,
+        NotSpecified
+    }
+
+    /// <summary>
+    /// AllMessages is -1, outside the other range. The numbers 0 to 4 line up with MessageType,
+    /// including AdministrationMessage = 4.
+    /// </summary>
+    public enum MessagesFilter
+    {
+        AllMessages = -1,
+        MessageFromGroup = 0,
+        DefaultMessages = 1,
+        PlacementMessages = 2,
+        WizardMessages = 3,
+        AdministrationMessage = 4
+    }
+
+    public enum ParentProfileMenu
+    {
+        None = 0,
+        Profile,
+        Password
+    }
+
+    /// <summary>
+    /// WorkingDay is 0 and therefore the default. The rest follow in order.
+    /// </summary>
+    public enum ScheduleDayStatus
+    {
+        WorkingDay = 0,
+        Vacation,
+        Study,
+        Holiday,
+        Closed,
+        CalendarEvent
+    }
+
+    public enum SheduleStatus
+    {
+        None = 0,
+        Absent,
+        Sick,
+        Holidays,
+        Request,
+        Attended,
+        Reserve
+    }
+}
