@@ -29,6 +29,16 @@ namespace SelviLia.Framework.Mobile.Signaling
         OnSignal,
         OnSuccess,
         OnFail,
-        Finalizer
+        Finalizer,
+
+        // Other names the app's listeners use for the stages above.
+        Before = BeforeSignal, BeforeEverything = BeforeSignal, BeforeExec = BeforeSignal, OnBeforeSignal = BeforeSignal,
+        On = OnSignal, BeforeMainEntry = OnSignal,
+        Success = OnSuccess, After = OnSuccess, DURING = OnSuccess, OnCallbackUI = OnSuccess,
+        SuccessBeforePostExec = OnSuccess,
+        Failure = OnFail, Fail = OnFail, Failed = OnFail, OnError = OnFail, FailPostExec = OnFail,
+        OnCallbackUIError = OnFail, AFTER = OnFail,
+        AfterEverything = Finalizer, Final = Finalizer, Finalize = Finalizer, Finally = Finalizer,
+        FINALLY = Finalizer, FinalyPostExec = Finalizer, OnFinally = Finalizer, OnCallbackUIEnd = Finalizer
     }
 }

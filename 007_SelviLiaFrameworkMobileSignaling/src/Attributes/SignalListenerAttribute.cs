@@ -6,6 +6,13 @@ namespace SelviLia.Framework.Mobile.Signaling.Attributes
     public class SignalListenerAttribute : Attribute
     {
         /// <summary>
+        /// A bare attribute listens on OnSignal.
+        /// </summary>
+        public SignalListenerAttribute() : this(ExecutionStage.OnSignal)
+        {
+        }
+
+        /// <summary>
         /// Without an explicit flag, the stage default from IsSyncByDefault decides whether the
         /// handler runs through the UI manager.
         /// </summary>
