@@ -8,7 +8,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using SelviLia.Framework.Mobile.UI.Views.Master;
 using Action = System.Action;
 
 namespace SelviLia.Framework.Mobile.UI.Managers

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SelviLia.Framework.Mobile.UI.Views
 {
-    [XamlFilePath("Views/ViewManagerPage.xaml")]
     public partial class ViewManagerPage : MultiPage<Page>
     {
         public ViewManagerPage()

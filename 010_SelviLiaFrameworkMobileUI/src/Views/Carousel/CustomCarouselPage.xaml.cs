@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SelviLia.Framework.Mobile.UI.Views.Carousel
 {
-    [XamlFilePath("Views/Carousel/CustomCarouselPage.xaml")]
     public partial class CustomCarouselPage : CarouselPage
     {
         #region Properties

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SelviLia.Framework.Mobile.UI.Views.MasterDetail
 {
-    [XamlFilePath("Views/MasterDetail/CustomMasterPage.xaml")]
 #pragma warning disable 0618
     public partial class CustomMasterPage : MasterDetailPage
 #pragma warning restore 0618

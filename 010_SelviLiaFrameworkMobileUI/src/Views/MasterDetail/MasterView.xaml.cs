@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace SelviLia.Framework.Mobile.UI.Views.MasterDetail
 {
 
-    [XamlFilePath("Views/MasterDetail/MasterView.xaml")]
     public partial class MasterView : ContentPage
     {
         public MasterView()

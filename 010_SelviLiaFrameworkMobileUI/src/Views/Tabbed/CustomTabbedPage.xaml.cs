@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SelviLia.Framework.Mobile.UI.Views.Tabbed
 {
-    [XamlFilePath("Views/Tabbed/CustomTabbedPage.xaml")]
     public partial class CustomTabbedPage : TabbedPage
     {
         /// <summary>
