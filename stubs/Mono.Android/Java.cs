@@ -1,0 +1,64 @@
+// Stand-in for Mono.Android's Java.Lang / Java.IO bindings: the Java object wrapper that boxes values handed
+// across (Bundle.Get, AsyncTask results) and the exception the device raises for failed I/O.
+using System;
+
+namespace Java.Lang
+{
+    public class Object : IDisposable
+    {
+        private readonly object _value;
+
+        public Object()
+        {
+        }
+
+        internal Object(object value)
+        {
+            _value = value;
+        }
+
+        // Wraps a plain .NET value the way the Java bridge boxes it.
+        internal static Object FromValue(object value)
+        {
+            return value == null ? null : value as Object ?? new Object(value);
+        }
+
+        internal object Value => _value ?? this;
+
+        public static explicit operator bool(Object value)
+        {
+            return (bool)value._value;
+        }
+
+        public static explicit operator string(Object value)
+        {
+            return value?.ToString();
+        }
+
+        public override string ToString()
+        {
+            return _value != null ? Convert.ToString(_value, System.Globalization.CultureInfo.InvariantCulture) : base.ToString();
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public sealed class Void : Object
+    {
+        private Void()
+        {
+        }
+    }
+}
+
+namespace Java.IO
+{
+    public class IOException : Exception
+    {
+        public IOException(string message) : base(message)
+        {
+        }
+    }
+}

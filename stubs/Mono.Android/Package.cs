@@ -1,0 +1,165 @@
+// Stand-in for the installed Android package: what the real device reads from the app's AndroidManifest.xml and
+// compiled resources. Here they are read from the head's own AndroidManifest.xml and Resources/values/*.xml files,
+// found next to the running program (the head copies them to its output), and the ids come from the head's
+// Resource class.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+
+namespace Android.App
+{
+    internal static class Package
+    {
+        private static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
+        private static readonly object Locker = new object();
+        private static XDocument _manifest;
+        private static bool _manifestRead;
+        private static Dictionary<string, string> _strings;
+
+        private static IEnumerable<string> Find(string pattern)
+        {
+            var root = AppContext.BaseDirectory;
+            return Directory.Exists(root)
+                ? Directory.EnumerateFiles(root, pattern, SearchOption.AllDirectories).OrderBy(p => p.Length)
+                : Enumerable.Empty<string>();
+        }
+
+        internal static XDocument Manifest
+        {
+            get
+            {
+                lock (Locker)
+                {
+                    if (!_manifestRead)
+                    {
+                        _manifestRead = true;
+                        var path = Find("AndroidManifest.xml").FirstOrDefault();
+                        _manifest = path == null ? null : XDocument.Load(path);
+                    }
+                    return _manifest;
+                }
+            }
+        }
+
+        internal static string Name =>
+            (string)Manifest?.Root?.Attribute("package") ?? Assembly.GetEntryAssembly()?.GetName().Name.ToLowerInvariant();
+
+        internal static string ManifestAttribute(string name) =>
+            (string)Manifest?.Root?.Attribute(AndroidNs + name);
+
+        internal static string ApplicationAttribute(string name) =>
+            (string)Manifest?.Root?.Element("application")?.Attribute(AndroidNs + name);
+
+        internal static Dictionary<string, string> Strings
+        {
+            get
+            {
+                lock (Locker)
+                {
+                    if (_strings == null)
+                    {
+                        _strings = new Dictionary<string, string>();
+                        foreach (var file in Find("*.xml").Where(p => Path.GetFileName(Path.GetDirectoryName(p)) == "values"))
+                        {
+                            foreach (var element in XDocument.Load(file).Root?.Elements("string") ?? Enumerable.Empty<XElement>())
+                            {
+                                _strings[(string)element.Attribute("name")] = UnEscape(element.Value);
+                            }
+                        }
+                    }
+                    return _strings;
+                }
+            }
+        }
+
+        private static string UnEscape(string text) =>
+            text.Replace("\\'", "'").Replace("\\\"", "\"").Replace("\\n", "\n");
+
+        /// <summary>Resolves "@string/name" references the way the resource compiler does.</summary>
+        internal static string Text(string value)
+        {
+            string text;
+            if (value != null && value.StartsWith("@string/", StringComparison.Ordinal))
+            {
+                return Strings.TryGetValue(value.Substring(8), out text) ? text : null;
+            }
+            return value;
+        }
+
+        internal static IEnumerable<Type> Types()
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
+            {
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types.Where(t => t != null).ToArray();
+                }
+                foreach (var type in types)
+                {
+                    yield return type;
+                }
+            }
+        }
+
+        /// <summary>Finds the name of a resource id in the app's generated Resource class.</summary>
+        internal static string ResourceName(int id, string kind, Assembly preferred)
+        {
+            var candidates = Types().Where(t => t.Name == kind && t.DeclaringType?.Name == "Resource")
+                .OrderBy(t => t.Assembly == preferred ? 0 : 1);
+            foreach (var type in candidates)
+            {
+                var field = type.GetFields(BindingFlags.Public | BindingFlags.Static)
+                    .FirstOrDefault(f => f.FieldType == typeof(int) && (int)f.GetValue(null) == id);
+                if (field != null)
+                {
+                    return field.Name;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The activity the manifest (or an [Activity(MainLauncher = true)]) makes the launcher.</summary>
+        internal static Type LauncherActivity()
+        {
+            var activity = Manifest?.Root?.Element("application")?.Elements("activity").FirstOrDefault(a =>
+                a.Elements("intent-filter").Any(f =>
+                    f.Elements("action").Any(x => (string)x.Attribute(AndroidNs + "name") == Content.Intent.ActionMain) &&
+                    f.Elements("category").Any(x => (string)x.Attribute(AndroidNs + "name") == Content.Intent.CategoryLauncher)));
+            var name = (string)activity?.Attribute(AndroidNs + "name");
+            if (name != null)
+            {
+                var type = ComponentType(name);
+                if (type != null)
+                {
+                    return type;
+                }
+            }
+            return Types().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+        }
+
+        internal static Type ComponentType(string name)
+        {
+            if (name.StartsWith(".", StringComparison.Ordinal))
+            {
+                name = Name + name;
+            }
+            var shortName = name.Substring(name.LastIndexOf('.') + 1);
+            var types = Types().Where(t => typeof(Content.Context).IsAssignableFrom(t) && !t.IsAbstract).ToList();
+            return types.FirstOrDefault(t => string.Equals(t.FullName, name, StringComparison.OrdinalIgnoreCase))
+                   ?? types.FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.Name == name)
+                   ?? types.FirstOrDefault(t => t.Name == shortName);
+        }
+
+        /// <summary>Data folder of the installed app (/data/data/package on a phone).</summary>
+        internal static string DataDirectory =>
+            Path.Combine(Application.DeviceDataDirectory, Name ?? "app");
+    }
+}

@@ -1,0 +1,164 @@
+// Stand-in for Xamarin.Essentials' Launcher, Browser, Email and MediaPicker on the headless device: what the app
+// opens, browses to or composes is kept in a public list (the "other app" that would show it); the camera takes
+// the picture file a test or the person at the text screen put in front of it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+
+namespace Xamarin.Essentials
+{
+    public class FileBase
+    {
+        public FileBase(string fullPath)
+        {
+            FullPath = fullPath;
+        }
+
+        public FileBase(string fullPath, string contentType) : this(fullPath)
+        {
+            ContentType = contentType;
+        }
+
+        public string FullPath { get; }
+
+        public string ContentType { get; set; }
+
+        public string FileName => Path.GetFileName(FullPath);
+
+        public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(File.OpenRead(FullPath));
+    }
+
+    public class ReadOnlyFile : FileBase
+    {
+        public ReadOnlyFile(string fullPath) : base(fullPath)
+        {
+        }
+
+        public ReadOnlyFile(string fullPath, string contentType) : base(fullPath, contentType)
+        {
+        }
+    }
+
+    public class FileResult : FileBase
+    {
+        public FileResult(string fullPath) : base(fullPath)
+        {
+        }
+    }
+
+    public class OpenFileRequest
+    {
+        public OpenFileRequest()
+        {
+        }
+
+        public OpenFileRequest(string title, FileBase file)
+        {
+            Title = title;
+            File = file;
+        }
+
+        public string Title { get; set; }
+
+        public FileBase File { get; set; }
+    }
+
+    public static class Launcher
+    {
+        /// <summary>Files and addresses handed to other apps, oldest first.</summary>
+        public static List<string> Opened { get; } = new List<string>();
+
+        public static Task OpenAsync(OpenFileRequest request)
+        {
+            if (!System.IO.File.Exists(request.File.FullPath))
+            {
+                throw new FileNotFoundException(request.File.FullPath);
+            }
+            lock (Opened)
+            {
+                Opened.Add(request.File.FullPath);
+            }
+            return Task.CompletedTask;
+        }
+
+        public static Task OpenAsync(string uri) => OpenAsync(new Uri(uri));
+
+        public static Task OpenAsync(Uri uri)
+        {
+            lock (Opened)
+            {
+                Opened.Add(uri.AbsoluteUri);
+            }
+            return Task.CompletedTask;
+        }
+    }
+
+    public static class Browser
+    {
+        /// <summary>Addresses shown in the browser, oldest first.</summary>
+        public static List<string> Opened { get; } = new List<string>();
+
+        public static Task OpenAsync(string uri) => OpenAsync(new Uri(uri));
+
+        public static Task OpenAsync(Uri uri)
+        {
+            lock (Opened)
+            {
+                Opened.Add(uri.AbsoluteUri);
+            }
+            return Task.CompletedTask;
+        }
+    }
+
+    public class EmailMessage
+    {
+        public string Subject { get; set; }
+
+        public string Body { get; set; }
+
+        public List<string> To { get; set; } = new List<string>();
+    }
+
+    public static class Email
+    {
+        /// <summary>Messages handed to the mail app, oldest first.</summary>
+        public static List<EmailMessage> Composed { get; } = new List<EmailMessage>();
+
+        public static Task ComposeAsync(string subject, string body, params string[] to)
+        {
+            lock (Composed)
+            {
+                Composed.Add(new EmailMessage { Subject = subject, Body = body, To = new List<string>(to) });
+            }
+            return Task.CompletedTask;
+        }
+    }
+
+    public class MediaPickerOptions
+    {
+        public string Title { get; set; }
+    }
+
+    public static class MediaPicker
+    {
+        /// <summary>The picture file in front of the camera; with none, taking a photo is cancelled.</summary>
+        public static string CameraPicture { get; set; }
+
+        public static bool IsCaptureSupported => true;
+
+        public static Task<FileResult> CapturePhotoAsync(MediaPickerOptions options = null)
+        {
+            var picture = CameraPicture;
+            if (picture == null)
+            {
+                return Task.FromResult<FileResult>(null);
+            }
+            var cache = Path.Combine(Android.App.Application.DeviceDataDirectory, AppInfo.PackageName, "cache");
+            Directory.CreateDirectory(cache);
+            var target = Path.Combine(cache, "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss_fff") + Path.GetExtension(picture));
+            File.Copy(picture, target, true);
+            return Task.FromResult(new FileResult(target));
+        }
+    }
+}
