@@ -50,14 +50,14 @@ namespace Android.Content
         public ComponentName StartService(Intent service)
         {
             var type = service.ComponentType ?? Package.Types().FirstOrDefault(t =>
-                typeof(Service).IsAssignableFrom(t) && !t.IsAbstract &&
+                typeof(Android.App.Service).IsAssignableFrom(t) && !t.IsAbstract &&
                 t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(service.Action)));
             if (type == null)
             {
                 return null;
             }
 
-            var instance = (Service)Activator.CreateInstance(type, true);
+            var instance = (Android.App.Service)Activator.CreateInstance(type, true);
             instance.OnCreate();
             instance.Deliver(new Intent(service));
             instance.OnDestroy();

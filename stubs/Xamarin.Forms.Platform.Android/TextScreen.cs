@@ -1,0 +1,715 @@
+// Stand-in for the Android renderer's screen: a plain text screen. It prints what the phone would show - an open
+// alert, action sheet or prompt, else the top popup, else the current page (Shell tabs, toolbar, the page's
+// elements, list items) - with a number on each element a person can tap or type into, and reads "tap N",
+// "type N text", "back" and "quit". Tests drive it through Render, Tap, Type and Back.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using Android.App;
+using Xamarin.Forms.Internals;
+
+namespace Xamarin.Forms.Platform.Android
+{
+    public sealed class TextScreen
+    {
+        private readonly object _sync = new object();
+        private readonly List<object> _dialogs = new List<object>();
+        private List<Entry> _entries = new List<Entry>();
+        private bool _listening;
+        private bool _quit;
+
+        private TextScreen()
+        {
+        }
+
+        public static TextScreen Current { get; } = new TextScreen();
+
+        /// <summary>Set by a popup library: the popup on top of the page, or null when none is open.</summary>
+        public static Func<Page> TopPopup { get; set; }
+
+        /// <summary>Set by effect libraries: for a view their effect makes tappable, the tap; else null.</summary>
+        public static List<Func<View, Action>> TapFinders { get; } = new List<Func<View, Action>>();
+
+        /// <summary>Addresses the app asked the device to open (Device.OpenUri).</summary>
+        public List<Uri> OpenedUris { get; } = new List<Uri>();
+
+        /// <summary>The activity showing the application (its back button is the screen's "back").</summary>
+        public Activity Activity { get; internal set; }
+
+        internal void Listen()
+        {
+            if (_listening)
+            {
+                return;
+            }
+            _listening = true;
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => Open(args));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) => Open(args));
+            MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (page, args) => Open(args));
+        }
+
+        private void Open(object dialog)
+        {
+            lock (_dialogs)
+            {
+                _dialogs.Add(dialog);
+            }
+        }
+
+        private void Close(object dialog)
+        {
+            lock (_dialogs)
+            {
+                _dialogs.Remove(dialog);
+            }
+        }
+
+        private sealed class Entry
+        {
+            public string Text;
+            public Action Tap;
+            public Action<string> Type;
+        }
+
+        /// <summary>The screen as text; numbers the elements that Tap and Type then address.</summary>
+        public string Render()
+        {
+            lock (_sync)
+            {
+                for (var attempt = 0; ; attempt++)
+                {
+                    try
+                    {
+                        var entries = new List<Entry>();
+                        var text = new StringBuilder();
+                        Draw(text, entries);
+                        _entries = entries;
+                        return text.ToString();
+                    }
+                    catch (InvalidOperationException) when (attempt < 3)
+                    {
+                        // The app changed a collection while it was being read; read it again.
+                        Thread.Sleep(50);
+                    }
+                }
+            }
+        }
+
+        public void Tap(int number)
+        {
+            var entry = Get(number);
+            if (entry.Tap == null)
+            {
+                throw new InvalidOperationException($"{number} cannot be tapped");
+            }
+            entry.Tap();
+        }
+
+        public void Type(int number, string text)
+        {
+            var entry = Get(number);
+            if (entry.Type == null)
+            {
+                throw new InvalidOperationException($"{number} takes no text");
+            }
+            entry.Type(text);
+        }
+
+        /// <summary>The number of the first element whose line contains the text (as last rendered).</summary>
+        public int Number(string text)
+        {
+            lock (_sync)
+            {
+                var index = _entries.FindIndex(e => e.Text.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+                if (index < 0)
+                {
+                    throw new InvalidOperationException($"No element shows \"{text}\"");
+                }
+                return index + 1;
+            }
+        }
+
+        public void Back()
+        {
+            var dialog = TopDialog();
+            if (dialog != null)
+            {
+                Answer(dialog, null);
+                return;
+            }
+            if (Activity != null)
+            {
+                Activity.OnBackPressed();
+            }
+            else
+            {
+                Application.Current?.MainPage?.SendBackButtonPressed();
+            }
+        }
+
+        /// <summary>Renders until the screen shows the text; throws with the last screen when it does not in time.</summary>
+        public string WaitFor(string text, TimeSpan timeout)
+        {
+            var end = DateTime.UtcNow + timeout;
+            while (true)
+            {
+                var screen = Render();
+                if (screen.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
+                {
+                    return screen;
+                }
+                if (DateTime.UtcNow > end)
+                {
+                    throw new TimeoutException($"\"{text}\" did not appear on:\n{screen}");
+                }
+                Thread.Sleep(50);
+            }
+        }
+
+        public void Quit()
+        {
+            _quit = true;
+        }
+
+        /// <summary>Shows the screen and reads commands until "quit" or the end of the input.</summary>
+        public void Run(TextReader input, TextWriter output)
+        {
+            _quit = false;
+            while (!_quit)
+            {
+                output.WriteLine(Settle());
+                output.Write("> ");
+                output.Flush();
+                var line = input.ReadLine();
+                if (line == null)
+                {
+                    break;
+                }
+                var parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+                try
+                {
+                    int number;
+                    if (parts.Length == 0)
+                    {
+                        continue;
+                    }
+                    if (parts[0] == "quit")
+                    {
+                        break;
+                    }
+                    if (parts[0] == "back")
+                    {
+                        Back();
+                    }
+                    else if (parts[0] == "tap" && parts.Length == 2 && int.TryParse(parts[1], out number))
+                    {
+                        Tap(number);
+                    }
+                    else if (parts[0] == "type" && parts.Length >= 2 && int.TryParse(parts[1], out number))
+                    {
+                        Type(number, parts.Length == 3 ? parts[2] : string.Empty);
+                    }
+                    else
+                    {
+                        output.WriteLine("Commands: tap N | type N text | back | quit");
+                    }
+                }
+                catch (Exception e)
+                {
+                    output.WriteLine("! " + (e.InnerException ?? e).Message);
+                }
+            }
+            Activity?.Finish();
+        }
+
+        // Waits until the screen stops changing (the app's background work has landed), at most a few seconds.
+        private string Settle()
+        {
+            var screen = Render();
+            var end = DateTime.UtcNow.AddSeconds(5);
+            while (DateTime.UtcNow < end)
+            {
+                Thread.Sleep(200);
+                var next = Render();
+                if (next == screen)
+                {
+                    break;
+                }
+                screen = next;
+            }
+            return screen;
+        }
+
+        private Entry Get(int number)
+        {
+            lock (_sync)
+            {
+                if (number < 1 || number > _entries.Count)
+                {
+                    throw new ArgumentOutOfRangeException(nameof(number), $"There is no element {number}");
+                }
+                return _entries[number - 1];
+            }
+        }
+
+        private object TopDialog()
+        {
+            lock (_dialogs)
+            {
+                return _dialogs.LastOrDefault();
+            }
+        }
+
+        private void Answer(object dialog, string button)
+        {
+            Close(dialog);
+            switch (dialog)
+            {
+                case AlertArguments alert:
+                    alert.SetResult(button != null && button == alert.Accept);
+                    break;
+                case ActionSheetArguments sheet:
+                    sheet.SetResult(button ?? sheet.Cancel);
+                    break;
+                case PromptArguments prompt:
+                    prompt.SetResult(button);
+                    break;
+            }
+        }
+
+        private void Draw(StringBuilder text, List<Entry> entries)
+        {
+            void Add(string line, Action tap = null, Action<string> type = null)
+            {
+                entries.Add(new Entry { Text = line, Tap = tap, Type = type });
+                text.AppendLine($"[{entries.Count}] {line}");
+            }
+
+            var dialog = TopDialog();
+            switch (dialog)
+            {
+                case AlertArguments alert:
+                    text.AppendLine($"== Alert: {alert.Title} ==");
+                    if (!string.IsNullOrEmpty(alert.Message))
+                    {
+                        text.AppendLine(alert.Message);
+                    }
+                    if (alert.Accept != null)
+                    {
+                        Add("Button: " + alert.Accept, () => Answer(alert, alert.Accept));
+                    }
+                    if (alert.Cancel != null)
+                    {
+                        Add("Button: " + alert.Cancel, () => Answer(alert, null));
+                    }
+                    return;
+                case ActionSheetArguments sheet:
+                    text.AppendLine($"== Choose: {sheet.Title} ==");
+                    foreach (var button in (sheet.Buttons ?? Enumerable.Empty<string>()).Concat(new[] { sheet.Destruction, sheet.Cancel }).Where(b => b != null))
+                    {
+                        Add("Button: " + button, () => Answer(sheet, button));
+                    }
+                    return;
+                case PromptArguments prompt:
+                    text.AppendLine($"== Prompt: {prompt.Title} ==");
+                    text.AppendLine(prompt.Message);
+                    var typed = prompt.InitialValue ?? string.Empty;
+                    Add($"Entry: {typed} <{prompt.Placeholder}>", null, value => typed = value);
+                    Add("Button: " + prompt.Accept, () => Answer(prompt, typed));
+                    Add("Button: " + prompt.Cancel, () => Answer(prompt, null));
+                    return;
+            }
+
+            var popup = TopPopup?.Invoke();
+            if (popup != null)
+            {
+                text.AppendLine($"== Popup: {Title(popup)} ==");
+                new Walker(text, Add).Page(popup);
+                return;
+            }
+
+            var main = Application.Current?.MainPage;
+            if (main == null)
+            {
+                text.AppendLine("(nothing on screen)");
+                return;
+            }
+
+            var page = main.Navigation.ModalStack.LastOrDefault() ?? main;
+            var shell = page as Shell;
+            if (shell != null)
+            {
+                page = shell.Navigation.ModalStack.LastOrDefault() ?? shell.CurrentPage ?? shell;
+            }
+            page = Innermost(page);
+            text.AppendLine($"== {Title(page)} ==");
+
+            if (shell != null && page == shell.CurrentPage)
+            {
+                ShellChrome(shell, page, Add);
+            }
+            new Walker(text, Add).Page(page);
+        }
+
+        private static string Title(Page page) => string.IsNullOrEmpty(page.Title) ? page.GetType().Name : page.Title;
+
+        private static Page Innermost(Page page)
+        {
+            switch (page)
+            {
+                case NavigationPage navigation when navigation.CurrentPage != null:
+                    return Innermost(navigation.CurrentPage);
+                case FlyoutPage flyout when flyout.IsPresented && flyout.Flyout != null:
+                    return Innermost(flyout.Flyout);
+                case FlyoutPage flyout when flyout.Detail != null:
+                    return Innermost(flyout.Detail);
+#pragma warning disable 618
+                case MasterDetailPage master when master.IsPresented && master.Master != null:
+                    return Innermost(master.Master);
+                case MasterDetailPage master when master.Detail != null:
+                    return Innermost(master.Detail);
+#pragma warning restore 618
+                case TabbedPage tabbed when tabbed.CurrentPage != null:
+                    return Innermost(tabbed.CurrentPage);
+                case CarouselPage carousel when carousel.CurrentPage != null:
+                    return Innermost(carousel.CurrentPage);
+                default:
+                    return page;
+            }
+        }
+
+        private static void ShellChrome(Shell shell, Page page, Action<string, Action, Action<string>> add)
+        {
+            var items = shell.Items.Where(i => i.IsVisible && Shell.GetFlyoutItemIsVisible(i)).ToList();
+            if (items.Count > 1 && shell.FlyoutBehavior != FlyoutBehavior.Disabled)
+            {
+                foreach (var item in items)
+                {
+                    var current = item == shell.CurrentItem ? " *" : string.Empty;
+                    add($"Menu: {item.Title}{current}", () => shell.CurrentItem = item, null);
+                }
+            }
+            var sections = shell.CurrentItem?.Items.Where(s => s.IsVisible).ToList();
+            if (sections != null && sections.Count > 1 && Shell.GetTabBarIsVisible(page))
+            {
+                foreach (var section in sections)
+                {
+                    var current = section == shell.CurrentItem.CurrentItem ? " *" : string.Empty;
+                    add($"Tab: {section.Title}{current}", () => shell.CurrentItem.CurrentItem = section, null);
+                }
+            }
+        }
+
+        /// <summary>Walks a page's elements, printing text and numbering what can be tapped or typed into.</summary>
+        private sealed class Walker
+        {
+            private readonly StringBuilder _text;
+            private readonly Action<string, Action, Action<string>> _add;
+
+            public Walker(StringBuilder text, Action<string, Action, Action<string>> add)
+            {
+                _text = text;
+                _add = add;
+            }
+
+            private void Add(string line, Action tap = null, Action<string> type = null) => _add(line, tap, type);
+
+            public void Page(Page page)
+            {
+                foreach (var item in page.ToolbarItems)
+                {
+                    var menuItem = item;
+                    Add("Toolbar: " + (menuItem.Text ?? menuItem.IconImageSource?.ToString()), () => ((IMenuItemController)menuItem).Activate());
+                }
+                if (page is ContentPage content && content.Content != null)
+                {
+                    View(content.Content);
+                }
+                else if (page is TemplatedPage templated)
+                {
+                    Children(templated);
+                }
+            }
+
+            private void Children(Element element)
+            {
+                foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                {
+                    if (child is View view)
+                    {
+                        View(view);
+                    }
+                }
+            }
+
+            private static string Texts(Element element)
+            {
+                var texts = new List<string>();
+                void Collect(Element e)
+                {
+                    if (e is VisualElement v && !v.IsVisible)
+                    {
+                        return;
+                    }
+                    var text = Text(e);
+                    if (!string.IsNullOrWhiteSpace(text))
+                    {
+                        texts.Add(text);
+                    }
+                    foreach (var child in ((IElementController)e).LogicalChildren.ToList())
+                    {
+                        Collect(child);
+                    }
+                }
+                Collect(element);
+                return string.Join(" | ", texts);
+            }
+
+            private static string Text(Element element)
+            {
+                switch (element)
+                {
+                    case Label label:
+                        return label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+                    case Button button:
+                        return button.Text;
+                    case InputView input:
+                        return (input as Xamarin.Forms.Entry)?.Text ?? (input as Editor)?.Text;
+                    default:
+                        return null;
+                }
+            }
+
+            private static Action GestureTap(View view)
+            {
+                var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+                if (view is Label label && label.FormattedText != null)
+                {
+                    taps.AddRange(label.FormattedText.Spans.SelectMany(s => s.GestureRecognizers.OfType<TapGestureRecognizer>()));
+                }
+                if (taps.Count > 0)
+                {
+                    return () => taps.ForEach(t => t.SendTapped(view));
+                }
+                return TapFinders.Select(f => f(view)).FirstOrDefault(a => a != null);
+            }
+
+            public void View(View view)
+            {
+                if (!view.IsVisible)
+                {
+                    return;
+                }
+                var disabled = view.IsEnabled ? string.Empty : " (disabled)";
+                switch (view)
+                {
+                    case Button button:
+                        Add($"Button: {button.Text}{disabled}", () => Enabled(button, button.SendClicked));
+                        return;
+                    case ImageButton imageButton:
+                        Add($"ImageButton: {imageButton.Source}{disabled}", () => Enabled(imageButton, imageButton.SendClicked));
+                        return;
+                    case SearchBar search:
+                        Add($"Search: {search.Text} <{search.Placeholder}>", null, value =>
+                        {
+                            search.Text = value;
+                            search.OnSearchButtonPressed();
+                        });
+                        return;
+                    case Xamarin.Forms.Entry entry:
+                        var shown = entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text;
+                        Add($"Entry: {shown} <{entry.Placeholder}>{disabled}", null, value => entry.Text = value);
+                        return;
+                    case Editor editor:
+                        Add($"Editor: {editor.Text} <{editor.Placeholder}>{disabled}", null, value => editor.Text = value);
+                        return;
+                    case Picker picker:
+                        var options = string.Join(" | ", picker.Items);
+                        Add($"Picker {picker.Title}: {picker.SelectedItem ?? (picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : null)} (choose: {options})", null,
+                            value => picker.SelectedIndex = Choose(picker.Items, value));
+                        return;
+                    case DatePicker date:
+                        Add($"Date: {date.Date.ToString(date.Format ?? "d", CultureInfo.CurrentCulture)}", null,
+                            value => date.Date = DateTime.Parse(value, CultureInfo.CurrentCulture));
+                        return;
+                    case TimePicker time:
+                        Add($"Time: {time.Time}", null, value => time.Time = TimeSpan.Parse(value, CultureInfo.InvariantCulture));
+                        return;
+                    case Switch toggle:
+                        Add($"Switch: {(toggle.IsToggled ? "on" : "off")}{disabled}", () => toggle.IsToggled = !toggle.IsToggled);
+                        return;
+                    case CheckBox check:
+                        Add($"CheckBox: {(check.IsChecked ? "[x]" : "[ ]")}{disabled}", () => check.IsChecked = !check.IsChecked);
+                        return;
+                    case RadioButton radio:
+                        Add($"Radio: {(radio.IsChecked ? "(o)" : "( )")} {radio.Content}{disabled}", () => radio.IsChecked = true);
+                        return;
+                    case Slider slider:
+                        Add($"Slider: {slider.Value}", null, value => slider.Value = double.Parse(value, CultureInfo.InvariantCulture));
+                        return;
+                    case Stepper stepper:
+                        Add($"Stepper: {stepper.Value}", null, value => stepper.Value = double.Parse(value, CultureInfo.InvariantCulture));
+                        return;
+                    case ListView list:
+                        List(list);
+                        return;
+                    case ItemsView items:
+                        Items(items);
+                        return;
+                }
+
+                var tap = GestureTap(view);
+                var own = Text(view);
+                if (tap != null)
+                {
+                    var shown = own ?? Texts(view);
+                    Add($"{(view is Label ? "Link" : view.GetType().Name)}: {(string.IsNullOrEmpty(shown) ? (view as Image)?.Source?.ToString() : shown)}", tap);
+                    if (own != null)
+                    {
+                        return;
+                    }
+                }
+                else if (!string.IsNullOrWhiteSpace(own))
+                {
+                    _text.AppendLine("    " + own);
+                }
+                Children(view);
+            }
+
+            private static void Enabled(VisualElement element, Action action)
+            {
+                if (!element.IsEnabled)
+                {
+                    throw new InvalidOperationException("It is disabled");
+                }
+                action();
+            }
+
+            private static int Choose(IList<string> items, string value)
+            {
+                var index = items.ToList().FindIndex(i => string.Equals(i, value, StringComparison.OrdinalIgnoreCase));
+                if (index < 0 && int.TryParse(value, out var position) && position >= 1 && position <= items.Count)
+                {
+                    index = position - 1;
+                }
+                if (index < 0)
+                {
+                    throw new ArgumentException($"\"{value}\" is not one of the choices");
+                }
+                return index;
+            }
+
+            private static object Create(DataTemplate template, object item, BindableObject container)
+            {
+                if (template is DataTemplateSelector selector)
+                {
+                    template = selector.SelectTemplate(item, container);
+                }
+                return template?.CreateContent();
+            }
+
+            private void List(ListView list)
+            {
+                if (list.Header is View header)
+                {
+                    View(header);
+                }
+                var groups = list.IsGroupingEnabled
+                    ? (list.ItemsSource ?? new object[0]).Cast<object>().Select(g => (g, (g as IEnumerable)?.Cast<object>().ToList() ?? new List<object>())).ToList()
+                    : new List<(object, List<object>)> { (null, (list.ItemsSource ?? new object[0]).Cast<object>().ToList()) };
+                var groupIndex = 0;
+                foreach (var (group, members) in groups)
+                {
+                    if (group != null)
+                    {
+                        _text.AppendLine("  -- " + list.GetDisplayTextFromGroup(group));
+                    }
+                    var index = 0;
+                    foreach (var item in members)
+                    {
+                        var cell = Create(list.ItemTemplate, item, list) as Cell ?? list.CreateDefaultCell(item);
+                        cell.BindingContext = item;
+                        cell.Parent = list;
+                        var (g, i) = (groupIndex, index);
+                        var line = cell is TextCell textCell ? $"{textCell.Text} {textCell.Detail}".Trim() : Texts((cell as ViewCell)?.View ?? (Element)cell);
+                        Add("Item: " + line, () =>
+                        {
+                            if (list.IsGroupingEnabled)
+                            {
+                                list.NotifyRowTapped(g, i, cell);
+                            }
+                            else
+                            {
+                                list.NotifyRowTapped(i, cell);
+                            }
+                        });
+                        if (cell is ViewCell viewCell && viewCell.View != null)
+                        {
+                            Inside(viewCell.View);
+                        }
+                        index++;
+                    }
+                    groupIndex++;
+                }
+                if (list.Footer is View footer)
+                {
+                    View(footer);
+                }
+            }
+
+            private void Items(ItemsView view)
+            {
+                var items = (view.ItemsSource ?? new object[0]).Cast<object>().ToList();
+                if (items.Count == 0)
+                {
+                    if (view.EmptyView is View empty)
+                    {
+                        View(empty);
+                    }
+                    else if (view.EmptyView != null)
+                    {
+                        _text.AppendLine("    " + view.EmptyView);
+                    }
+                    return;
+                }
+                foreach (var item in items)
+                {
+                    var content = Create(view.ItemTemplate, item, view) as View ?? new Label { Text = item?.ToString() };
+                    content.BindingContext = item;
+                    content.Parent = view;
+                    if (view is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
+                    {
+                        Add("Item: " + Texts(content), () =>
+                        {
+                            if (selectable.SelectionMode == SelectionMode.Single)
+                            {
+                                selectable.SelectedItem = item;
+                            }
+                            else
+                            {
+                                selectable.SelectedItems.Add(item);
+                            }
+                        });
+                        Inside(content);
+                    }
+                    else
+                    {
+                        View(content);
+                    }
+                }
+            }
+
+            // The numbered elements inside a list item (the item's own texts are on its line already).
+            private void Inside(View view)
+            {
+                var inner = new StringBuilder();
+                new Walker(inner, _add).View(view);
+            }
+        }
+    }
+}
