@@ -1,0 +1,43 @@
+// Stand-in for Rg.Plugins.Popup (Popup, XmlnsDefinition): the platform hook-up (start and the device's back button).
+using System;
+using System.Linq;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+
+[assembly: XmlnsDefinition("http://rotorgames.com", "Rg.Plugins.Popup.Pages")]
+[assembly: XmlnsDefinition("http://rotorgames.com", "Rg.Plugins.Popup.Animations")]
+[assembly: XmlnsDefinition("http://rotorgames.com", "Rg.Plugins.Popup.Enums")]
+
+namespace Rg.Plugins.Popup
+{
+    public static class Popup
+    {
+        /// <summary>
+        /// The head's start-up call with its activity. Popups here are kept on
+        /// PopupNavigation's stack, which the screen reads, so there is no native window to set up.
+        /// </summary>
+        public static void Init(object context)
+        {
+        }
+
+        /// <summary>
+        /// The device's back button: with a popup open, it goes to the top popup, which is closed
+        /// unless its OnBackButtonPressed keeps it; with none open, backPressedHandler runs.
+        /// Returns whether a popup took the press.
+        /// </summary>
+        public static bool SendBackPressed(Action backPressedHandler = null)
+        {
+            var popupStack = PopupNavigation.Instance.PopupStack;
+            if (popupStack.Count > 0)
+            {
+                var topPopup = popupStack.Last();
+                if (!topPopup.SendBackButtonPressed())
+                    PopupNavigation.Instance.PopAsync();
+                return true;
+            }
+
+            backPressedHandler?.Invoke();
+            return false;
+        }
+    }
+}

@@ -1,0 +1,132 @@
+// Stand-in for Rg.Plugins.Popup (PopupPage): a page shown above the app's pages on the popup stack.
+using System.Threading.Tasks;
+using Rg.Plugins.Popup.Interfaces.Animations;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+
+namespace Rg.Plugins.Popup.Pages
+{
+    public class PopupPage : ContentPage
+    {
+        public static readonly BindableProperty IsAnimationEnabledProperty =
+            BindableProperty.Create(nameof(IsAnimationEnabled), typeof(bool), typeof(PopupPage), true);
+
+        // The older name of IsAnimationEnabled: both names set the same value.
+        public static readonly BindableProperty IsAnimatingProperty = IsAnimationEnabledProperty;
+
+        public static readonly BindableProperty AnimationProperty =
+            BindableProperty.Create(nameof(Animation), typeof(IPopupAnimation), typeof(PopupPage));
+
+        public static readonly BindableProperty HasSystemPaddingProperty =
+            BindableProperty.Create(nameof(HasSystemPadding), typeof(bool), typeof(PopupPage), true);
+
+        public static readonly BindableProperty HasKeyboardOffsetProperty =
+            BindableProperty.Create(nameof(HasKeyboardOffset), typeof(bool), typeof(PopupPage), true);
+
+        public static readonly BindableProperty CloseWhenBackgroundIsClickedProperty =
+            BindableProperty.Create(nameof(CloseWhenBackgroundIsClicked), typeof(bool), typeof(PopupPage), true);
+
+        public PopupPage()
+        {
+            // A half-transparent black veil over the page below.
+            BackgroundColor = Color.FromHex("#80000000");
+        }
+
+        public bool IsAnimationEnabled
+        {
+            get => (bool)GetValue(IsAnimationEnabledProperty);
+            set => SetValue(IsAnimationEnabledProperty, value);
+        }
+
+        public bool IsAnimating
+        {
+            get => IsAnimationEnabled;
+            set => IsAnimationEnabled = value;
+        }
+
+        public IPopupAnimation Animation
+        {
+            get => (IPopupAnimation)GetValue(AnimationProperty);
+            set => SetValue(AnimationProperty, value);
+        }
+
+        public bool HasSystemPadding
+        {
+            get => (bool)GetValue(HasSystemPaddingProperty);
+            set => SetValue(HasSystemPaddingProperty, value);
+        }
+
+        public bool HasKeyboardOffset
+        {
+            get => (bool)GetValue(HasKeyboardOffsetProperty);
+            set => SetValue(HasKeyboardOffsetProperty, value);
+        }
+
+        public bool CloseWhenBackgroundIsClicked
+        {
+            get => (bool)GetValue(CloseWhenBackgroundIsClickedProperty);
+            set => SetValue(CloseWhenBackgroundIsClickedProperty, value);
+        }
+
+        /// <summary>
+        /// A tap on the veil outside the content: the popup is removed when OnBackgroundClicked
+        /// says so. Returns whether it was removed.
+        /// </summary>
+        public bool SendBackgroundClick()
+        {
+            var close = OnBackgroundClicked();
+            if (close)
+                PopupNavigation.Instance.RemovePageAsync(this);
+            return close;
+        }
+
+        protected virtual bool OnBackgroundClicked()
+        {
+            return CloseWhenBackgroundIsClicked;
+        }
+
+        protected virtual void OnAppearingAnimationBegin()
+        {
+        }
+
+        protected virtual void OnAppearingAnimationEnd()
+        {
+        }
+
+        protected virtual void OnDisappearingAnimationBegin()
+        {
+        }
+
+        protected virtual void OnDisappearingAnimationEnd()
+        {
+        }
+
+        internal void PreparingAnimation(bool animate)
+        {
+            if (animate && IsAnimationEnabled)
+                Animation?.Preparing(Content, this);
+        }
+
+        internal async Task AppearingAnimation(bool animate)
+        {
+            OnAppearingAnimationBegin();
+            if (animate && IsAnimationEnabled && Animation != null)
+                await Animation.Appearing(Content, this);
+            OnAppearingAnimationEnd();
+        }
+
+        internal async Task DisappearingAnimation(bool animate)
+        {
+            OnDisappearingAnimationBegin();
+            if (animate && IsAnimationEnabled && Animation != null)
+                await Animation.Disappearing(Content, this);
+            OnDisappearingAnimationEnd();
+        }
+
+        internal void DisposingAnimation(bool animate)
+        {
+            if (animate && IsAnimationEnabled)
+                Animation?.Disposing(Content, this);
+        }
+    }
+}

@@ -1,0 +1,78 @@
+// Stand-in for Xamarin.CommunityToolkit (TouchEffect, ShadowEffect, IconTintColorEffect): the attached properties the app sets.
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace Xamarin.CommunityToolkit.Effects
+{
+    /// <summary>
+    /// A tap on the element runs Command, a press held for LongPressDuration milliseconds runs
+    /// LongPressCommand, each with its parameter. The screen here has no touch, so whoever
+    /// drives it reads the commands through the getters and runs them.
+    /// </summary>
+    public static class TouchEffect
+    {
+        public static readonly BindableProperty CommandProperty =
+            BindableProperty.CreateAttached("Command", typeof(ICommand), typeof(TouchEffect), null);
+
+        public static readonly BindableProperty CommandParameterProperty =
+            BindableProperty.CreateAttached("CommandParameter", typeof(object), typeof(TouchEffect), null);
+
+        public static readonly BindableProperty LongPressCommandProperty =
+            BindableProperty.CreateAttached("LongPressCommand", typeof(ICommand), typeof(TouchEffect), null);
+
+        public static readonly BindableProperty LongPressCommandParameterProperty =
+            BindableProperty.CreateAttached("LongPressCommandParameter", typeof(object), typeof(TouchEffect), null);
+
+        public static readonly BindableProperty LongPressDurationProperty =
+            BindableProperty.CreateAttached("LongPressDuration", typeof(int), typeof(TouchEffect), 500);
+
+        public static ICommand GetCommand(BindableObject bindable) => (ICommand)bindable.GetValue(CommandProperty);
+
+        public static void SetCommand(BindableObject bindable, ICommand value) => bindable.SetValue(CommandProperty, value);
+
+        public static object GetCommandParameter(BindableObject bindable) => bindable.GetValue(CommandParameterProperty);
+
+        public static void SetCommandParameter(BindableObject bindable, object value) => bindable.SetValue(CommandParameterProperty, value);
+
+        public static ICommand GetLongPressCommand(BindableObject bindable) => (ICommand)bindable.GetValue(LongPressCommandProperty);
+
+        public static void SetLongPressCommand(BindableObject bindable, ICommand value) => bindable.SetValue(LongPressCommandProperty, value);
+
+        public static object GetLongPressCommandParameter(BindableObject bindable) => bindable.GetValue(LongPressCommandParameterProperty);
+
+        public static void SetLongPressCommandParameter(BindableObject bindable, object value) => bindable.SetValue(LongPressCommandParameterProperty, value);
+
+        public static int GetLongPressDuration(BindableObject bindable) => (int)bindable.GetValue(LongPressDurationProperty);
+
+        public static void SetLongPressDuration(BindableObject bindable, int value) => bindable.SetValue(LongPressDurationProperty, value);
+    }
+
+    /// <summary>A drop shadow of the given colour and blur radius; the text screen draws none.</summary>
+    public static class ShadowEffect
+    {
+        public static readonly BindableProperty ColorProperty =
+            BindableProperty.CreateAttached("Color", typeof(Color), typeof(ShadowEffect), Color.Default);
+
+        public static readonly BindableProperty RadiusProperty =
+            BindableProperty.CreateAttached("Radius", typeof(double), typeof(ShadowEffect), -1d);
+
+        public static Color GetColor(BindableObject bindable) => (Color)bindable.GetValue(ColorProperty);
+
+        public static void SetColor(BindableObject bindable, Color value) => bindable.SetValue(ColorProperty, value);
+
+        public static double GetRadius(BindableObject bindable) => (double)bindable.GetValue(RadiusProperty);
+
+        public static void SetRadius(BindableObject bindable, double value) => bindable.SetValue(RadiusProperty, value);
+    }
+
+    /// <summary>Tints an image or image button's icon; the text screen draws no icons.</summary>
+    public static class IconTintColorEffect
+    {
+        public static readonly BindableProperty TintColorProperty =
+            BindableProperty.CreateAttached("TintColor", typeof(Color), typeof(IconTintColorEffect), Color.Default);
+
+        public static Color GetTintColor(BindableObject bindable) => (Color)bindable.GetValue(TintColorProperty);
+
+        public static void SetTintColor(BindableObject bindable, Color value) => bindable.SetValue(TintColorProperty, value);
+    }
+}
