@@ -1,8 +1,10 @@
 // Stand-in for Rg.Plugins.Popup (Popup, XmlnsDefinition): the platform hook-up (start and the device's back button).
 using System;
 using System.Linq;
+using Android.Content;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 
 [assembly: XmlnsDefinition("http://rotorgames.com", "Rg.Plugins.Popup.Pages")]
 [assembly: XmlnsDefinition("http://rotorgames.com", "Rg.Plugins.Popup.Animations")]
@@ -13,11 +15,12 @@ namespace Rg.Plugins.Popup
     public static class Popup
     {
         /// <summary>
-        /// The head's start-up call with its activity. Popups here are kept on
-        /// PopupNavigation's stack, which the screen reads, so there is no native window to set up.
+        /// The head's start-up call with its activity: from then on the device's screen shows the
+        /// top popup of PopupNavigation's stack above the page.
         /// </summary>
-        public static void Init(object context)
+        public static void Init(Context context)
         {
+            TextScreen.TopPopup = () => PopupNavigation.Instance.PopupStack.LastOrDefault();
         }
 
         /// <summary>

@@ -1,16 +1,33 @@
 // Stand-in for Xamarin.CommunityToolkit (TouchEffect, ShadowEffect, IconTintColorEffect): the attached properties the app sets.
 using System.Windows.Input;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 
 namespace Xamarin.CommunityToolkit.Effects
 {
     /// <summary>
     /// A tap on the element runs Command, a press held for LongPressDuration milliseconds runs
-    /// LongPressCommand, each with its parameter. The screen here has no touch, so whoever
-    /// drives it reads the commands through the getters and runs them.
+    /// LongPressCommand, each with its parameter. The device's screen offers the tap; a long
+    /// press has no gesture there, so a driver runs LongPressCommand through the getters.
     /// </summary>
     public static class TouchEffect
     {
+        static TouchEffect()
+        {
+            TextScreen.TapFinders.Add(view =>
+            {
+                var command = GetCommand(view);
+                if (command == null)
+                    return null;
+                return () =>
+                {
+                    var parameter = GetCommandParameter(view);
+                    if (command.CanExecute(parameter))
+                        command.Execute(parameter);
+                };
+            });
+        }
+
         public static readonly BindableProperty CommandProperty =
             BindableProperty.CreateAttached("Command", typeof(ICommand), typeof(TouchEffect), null);
 
