@@ -35,6 +35,8 @@ namespace Parents.SoldeDex.Communication
 
         #endregion
 
+        private const string ProxyUrlVariable = "PARENTS_PROXY_URL";
+
         private readonly string Host;
         private readonly RestService.RestService _restService;
         private RootApplications rootApplication;
@@ -57,6 +59,8 @@ namespace Parents.SoldeDex.Communication
                 RootApplications.JalriraEmployeesApplication => JalriraHost,
                 _ => throw new ArgumentOutOfRangeException(nameof(rootApplication), rootApplication, null)
             };
+            // When set, this setting replaces the brand proxy address (e.g. a local stand-in server).
+            Host = Environment.GetEnvironmentVariable(ProxyUrlVariable) ?? Host;
 
             // These headers go with every request made through this instance.
             Dictionary<string, string> headers = new Dictionary<string, string>
@@ -196,8 +200,8 @@ namespace Parents.SoldeDex.Communication
 
         public void SetPassword(string userEmail, string password)
         {
-            string url = $"{UrlSetPassword}/{userEmail}";
-            string content = $@"password={password}";
+            string url = $"{UrlSetPassword}/{userEmail.ToContent()}";
+            string content = $@"password={password.ToContent()}";
             _restService.Post<LocationModel>(url, content);
         }
 
@@ -223,8 +227,8 @@ namespace Parents.SoldeDex.Communication
         public ForgotModel GetForgotPassword(string email)
         {
             // The brand query value is taken from the client's User-Agent header.
-            var path = $"{UrlForgotPassword}={email}&brand={_restService.Client.DefaultRequestHeaders.UserAgent}";
-            path.AddCultureToContent("&");
+            var path = $"{UrlForgotPassword}={email.ToContent()}&brand={_restService.Client.DefaultRequestHeaders.UserAgent}";
+            path = path.AddCultureToContent("&");
             return _restService.Get<ForgotModel>(path);
         }
 
@@ -234,8 +238,8 @@ namespace Parents.SoldeDex.Communication
         /// </summary>
         public UserModel LoginToTargetServer(int id)
         {
-            string path = $"{UrlGetParent}?email={UserName}&organization_id={id}";
-            path.AddCultureToContent("&");
+            string path = $"{UrlGetParent}?email={UserName.ToContent()}&organization_id={id}";
+            path = path.AddCultureToContent("&");
             var model = _restService.Get<UserModel>(path);
             Id = model.Id;
             // The organization header is removed before it is added, so switching organizations
@@ -252,7 +256,7 @@ namespace Parents.SoldeDex.Communication
 
         public void ChangePassword(string newPassword, string oldPassword)
         {
-            string content = $@"email={UserName}&password={newPassword.ToContent()}&old_password={oldPassword.ToContent()}&";
+            string content = $@"email={UserName.ToContent()}&password={newPassword.ToContent()}&old_password={oldPassword.ToContent()}&";
             string url = $"{Host}{UrlChangePassword}";
             _restService.Post<LoginModel>(url, content.AddCultureToContent());
             // The new password is stored only after the post returns without throwing.
@@ -653,7 +657,7 @@ namespace Parents.SoldeDex.Communication
 
         public ResponseBase RemoveAccount(string email)
         {
-            var content = "email=" + email;
+            var content = "email=" + email.ToContent();
             return _restService.Post<ResponseBase>(_urlRemoveAccount, content);
         }
 

@@ -10,7 +10,15 @@ namespace Parents.SoldeDex.Communication.Enums
         Ignore = 0,
         UpdateSchedule,
         Remove,
-        UpdateRequest
+        UpdateRequest,
+        None = Ignore,
+        Removed = Remove,
+        remove = Remove,
+        View = UpdateRequest + 1,
+        Add,
+        Edit,
+        edit = Edit,
+        Confirm
     }
 
     public enum ChildProfileMenu
@@ -25,7 +33,9 @@ namespace Parents.SoldeDex.Communication.Enums
     {
         None = 0,
         Morning,
-        Afternoon
+        Afternoon,
+        morning = Morning,
+        afternoon = Afternoon
     }
 
     public enum DocumentsMenu
@@ -41,7 +51,19 @@ namespace Parents.SoldeDex.Communication.Enums
         Unavailable,
         Request,
         Attended,
-        Reserve
+        Reserve,
+        request = Request,
+        CancelledCare,
+        PlacementRequest,
+        CareMoments,
+        CareMoment = CareMoments,
+        PreferredPlacement = CareMoments + 1,
+        Sickness,
+        NewPlacement,
+        ChangeOfPlace,
+        Birthday,
+        PlannedDay,
+        Holiday
     }
 
     public enum FinanceMenu
@@ -58,7 +80,8 @@ namespace Parents.SoldeDex.Communication.Enums
     {
         Male,
         Female,
-        NotSpecified
+        NotSpecified,
+        Unknown = NotSpecified
     }
 
     /// <summary>
@@ -72,7 +95,8 @@ namespace Parents.SoldeDex.Communication.Enums
         DefaultMessages = 1,
         PlacementMessages = 2,
         WizardMessages = 3,
-        AdministrationMessage = 4
+        AdministrationMessage = 4,
+        ALL_ELEMENTS = AllMessages
     }
 
     public enum ParentProfileMenu
@@ -92,7 +116,17 @@ namespace Parents.SoldeDex.Communication.Enums
         Study,
         Holiday,
         Closed,
-        CalendarEvent
+        CalendarEvent,
+        Default = WorkingDay,
+        AdministrationNotFree = CalendarEvent + 1,
+        ManagementUnavailable,
+        Exceptional,
+        Instructed,
+        Available,
+        NotAvailable,
+        Scheduled,
+        Pending,
+        Unknown
     }
 
     public enum SheduleStatus
@@ -103,6 +137,14 @@ namespace Parents.SoldeDex.Communication.Enums
         Holidays,
         Request,
         Attended,
-        Reserve
+        Reserve,
+        Absence = Absent,
+        Work = Reserve + 1,
+        Offer,
+        ConfirmedSickness,
+        Deviation,
+        Confirmed,
+        Group,
+        Waiting
     }
 }

@@ -13,6 +13,12 @@ namespace Parents.SoldeDex.Communication.Models
         GroupMessage = 0,
         ParentMessage,
         RequestMessage,
-        AdministrationMessage = 4
+        AdministrationMessage = 4,
+        Group = GroupMessage,
+        Parent = ParentMessage,
+        Request = RequestMessage,
+        Administration = AdministrationMessage,
+        Me = AdministrationMessage + 1,
+        NanniesMessage
     }
 }
