@@ -16,8 +16,8 @@ namespace SelviLia.Framework.Mobile.Push.DroidGcm
             foreach (var key in data.KeySet())
             {
                 // Every key is copied as a string, including "message", so Text also appears in
-                // AdditionalParameters; a key with a null value throws here.
-                notification.AdditionalParameters[key] = data.Get(key).ToString();
+                // AdditionalParameters.
+                notification.AdditionalParameters[key] = data.Get(key)?.ToString();
             }
             return notification;
         }

@@ -31,7 +31,7 @@ namespace SelviLia.Framework.Mobile.Push.DroidGcm
             intent.AddFlags(ActivityFlags.SingleTop);
             // The bundle rides along on the launch intent so PushManager.CheckNotificationData can
             // parse it when the app opens; a null bundle means there is nothing to replay.
-            intent.PutExtra("notificationData", notificationData);
+            if (notificationData != null) intent.PutExtra("notificationData", notificationData);
             var applicationInfo = context.PackageManager.GetApplicationInfo(context.PackageName, 0);
             // Request code 0 with OneShot means each new notification's intent replaces the
             // previous pending one, and it can fire only once.

@@ -24,7 +24,7 @@ namespace SelviLia.Framework.Mobile.Storage.Droid
             // The local root is the Personal folder plus the package name.
             var localWithPackageName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), Android.App.Application.Context.PackageName);
             // this is your local "Application Sandbox"
-            roots.Add(FileSystemRoot.LocalStorage, new DirectoryEntry(this, localWithPackageName));
+            roots.Add(FileSystemRoot.Local, new DirectoryEntry(this, localWithPackageName));
 
             return roots;
         }

@@ -87,6 +87,17 @@ namespace Android.Content
         public string ClassName { get; }
     }
 
+    /// <summary>A set of actions an intent is matched against (named by 006's usings only).</summary>
+    public class IntentFilter : Java.Lang.Object
+    {
+        public IntentFilter(string action)
+        {
+            Action = action;
+        }
+
+        public string Action { get; }
+    }
+
     public class ContentResolver : Java.Lang.Object
     {
     }

@@ -89,9 +89,40 @@ namespace Android.App
             return value;
         }
 
+        // The installed app: the loaded assemblies and everything they reference (as packaged in the apk).
+        private static IEnumerable<Assembly> AppAssemblies()
+        {
+            var seen = new HashSet<string>();
+            var queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic));
+            while (queue.Count > 0)
+            {
+                var assembly = queue.Dequeue();
+                if (!seen.Add(assembly.FullName))
+                {
+                    continue;
+                }
+                yield return assembly;
+                foreach (var reference in assembly.GetReferencedAssemblies())
+                {
+                    if (seen.Contains(reference.FullName) || reference.Name.StartsWith("System", StringComparison.Ordinal) ||
+                        reference.Name.StartsWith("Microsoft", StringComparison.Ordinal) || reference.Name == "netstandard" || reference.Name == "mscorlib")
+                    {
+                        continue;
+                    }
+                    try
+                    {
+                        queue.Enqueue(Assembly.Load(reference));
+                    }
+                    catch (Exception e) when (e is FileNotFoundException || e is FileLoadException || e is BadImageFormatException)
+                    {
+                    }
+                }
+            }
+        }
+
         internal static IEnumerable<Type> Types()
         {
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
+            foreach (var assembly in AppAssemblies())
             {
                 Type[] types;
                 try

@@ -34,7 +34,7 @@ namespace SelviLia.Framework.Mobile.Push.DroidFcm.Utils
             {
                 // Each extra is stored as text, including the "message" value already used as
                 // Text.
-                result.AdditionalParameters[key] = data.Get(key).ToString();
+                result.AdditionalParameters[key] = data.Get(key)?.ToString();
             }
 
             return result;

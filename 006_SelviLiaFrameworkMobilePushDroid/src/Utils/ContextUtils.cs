@@ -5,11 +5,11 @@ namespace SelviLia.Framework.Mobile.Push.DroidGcm.Utils
     public static class ContextUtils
     {
         /// <summary>
-        /// Returns the non-localized label; this throws when the app label is a string resource.
+        /// Returns the app's label, also when it is a string resource.
         /// </summary>
         public static string GetAppName(this Context context)
         {
-            return context.ApplicationInfo.NonLocalizedLabel.ToString();
+            return context.ApplicationInfo.LoadLabel(context.PackageManager);
         }
     }
 }
