@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -38,6 +39,7 @@ namespace Parents.SoldeDex.Communication.Models
             public int Id { get; set; }
             public string Name { get; set; }
             public string Type { get; set; }
+            public DateTime PublicationDate { get; set; }
         }
     }
 
@@ -46,6 +48,11 @@ namespace Parents.SoldeDex.Communication.Models
     {
         public int Id { get; set; }
         public string InvoiceNumber { get; set; }
+        public string DebtorNumber { get; set; }
+        public DateTime InvoiceDate { get; set; }
+        public DateTimeOffset? PaymentDateTimeOffset { get; set; }
+        public decimal InvoiceAmount { get; set; }
+        public string PaymentType { get; set; }
     }
 
     public class InvoicesResponse : ResponseBase
@@ -77,6 +84,10 @@ namespace Parents.SoldeDex.Communication.Models
     public class YearlyReportModel
     {
         public int Id { get; set; }
+        public string Name { get; set; }
+        public string DebtorNumber { get; set; }
+        public DateTime Date { get; set; }
+        public decimal Total { get; set; }
     }
 
     public class YearlyReportsResponse : ResponseBase

@@ -11,13 +11,38 @@ using Xamarin.CommunityToolkit.UI.Views;
 namespace Parents.SoldeDex.Communication.Models
 {
     /// <summary>
-    /// A group placement of a child on a day part. Date is the server's text of Day.
+    /// A record the user can select in a list; the selection is announced.
     /// </summary>
-    [JsonObject(NamingStrategyType = typeof(SnakeCaseNamingStrategy))]
-    public class Group : INotifyPropertyChanged
+    public abstract class SelectableModel : INotifyPropertyChanged
     {
         private bool _isSelected;
 
+        public bool IsSelected
+        {
+            get => _isSelected;
+            set
+            {
+                if (_isSelected == value)
+                    return;
+                _isSelected = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+
+    /// <summary>
+    /// A group placement of a child on a day part. Date is the server's text of Day.
+    /// </summary>
+    [JsonObject(NamingStrategyType = typeof(SnakeCaseNamingStrategy))]
+    public class Group : SelectableModel
+    {
         public int Id { get; set; }
         public int GroupId { get; set; }
         public string GroupName { get; set; }
@@ -38,25 +63,6 @@ namespace Parents.SoldeDex.Communication.Models
         public string IndicatorColor { get; set; }
 
         public string ScheduleTimeRange => $"{TimeStart} - {TimeEnd}";
-
-        public bool IsSelected
-        {
-            get => _isSelected;
-            set
-            {
-                if (_isSelected == value)
-                    return;
-                _isSelected = value;
-                OnPropertyChanged();
-            }
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
     }
 
     /// <summary>
@@ -122,32 +128,11 @@ namespace Parents.SoldeDex.Communication.Models
     /// day part.
     /// </summary>
     [JsonObject(NamingStrategyType = typeof(SnakeCaseNamingStrategy))]
-    public class SiblingDayPartModel : INotifyPropertyChanged
+    public class SiblingDayPartModel : SelectableModel
     {
-        private bool _isSelected;
-
         public int Id { get; set; }
         public string FirstName { get; set; }
         public ScheduleEventWithSiblings DayPart { get; set; }
-
-        public bool IsSelected
-        {
-            get => _isSelected;
-            set
-            {
-                if (_isSelected == value)
-                    return;
-                _isSelected = value;
-                OnPropertyChanged();
-            }
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
     }
 
     [JsonObject(NamingStrategyType = typeof(SnakeCaseNamingStrategy))]
