@@ -61,9 +61,12 @@ namespace Common.Tests
             Assert.Equal(Enumerable.Range(1, 31), shown.Select(d => d.Date.Day));
             Assert.Equal(DayOfWeek.Monday, DayViews(calendar).Select(v => ((DayModel)v.BindingContext).Date).First().DayOfWeek);
 
-            var day = (DayModel)DayViewOf(calendar, March10).BindingContext;
+            var dayView = DayViewOf(calendar, March10);
+            var day = (DayModel)dayView.BindingContext;
             Assert.Equal(Color.Red, Assert.Single(day.Events).IndicatorColor);
             Assert.Equal(DayBorderType.StartedAndFinished, day.BorderTypes[Color.Green].BorderType);
+            var borderView = ((Grid)dayView.Content).Children.OfType<DayBorderView>().Single();
+            Assert.Equal(Color.Green, ((KeyValuePair<Color, Border>)Assert.Single(((Grid)borderView.Content).Children).BindingContext).Key);
             Assert.True(((DayModel)DayViewOf(calendar, March10.AddDays(1)).BindingContext).IsDisabled);
         }
 
