@@ -369,7 +369,7 @@ namespace Parents.SoldeDex.Communication
                 string fileName = propertyInfo.GetValue(uploadPhotoRequest).ToString();
                 // Blocks on the async PCLStorage calls, so the caller's thread waits for file
                 // access.
-                var file = FileSystem.Current.LocalStorage.GetFileAsync(fileName).GetAwaiter().GetResult();
+                var file = PCLStorage.FileSystem.Current.LocalStorage.GetFileAsync(fileName).GetAwaiter().GetResult();
 
                 var _stream = file.OpenAsync(PCLStorage.FileAccess.Read).GetAwaiter().GetResult();
                 // The name and file name are wrapped in quotes by hand, because
