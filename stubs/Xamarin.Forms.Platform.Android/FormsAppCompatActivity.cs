@@ -22,6 +22,7 @@ namespace Xamarin.Forms.Platform.Android
             _application = application;
             Application.Current = application;
             TextScreen.Current.Activity = this;
+            TextScreen.Current.Show(application);
             application.SendStart();
         }
 

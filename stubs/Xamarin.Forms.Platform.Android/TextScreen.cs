@@ -41,6 +41,28 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>The activity showing the application (its back button is the screen's "back").</summary>
         public Activity Activity { get; internal set; }
 
+        /// <summary>
+        /// Gives the application's pages (as they come) the "platform" a renderer gives them, so what a page shows
+        /// through the platform (alerts, action sheets, prompts) reaches this screen instead of waiting for one.
+        /// </summary>
+        internal void Show(Application application)
+        {
+            application.DescendantAdded += (sender, e) => Enable(e.Element);
+            Enable(application);
+        }
+
+        private static void Enable(Element element)
+        {
+            if (element is Page page)
+            {
+                page.IsPlatformEnabled = true;
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+            {
+                Enable(child);
+            }
+        }
+
         internal void Listen()
         {
             if (_listening)
@@ -223,6 +245,11 @@ namespace Xamarin.Forms.Platform.Android
                 {
                     output.WriteLine("! " + (e.InnerException ?? e).Message);
                 }
+                if (Activity != null && Activity.IsFinishing)
+                {
+                    output.WriteLine("(the app is closed)");
+                    return;
+                }
             }
             Activity?.Finish();
         }
@@ -328,6 +355,7 @@ namespace Xamarin.Forms.Platform.Android
             var popup = TopPopup?.Invoke();
             if (popup != null)
             {
+                Enable(popup);
                 text.AppendLine($"== Popup: {Title(popup)} ==");
                 new Walker(text, Add).Page(popup);
                 return;
@@ -347,6 +375,7 @@ namespace Xamarin.Forms.Platform.Android
                 page = shell.Navigation.ModalStack.LastOrDefault() ?? shell.CurrentPage ?? shell;
             }
             page = Innermost(page);
+            Enable(page);
             text.AppendLine($"== {Title(page)} ==");
 
             if (shell != null && page == shell.CurrentPage)
@@ -684,7 +713,8 @@ namespace Xamarin.Forms.Platform.Android
                     content.Parent = view;
                     if (view is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
                     {
-                        Add("Item: " + Texts(content), () =>
+                        var chosen = selectable.SelectionMode == SelectionMode.Single ? Equals(selectable.SelectedItem, item) : selectable.SelectedItems?.Contains(item) == true;
+                        Add("Item: " + Texts(content) + (chosen ? " *" : string.Empty), () =>
                         {
                             if (selectable.SelectionMode == SelectionMode.Single)
                             {
