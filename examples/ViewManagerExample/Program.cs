@@ -1,4 +1,5 @@
 using System;
+using Xamarin.Forms;
 
 namespace ViewManagerExample
 {
@@ -6,7 +7,7 @@ namespace ViewManagerExample
     {
         public static void Main()
         {
-            Headless.Init();
+            Forms.Init(Android.App.Application.Context, null);
             new ViewManagerDemo(Console.Out).Run();
         }
     }

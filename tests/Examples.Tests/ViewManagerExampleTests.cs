@@ -1,5 +1,6 @@
 using SelviLia.Framework.Mobile.UI.Views.MasterDetail;
 using ViewManagerExample;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Examples.Tests
@@ -9,7 +10,7 @@ namespace Examples.Tests
         [Fact]
         public void MasterDetailShowsTheMenuSelectionAndPopsBackToHome()
         {
-            Headless.Init();
+            Forms.Init(Android.App.Application.Context, null);
             var demo = new ViewManagerDemo(System.IO.TextWriter.Null);
             demo.Manager.SetMainPage(demo.Home);
 
