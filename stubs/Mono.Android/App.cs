@@ -417,10 +417,40 @@ namespace Android.Views
     {
         public SoftInput SoftInputMode { get; private set; }
 
+        public Android.Graphics.Color StatusBarColor { get; private set; }
+
+        public void SetStatusBarColor(Android.Graphics.Color color)
+        {
+            StatusBarColor = color;
+        }
+
         public void SetSoftInputMode(SoftInput mode)
         {
             SoftInputMode = mode;
         }
+    }
+}
+
+namespace Android.Graphics
+{
+    public struct Color
+    {
+        public Color(int r, int g, int b, int a)
+        {
+            R = (byte)r;
+            G = (byte)g;
+            B = (byte)b;
+            A = (byte)a;
+        }
+
+        public byte A { get; }
+        public byte R { get; }
+        public byte G { get; }
+        public byte B { get; }
+
+        public int ToArgb() => (A << 24) | (R << 16) | (G << 8) | B;
+
+        public override string ToString() => $"#{A:X2}{R:X2}{G:X2}{B:X2}";
     }
 }
 
@@ -442,6 +472,15 @@ namespace Android.Runtime
 
 namespace Android.Util
 {
+    /// <summary>The stand-in phone's screen: 1080 x 1920 pixels at 420 dpi (density 2.625).</summary>
+    public class DisplayMetrics : Java.Lang.Object
+    {
+        public int WidthPixels => 1080;
+        public int HeightPixels => 1920;
+        public float Density => 2.625f;
+        public int DensityDpi => 420;
+    }
+
     public static class Log
     {
         public static int Debug(string tag, string msg) => Write("D", tag, msg);

@@ -227,6 +227,8 @@ namespace Android.Content
     {
         string GetString(string key, string defValue);
 
+        bool GetBoolean(string key, bool defValue);
+
         bool Contains(string key);
 
         ISharedPreferencesEditor Edit();
@@ -236,6 +238,8 @@ namespace Android.Content
     {
         ISharedPreferencesEditor PutString(string key, string value);
 
+        ISharedPreferencesEditor PutBoolean(string key, bool value);
+
         ISharedPreferencesEditor Remove(string key);
 
         bool Commit();
@@ -243,36 +247,42 @@ namespace Android.Content
         void Apply();
     }
 
-    // Android's format: <map><string name="key">value</string></map>, one file per preferences name.
+    // Android's format: <map><string name="key">value</string><boolean name="key" value="true" /></map>, one file
+    // per preferences name.
     internal sealed class SharedPreferences : ISharedPreferences, ISharedPreferencesEditor
     {
         private static readonly object Locker = new object();
         private readonly string _path;
-        private readonly Dictionary<string, string> _pending = new Dictionary<string, string>();
+        private readonly Dictionary<string, object> _pending = new Dictionary<string, object>();
+        private readonly HashSet<string> _removed = new HashSet<string>();
 
         public SharedPreferences(string path)
         {
             _path = path;
         }
 
-        private Dictionary<string, string> Read()
+        private Dictionary<string, object> Read()
         {
             if (!File.Exists(_path))
             {
-                return new Dictionary<string, string>();
+                return new Dictionary<string, object>();
             }
-            return XDocument.Load(_path).Root.Elements("string")
-                .ToDictionary(e => (string)e.Attribute("name"), e => e.Value);
+            return XDocument.Load(_path).Root.Elements().ToDictionary(e => (string)e.Attribute("name"),
+                e => e.Name == "boolean" ? (bool)e.Attribute("value") : (object)e.Value);
         }
 
-        public string GetString(string key, string defValue)
+        private T Get<T>(string key, T defValue)
         {
             lock (Locker)
             {
-                string value;
-                return Read().TryGetValue(key, out value) ? value : defValue;
+                object value;
+                return Read().TryGetValue(key, out value) ? (T)value : defValue;
             }
         }
+
+        public string GetString(string key, string defValue) => Get(key, defValue);
+
+        public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
 
         public bool Contains(string key)
         {
@@ -286,13 +296,23 @@ namespace Android.Content
 
         public ISharedPreferencesEditor PutString(string key, string value)
         {
+            if (value == null)
+            {
+                return Remove(key);
+            }
+            _pending[key] = value;
+            return this;
+        }
+
+        public ISharedPreferencesEditor PutBoolean(string key, bool value)
+        {
             _pending[key] = value;
             return this;
         }
 
         public ISharedPreferencesEditor Remove(string key)
         {
-            _pending[key] = null;
+            _removed.Add(key);
             return this;
         }
 
@@ -301,20 +321,20 @@ namespace Android.Content
             lock (Locker)
             {
                 var values = Read();
+                foreach (var key in _removed)
+                {
+                    values.Remove(key);
+                }
                 foreach (var pair in _pending)
                 {
-                    if (pair.Value == null)
-                    {
-                        values.Remove(pair.Key);
-                    }
-                    else
-                    {
-                        values[pair.Key] = pair.Value;
-                    }
+                    values[pair.Key] = pair.Value;
                 }
+                _removed.Clear();
                 _pending.Clear();
                 Directory.CreateDirectory(Path.GetDirectoryName(_path));
-                new XDocument(new XElement("map", values.Select(p => new XElement("string", new XAttribute("name", p.Key), p.Value))))
+                new XDocument(new XElement("map", values.Select(p => p.Value is bool flag
+                        ? new XElement("boolean", new XAttribute("name", p.Key), new XAttribute("value", flag))
+                        : new XElement("string", new XAttribute("name", p.Key), p.Value))))
                     .Save(_path);
                 return true;
             }
@@ -334,6 +354,8 @@ namespace Android.Content.Res
         {
             _app = app;
         }
+
+        public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
 
         public string GetString(int id)
         {

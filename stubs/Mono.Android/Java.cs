@@ -53,6 +53,28 @@ namespace Java.Lang
     }
 }
 
+namespace Java.Util
+{
+    /// <summary>The device's language setting: this machine's culture (English, US when it has none).</summary>
+    public sealed class Locale : Java.Lang.Object
+    {
+        private readonly string _tag;
+
+        private Locale(string tag)
+        {
+            _tag = tag;
+        }
+
+        public static Locale Default => new Locale(string.IsNullOrEmpty(System.Globalization.CultureInfo.CurrentCulture.Name)
+            ? "en-US"
+            : System.Globalization.CultureInfo.CurrentCulture.Name);
+
+        public string ToLanguageTag() => _tag;
+
+        public override string ToString() => _tag.Replace('-', '_');
+    }
+}
+
 namespace Java.IO
 {
     public class IOException : Exception

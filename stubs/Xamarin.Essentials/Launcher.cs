@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials' Launcher, Browser, Email and MediaPicker on the headless device: what the app
+// Stand-in for Xamarin.Essentials' Launcher, Browser, Share, Email and MediaPicker on the headless device: what the app
 // opens, browses to or composes is kept in a public list (the "other app" that would show it); the camera takes
 // the picture file a test or the person at the text screen put in front of it.
 using System;
@@ -94,6 +94,53 @@ namespace Xamarin.Essentials
         }
     }
 
+    public class ShareFile : FileBase
+    {
+        public ShareFile(string fullPath) : base(fullPath)
+        {
+        }
+
+        public ShareFile(string fullPath, string contentType) : base(fullPath, contentType)
+        {
+        }
+    }
+
+    public class ShareFileRequest
+    {
+        public ShareFileRequest()
+        {
+        }
+
+        public ShareFileRequest(string title, ShareFile file)
+        {
+            Title = title;
+            File = file;
+        }
+
+        public string Title { get; set; }
+
+        public ShareFile File { get; set; }
+    }
+
+    public static class Share
+    {
+        /// <summary>Files handed to the share sheet, oldest first.</summary>
+        public static List<string> Shared { get; } = new List<string>();
+
+        public static Task RequestAsync(ShareFileRequest request)
+        {
+            if (!System.IO.File.Exists(request.File.FullPath))
+            {
+                throw new FileNotFoundException(request.File.FullPath);
+            }
+            lock (Shared)
+            {
+                Shared.Add(request.File.FullPath);
+            }
+            return Task.CompletedTask;
+        }
+    }
+
     public static class Browser
     {
         /// <summary>Addresses shown in the browser, oldest first.</summary>
@@ -154,9 +201,7 @@ namespace Xamarin.Essentials
             {
                 return Task.FromResult<FileResult>(null);
             }
-            var cache = Path.Combine(Android.App.Application.DeviceDataDirectory, AppInfo.PackageName, "cache");
-            Directory.CreateDirectory(cache);
-            var target = Path.Combine(cache, "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss_fff") + Path.GetExtension(picture));
+            var target = Path.Combine(FileSystem.CacheDirectory, "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss_fff") + Path.GetExtension(picture));
             File.Copy(picture, target, true);
             return Task.FromResult(new FileResult(target));
         }

@@ -153,11 +153,19 @@ namespace Xamarin.Forms.Platform.Android
 
     internal sealed class HeadlessDeviceInfo : DeviceInfo
     {
-        public override Size PixelScreenSize => new Size(1080, 1920);
+        private static global::Android.Util.DisplayMetrics Metrics => global::Android.App.Application.Context.Resources.DisplayMetrics;
 
-        public override Size ScaledScreenSize => new Size(1080 / ScalingFactor, 1920 / ScalingFactor);
+        public override Size PixelScreenSize => new Size(Metrics.WidthPixels, Metrics.HeightPixels);
 
-        public override double ScalingFactor => 2.625;
+        public override Size ScaledScreenSize => new Size(Metrics.WidthPixels / ScalingFactor, Metrics.HeightPixels / ScalingFactor);
+
+        public override double ScalingFactor => Metrics.Density;
+    }
+
+    public static class ColorExtensions
+    {
+        public static global::Android.Graphics.Color ToAndroid(this Color self) =>
+            new global::Android.Graphics.Color((int)(255 * self.R), (int)(255 * self.G), (int)(255 * self.B), (int)(255 * self.A));
     }
 
     internal sealed class HeadlessSystemResourcesProvider : ISystemResourcesProvider

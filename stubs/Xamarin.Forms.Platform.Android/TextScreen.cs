@@ -35,6 +35,9 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>Set by effect libraries: for a view their effect makes tappable, the tap; else null.</summary>
         public static List<Func<View, Action>> TapFinders { get; } = new List<Func<View, Action>>();
 
+        /// <summary>Set by the app's tab bar: a badge (e.g. an unread count) shown beside a Shell tab's title, or null.</summary>
+        public static List<Func<BaseShellItem, string>> TabBadges { get; } = new List<Func<BaseShellItem, string>>();
+
         /// <summary>Addresses the app asked the device to open (Device.OpenUri).</summary>
         public List<Uri> OpenedUris { get; } = new List<Uri>();
 
@@ -429,7 +432,8 @@ namespace Xamarin.Forms.Platform.Android
                 foreach (var section in sections)
                 {
                     var current = section == shell.CurrentItem.CurrentItem ? " *" : string.Empty;
-                    add($"Tab: {section.Title}{current}", () => shell.CurrentItem.CurrentItem = section, null);
+                    var badge = TabBadges.Select(b => b(section)).FirstOrDefault(b => !string.IsNullOrEmpty(b));
+                    add($"Tab: {section.Title}{(badge == null ? string.Empty : $" ({badge})")}{current}", () => shell.CurrentItem.CurrentItem = section, null);
                 }
             }
         }
