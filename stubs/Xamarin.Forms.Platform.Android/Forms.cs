@@ -29,11 +29,11 @@ namespace Xamarin.Forms
 
         public static void SetFlags(params string[] flags)
         {
-            if (IsInitialized)
+            // Flags take effect at Init; an activity created again later (same process) sets them again.
+            if (!IsInitialized)
             {
-                throw new InvalidOperationException($"{nameof(SetFlags)} must be called before {nameof(Init)}");
+                Flags.AddRange(flags);
             }
-            Flags.AddRange(flags);
         }
 
         public static void Init(Context activity, Bundle bundle)
