@@ -1,7 +1,9 @@
 // Stand-in for Xamarin.Firebase.Messaging / Iid and Xamarin.GooglePlayServices.Gcm / Iid: the instance token is
 // made once per app install and kept in its data folder until deleted; a pushed message reaches the app as the
 // system delivers it, an intent with the message's extras started at the service whose intent filter takes the
-// action (com.google.firebase.MESSAGING_EVENT, com.google.android.c2dm.intent.RECEIVE).
+// action (com.google.firebase.MESSAGING_EVENT, com.google.android.c2dm.intent.RECEIVE). As the Firebase SDK does,
+// a message with a notification part that arrives while the app is in the background is posted to the
+// notification shade instead, its tap opening the app with the message's data.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -154,16 +156,41 @@ namespace Firebase.Messaging
         {
         }
 
+        private static int _notificationId;
+
         internal override void Deliver(Intent intent)
         {
             if (intent.Action == FirebaseMessaging.NewTokenEvent)
             {
                 OnNewToken(intent.GetStringExtra("token"));
+                return;
             }
-            else
+
+            var message = new RemoteMessage(intent.Extras);
+            var notification = message.GetNotification();
+            var foreground = new ActivityManager().RunningAppProcesses[0].Importance == Importance.Foreground;
+            if (notification == null || foreground)
             {
-                OnMessageReceived(new RemoteMessage(intent.Extras));
+                OnMessageReceived(message);
+                return;
             }
+
+            // A notification message while the app is in the background: the SDK posts it itself, and a tap on
+            // it opens the launcher activity with the message's data as extras.
+            var launch = PackageManager.GetLaunchIntentForPackage(PackageName);
+            foreach (var pair in message.Data)
+            {
+                launch?.PutExtra(pair.Key, pair.Value);
+            }
+            var builder = new AndroidX.Core.App.NotificationCompat.Builder(this)
+                .SetContentTitle(notification.Title ?? ApplicationInfo.LoadLabel(PackageManager))
+                .SetContentText(notification.Body)
+                .SetAutoCancel(true);
+            if (launch != null)
+            {
+                builder.SetContentIntent(PendingIntent.GetActivity(this, 0, launch, PendingIntentFlags.OneShot));
+            }
+            AndroidX.Core.App.NotificationManagerCompat.From(this).Notify(System.Threading.Interlocked.Increment(ref _notificationId), builder.Build());
         }
     }
 }
