@@ -360,7 +360,6 @@ namespace Android.App
         public string Name { get; set; }
         public bool MainLauncher { get; set; }
         public bool Exported { get; set; }
-        public bool NoHistory { get; set; }
         public LaunchMode LaunchMode { get; set; }
         public ConfigChanges ConfigurationChanges { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
@@ -371,7 +370,6 @@ namespace Android.App
     {
         public string Name { get; set; }
         public bool Exported { get; set; }
-        public bool Enabled { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -386,8 +384,6 @@ namespace Android.App
         public string[] Categories { get; set; }
         public string DataScheme { get; set; }
         public string DataHost { get; set; }
-        public string DataPathPrefix { get; set; }
-        public int Priority { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
@@ -486,10 +482,6 @@ namespace Android.Util
         public static int Debug(string tag, string msg) => Write("D", tag, msg);
 
         public static int Info(string tag, string msg) => Write("I", tag, msg);
-
-        public static int Warn(string tag, string msg) => Write("W", tag, msg);
-
-        public static int Error(string tag, string msg) => Write("E", tag, msg);
 
         private static int Write(string level, string tag, string msg)
         {

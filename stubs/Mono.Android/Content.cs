@@ -15,7 +15,6 @@ namespace Android.Content
     public class Context : Java.Lang.Object
     {
         public const string ActivityService = "activity";
-        public const string NotificationService = "notification";
 
         public virtual string PackageName => Package.Name;
 

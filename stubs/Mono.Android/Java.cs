@@ -30,11 +30,6 @@ namespace Java.Lang
             return (bool)value._value;
         }
 
-        public static explicit operator string(Object value)
-        {
-            return value?.ToString();
-        }
-
         public override string ToString()
         {
             return _value != null ? Convert.ToString(_value, System.Globalization.CultureInfo.InvariantCulture) : base.ToString();

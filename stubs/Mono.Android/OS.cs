@@ -8,8 +8,6 @@ namespace Android.OS
     /// <summary>What the stand-in device reports about itself: Android 13 (API 33) on this machine.</summary>
     public static class Build
     {
-        public static string Manufacturer => "dotnet";
-
         public static string Model => System.Environment.MachineName;
 
         public static class VERSION
@@ -43,10 +41,6 @@ namespace Android.OS
                 }
             }
         }
-
-        public int Size() => _values.Count;
-
-        public bool IsEmpty => _values.Count == 0;
 
         public bool ContainsKey(string key) => _values.ContainsKey(key);
 

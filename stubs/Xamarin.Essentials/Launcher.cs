@@ -15,27 +15,15 @@ namespace Xamarin.Essentials
             FullPath = fullPath;
         }
 
-        public FileBase(string fullPath, string contentType) : this(fullPath)
-        {
-            ContentType = contentType;
-        }
-
         public string FullPath { get; }
-
-        public string ContentType { get; set; }
 
         public string FileName => Path.GetFileName(FullPath);
 
-        public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(File.OpenRead(FullPath));
     }
 
     public class ReadOnlyFile : FileBase
     {
         public ReadOnlyFile(string fullPath) : base(fullPath)
-        {
-        }
-
-        public ReadOnlyFile(string fullPath, string contentType) : base(fullPath, contentType)
         {
         }
     }
@@ -97,10 +85,6 @@ namespace Xamarin.Essentials
     public class ShareFile : FileBase
     {
         public ShareFile(string fullPath) : base(fullPath)
-        {
-        }
-
-        public ShareFile(string fullPath, string contentType) : base(fullPath, contentType)
         {
         }
     }
@@ -191,8 +175,6 @@ namespace Xamarin.Essentials
     {
         /// <summary>The picture file in front of the camera; with none, taking a photo is cancelled.</summary>
         public static string CameraPicture { get; set; }
-
-        public static bool IsCaptureSupported => true;
 
         public static Task<FileResult> CapturePhotoAsync(MediaPickerOptions options = null)
         {

@@ -30,9 +30,6 @@ namespace Xamarin.Essentials
         public static Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePermission, new() =>
             new TPermission().RequestAsync();
 
-        public static bool ShouldShowRationale<TPermission>() where TPermission : BasePermission, new() =>
-            new TPermission().ShouldShowRationale();
-
         internal static void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
         {
             TaskCompletionSource<PermissionStatus> source;

@@ -66,8 +66,6 @@ namespace Xamarin.Essentials
     {
         public static string Model => Build.Model;
 
-        public static string Manufacturer => Build.Manufacturer;
-
         public static DevicePlatform Platform => DevicePlatform.Android;
 
         public static string VersionString => Build.VERSION.Release;
@@ -78,8 +76,6 @@ namespace Xamarin.Essentials
     /// <summary>The headless device has no UI loop of its own: work sent to the main thread runs at once.</summary>
     public static class MainThread
     {
-        public static bool IsMainThread => true;
-
         public static void BeginInvokeOnMainThread(Action action)
         {
             action();
