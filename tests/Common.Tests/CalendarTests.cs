@@ -90,6 +90,25 @@ namespace Common.Tests
         }
 
         [Fact]
+        public void TemplatesShowTheMonthAndTheSelectedDaysEvents()
+        {
+            var calendar = CreateCalendar();
+            calendar.HeaderSectionTemplate = new DataTemplate(() =>
+            {
+                var label = new Label();
+                label.SetBinding(Label.TextProperty, new Binding(nameof(CalendarControl.MonthName), source: calendar));
+                return label;
+            });
+            calendar.EventTemplate = new DataTemplate(() => new BoxView());
+
+            calendar.SelectedDate = March10;
+
+            var sections = ((StackLayout)calendar.Content).Children;
+            Assert.Equal("Maart", ((Label)((ContentView)sections[0]).Content).Text);
+            Assert.IsType<BoxView>(Assert.Single(((StackLayout)sections[3]).Children));
+        }
+
+        [Fact]
         public void DisabledDayIgnoresTaps()
         {
             var calendar = CreateCalendar();
