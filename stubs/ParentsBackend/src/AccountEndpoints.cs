@@ -22,7 +22,7 @@ namespace ParentsBackend
                 var parent = store.ParentOf(http.Request);
                 if (store.FindParent(email) != parent || organization_id != OrganizationId(http))
                     return Error(HttpStatusCode.Forbidden, "Not your account");
-                return Json(parent.Profile);
+                return Json(ParentEndpoints.Profile(http, store, parent));
             });
 
             organization.MapGet("parents/disclaimer/is-agree/{parentId:int}", (int parentId, HttpContext http, Store store) =>
