@@ -25,7 +25,6 @@ using File = System.IO.File;
 
 namespace Parents.SoldeDex
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : Application, IBranchBUOSessionInterface
     {
         private const string _emailKey = "email";

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelviLia.Framework.Extensibility;
+using SelviLia.Framework.Mobile.Signaling;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
 using Parents.SoldeDex.Communication;
 using Parents.SoldeDex.Communication.Extensions;

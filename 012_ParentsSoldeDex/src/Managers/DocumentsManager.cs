@@ -1,4 +1,5 @@
 using System;
+using SelviLia.Framework.Mobile.Signaling;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
 using Common.SoldeDex.Helpers;
 using Common.SoldeDex.Services;
@@ -168,7 +169,7 @@ namespace Parents.SoldeDex.Managers
         /// Reduces the name to its last path segment and checks that the result stays inside the
         /// documents folder. If it does not, it throws UnauthorizedAccessException.
         /// </summary>
-        private static string GetDocumentPath(string fileName)
+        private string GetDocumentPath(string fileName)
         {
             string folder = SharingManager.GetDocumentsFolderPath();
             string path = Path.Combine(folder, Path.GetFileName(fileName ?? string.Empty));

@@ -1,4 +1,5 @@
 using System.Net;
+using SelviLia.Framework.Mobile.Signaling;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
 using Parents.SoldeDex.Communication;
 using Parents.SoldeDex.Communication.RestService.Signals;

@@ -1,5 +1,6 @@
 using System;
 using Common.SoldeDex.Helpers;
+using SelviLia.Framework.Mobile.Signaling;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
 using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;

@@ -3,7 +3,6 @@ using System.IO;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
 using SelviLia.Framework.Mobile.Storage;
 using Parents.SoldeDex.Communication.Models;
-using Parents.SoldeDex.Localize;
 using Parents.SoldeDex.Resources;
 using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;

@@ -4,7 +4,6 @@ using Plugin.Settings.Abstractions;
 using System.Threading.Tasks;
 using Parents.SoldeDex.Resources;
 using Parents.SoldeDex.Services;
-using Parents.SoldeDex.Utils;
 using System.Collections.Generic;
 using Xamarin.Essentials;
 using Xamarin.Forms;

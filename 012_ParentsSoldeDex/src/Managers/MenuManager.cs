@@ -97,7 +97,7 @@ namespace Parents.SoldeDex.Managers
         /// Organization must be set before the disclaimer check goes out, because the theme success
         /// handler later reads Organization.Entity.
         /// </summary>
-        [SignalListener(ExecutionStage.AfterMainEntry)]
+        [SignalListener(ExecutionStage.OnSuccess)]
         private void LoginSignalSuccess(ConnectToOrganizationSignal signal)
         {
             Organization = signal.Organization;
@@ -107,7 +107,7 @@ namespace Parents.SoldeDex.Managers
 
         }
 
-        [SignalListener(ExecutionStage.AfterMainEntry)]
+        [SignalListener(ExecutionStage.OnSuccess)]
         private void IsAgreeDisclaimerOnSuccess(IsAgreeDisclaimerSignal signal)
         {
             // True means the parent has accepted the disclaimer, so theming and home navigation
@@ -127,12 +127,12 @@ namespace Parents.SoldeDex.Managers
             }
         }
 
-        [SignalListener(ExecutionStage.AfterMainEntry, true)]
+        [SignalListener(ExecutionStage.OnFail, true)]
         private void IsAgreeDisclaimerOnFail(IsAgreeDisclaimerSignal signal)
         {
         }
 
-        [SignalListener(ExecutionStage.AfterMainEntry)]
+        [SignalListener(ExecutionStage.OnSuccess)]
         private void LogoutSignalSuccess(LogoutSignal signal)
         {
             // Base URL and credentials are reset before navigating, so the login page starts
@@ -161,12 +161,12 @@ namespace Parents.SoldeDex.Managers
             signal.Theme = NannyService.GetTheme(signal.DPIId, signal.Platform);
         }
 
-        [SignalListener(ExecutionStage.AfterMainEntry, true)]
+        [SignalListener(ExecutionStage.OnFail, true)]
         private void GetThemeSignalOnFail(GetThemeSignal signal)
         {
         }
 
-        [SignalListener(ExecutionStage.AfterMainEntry)]
+        [SignalListener(ExecutionStage.OnSuccess)]
         private void GetThemeSignalOnSuccess(GetThemeSignal signal)
         {
             // A theme without SideMenuText counts as no theme at all, and none of its colours or

@@ -133,19 +133,19 @@ namespace Parents.SoldeDex.Managers
                     if (groupMessage.Type != MessageType.Administration)
                     {
                         NavigationService.GetInstance().GoToAsync("/MessageDetailsView");
-                        RefreshDataService.Instance.Refresh<Interfaces.IMessageDetailsPage>(data: groupMessage);
+                        RefreshDataService.Instance.Refresh<Interfaces.IMessageDetailsPage>(null, groupMessage);
                     }
                     else
                     {
                         NavigationService.GetInstance().GoToAsync("/AdministrationMessageDetailsView");
-                        RefreshDataService.Instance.Refresh<Interfaces.IAdministrationMessageDetailsPage>(data: groupMessage);
+                        RefreshDataService.Instance.Refresh<Interfaces.IAdministrationMessageDetailsPage>(null, groupMessage);
                     }
                 }
                 return;
             });
         }
 
-        [SignalListener(ExecutionStage.AfterMainEntry, true)]
+        [SignalListener(ExecutionStage.OnFail, true)]
         private void PushMessageDetailsViewFail(PushMessageDetailsViewSignal signal)
         {
             

@@ -92,6 +92,15 @@ namespace Parents.SoldeDex.Services
             return Shell.Current.Navigation.NavigationStack;
         }
 
+        /// <summary>
+        /// Open pages of type T: the pushed pages and the page on screen (a tab's root page is not
+        /// on the navigation stack).
+        /// </summary>
+        public IEnumerable<T> GetRefreshablePages<T>() where T : IRefreshablePage
+        {
+            return GetNavigationStack().Append(GetCurrentPage()).Where(p => p != null).Distinct().OfType<T>().ToList();
+        }
+
         public async Task PopToRootAsync()
         {
             await Shell.Current.Navigation.PopToRootAsync();

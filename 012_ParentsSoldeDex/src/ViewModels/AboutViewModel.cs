@@ -7,7 +7,6 @@ using SelviLia.Framework.Ui.Commands;
 using SelviLia.Framework.Ui.ViewModel;
 using Parents.SoldeDex.Helpers;
 using Parents.SoldeDex.Managers;
-using Parents.SoldeDex.Mappers;
 using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;
 using Xamarin.Forms;
@@ -88,7 +87,7 @@ namespace Parents.SoldeDex.ViewModels
                 // The alternative logo is used only for the Public root application while offline.
                 // Logo raises no change notification, so bindings only see a new value when they
                 // re-read it.
-                if(rootApplications == RootApplications.Public && LoginStatusHelper.Status == LoginStatus.Offline)
+                if(rootApplications == RootApplications.Public && LoginStatusHelper.Status == LoginStatusHelper.LoginStatus.Offline)
                     return _logoAlternative;
                 
                 return _logo;

@@ -15,14 +15,8 @@ using Common.SoldeDex.Services;
 using Parents.SoldeDex.Managers;
 using Common.SoldeDex.Signals;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
-using Parents.SoldeDex.Constants;
-using Parents.SoldeDex.Data.DbModels;
 using SelviLia.Framework.Mobile.Utils;
-using SelviLia.Framework.Mobile.Utils.Helpers;
 using Parents.SoldeDex.Communication.Models;
-using Common.SoldeDex.Data.BaseModels;
-using Parents.SoldeDex.Communication.Models.MessageResponse;
-using Key = SelviLia.Framework.Mobile.UI.Services.Key;
 
 namespace Parents.SoldeDex.ViewModels
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Common.SoldeDex.Data.BaseModels;
 using Common.SoldeDex.Services;
 using Common.SoldeDex.Signals;
 using SelviLia.Framework.Extensibility;
@@ -10,13 +9,11 @@ using SelviLia.Framework.Mobile.Signaling;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
 using SelviLia.Framework.Ui.Commands;
 using Parents.SoldeDex.Communication.Models;
-using Parents.SoldeDex.Constants;
 using Parents.SoldeDex.Managers;
 using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;
 using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
-using Key = SelviLia.Framework.Mobile.UI.Services.Key;
 
 namespace Parents.SoldeDex.ViewModels
 {

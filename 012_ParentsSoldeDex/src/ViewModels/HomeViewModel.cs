@@ -15,7 +15,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using TrackingService = Common.SoldeDex.Services.TrackingService;
 using Parents.SoldeDex.Interfaces;
-using Common.SoldeDex.UI.ViewModels;
 
 namespace Parents.SoldeDex.ViewModels
 {
@@ -288,7 +287,9 @@ namespace Parents.SoldeDex.ViewModels
 
             // Navigates only if the view is not already initialized; the refresh after it then
             // updates an existing profile page.
+#if !LEFT_OUT_ChildProfileView
             NavigationService.GetInstance().GoToIfNotInitAsync(typeof(ChildProfileView), "/ChildProfileView");
+#endif
 
             RefreshDataService.Instance.Refresh<IChildProfilePage>(null, signal);
         }
@@ -315,7 +316,9 @@ namespace Parents.SoldeDex.ViewModels
         [SignalListener(ExecutionStage.Success)]
         private void GetAddChildDataSignalSuccess(GetAddChildDataSignal signal)
         {
+#if !LEFT_OUT_AddChildView
             NavigationService.GetInstance().GoToIfNotInitAsync(typeof(AddChildView), "/AddChildView");
+#endif
 
             // The add-child page receives the types of care and locations loaded by the signal.
             RefreshDataService.Instance.Refresh<IAddChildPage>(null, signal.TypesOfCareAndLocations);

@@ -20,7 +20,6 @@ using Parents.SoldeDex.Signals;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
 using SelviLia.Framework.Ui.ViewModel;
 using Plugin.Fingerprint.Abstractions;
-using System.Web.Services.Description;
 using Plugin.Fingerprint;
 
 namespace Parents.SoldeDex.ViewModels

@@ -4,7 +4,6 @@ using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;
 using System;
 using SelviLia.Framework.Extensibility;
-using SelviLia.Framework.Mobile.Native.Signals;
 using SelviLia.Framework.Mobile.UI.ViewModels;
 using SelviLia.Framework.Mobile.UI.ViewModels.MasterDetail;
 using SelviLia.Framework.Mobile.Signaling;

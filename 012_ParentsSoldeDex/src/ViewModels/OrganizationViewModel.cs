@@ -53,9 +53,7 @@ namespace Parents.SoldeDex.ViewModels
                 {
                     return;
                 }
-                // Notification is raised before the null check. Setting null only raises the
-                // notification and leaves the previous organization stored.
-                OnPropertyChanged(nameof(SelectedOrganization));
+                // Setting null leaves the previous organization stored.
                 if (value == null)
                 {
                     return;
@@ -64,6 +62,7 @@ namespace Parents.SoldeDex.ViewModels
                 // Marks the screen busy until the connect signal's finalizer clears it, whether or
                 // not the connection succeeds.
                 _selectedOrganization = value;
+                OnPropertyChanged(nameof(SelectedOrganization));
                 IsBusy = true;
                 SignalDispatcher.SendSignal(new ConnectToOrganizationSignal(value));
             }

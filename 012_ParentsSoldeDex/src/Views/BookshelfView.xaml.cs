@@ -5,7 +5,6 @@ namespace Parents.SoldeDex.Views
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlFilePath("Views/BookshelfView.xaml")]
     public partial class BookshelfView : ContentPage
     {
         public BookshelfView()

@@ -83,7 +83,7 @@ namespace Parents.SoldeDex.Views
             _signalDispatcher.ClearListeners(this);
         }
 
-        [SignalListener(ExecutionStage.MainThread)]
+        [SignalListener(ExecutionStage.OnSuccess)]
         private void GetChildPhotosSignal(GetChildPhotosSignal signal)
         {
             _context.IsBusy = false;

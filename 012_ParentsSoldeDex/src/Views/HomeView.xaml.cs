@@ -37,6 +37,14 @@ namespace Parents.SoldeDex.Views
             _viewModel.Dispose();
         }
 
+        /// <summary>
+        /// The menu's log-out entry: the view-less LogoutViewModel asks for confirmation and logs out.
+        /// </summary>
+        private void OnLogoutClicked(object sender, EventArgs e)
+        {
+            new LogoutViewModel().OnInitialize();
+        }
+
         #region Public methods
 
         public Task RefreshAsync(Enum reason, object payload = null)

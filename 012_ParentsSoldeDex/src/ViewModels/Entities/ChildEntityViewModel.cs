@@ -135,13 +135,13 @@ namespace Parents.SoldeDex.ViewModels.Entities
         {
             get
             {
-                return Entity.LocationId1;
+                return string.IsNullOrEmpty(Entity.LocationId1) ? (Int32?)null : IntConverter(Entity.LocationId1);
             }
             set
             {
                 if (LocationId1 == value)
                     return;
-                Entity.LocationId1 = value;
+                Entity.LocationId1 = value?.ToString();
                 OnPropertyChanged(nameof(LocationId1));
             }
         }
@@ -150,13 +150,13 @@ namespace Parents.SoldeDex.ViewModels.Entities
         {
             get
             {
-                return Entity.LocationId2;
+                return string.IsNullOrEmpty(Entity.LocationId2) ? (Int32?)null : IntConverter(Entity.LocationId2);
             }
             set
             {
                 if (LocationId2 == value)
                     return;
-                Entity.LocationId2 = value;
+                Entity.LocationId2 = value?.ToString();
                 OnPropertyChanged(nameof(LocationId2));
             }
         }
@@ -165,13 +165,13 @@ namespace Parents.SoldeDex.ViewModels.Entities
         {
             get
             {
-                return Entity.LocationId3;
+                return string.IsNullOrEmpty(Entity.LocationId3) ? (Int32?)null : IntConverter(Entity.LocationId3);
             }
             set
             {
                 if (LocationId3 == value)
                     return;
-                Entity.LocationId3 = value;
+                Entity.LocationId3 = value?.ToString();
                 OnPropertyChanged(nameof(LocationId3));
             }
         }

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Parents.SoldeDex.Views.Popups
 {
-  [XamlFilePath("Views/Popups/BookshelfDocumentsDetailsPopup.xaml")]
   public partial class BookshelfDocumentsDetailsPopup
   {
     private readonly ICommand _downloadCommand;

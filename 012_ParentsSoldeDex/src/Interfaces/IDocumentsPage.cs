@@ -1,0 +1,6 @@
+namespace Parents.SoldeDex.Interfaces
+{
+    public interface IDocumentsPage : IRefreshablePage
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Parents.SoldeDex.Interfaces
+{
+    public interface IEventsSiblingsRefreshablePage : IRefreshablePage
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace Parents.SoldeDex.Interfaces
+{
+    public interface IThemeManager
+    {
+        void ChangeStatusBarColor(Color color);
+    }
+}

@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.Linq;
+using SelviLia.Framework.Mobile.Signaling;
+using SelviLia.Framework.Mobile.Signaling.Attributes;
+using Parents.SoldeDex.Services;
+using Parents.SoldeDex.Signals;
+using Parents.SoldeDex.ViewModels.Entities;
+
+namespace Parents.SoldeDex.Managers
+{
+    /// <summary>
+    /// Keeps the connected parent's profile and the lists its forms choose from, and handles the
+    /// parent's disclaimer.
+    /// </summary>
+    public class ParentManager : BaseManager
+    {
+        public ParentManager()
+        {
+            // Same order as the server's gender values: male, female, not specified.
+            Genders = new List<string>
+            {
+                AppResourcesService.Instance.GetValue("AdultMale"),
+                AppResourcesService.Instance.GetValue("AdultFemale"),
+                AppResourcesService.Instance.GetValue("GenderNotSpecified")
+            };
+        }
+
+        public UserEntityViewModel ParentProfile { get; private set; }
+
+        /// <summary>
+        /// The e-mail the parent logged in with.
+        /// </summary>
+        public string ParentProfileEmail { get; set; }
+
+        public List<string> Genders { get; private set; }
+
+        public List<string> Cities { get; private set; }
+
+        public List<string> Nationalities { get; private set; }
+
+        public List<string> Salutations { get; private set; }
+
+        [SignalListener(ExecutionStage.OnSuccess)]
+        private void ConnectToOrganizationSignalSuccess(ConnectToOrganizationSignal signal)
+        {
+            ParentProfile = signal.UserEntityViewModel;
+            Cities = signal.Cities;
+            Nationalities = signal.Nationalities;
+            Salutations = signal.Salutations?.Select(s => s.Name).ToList();
+        }
+
+        [SignalListener(ExecutionStage.OnSignal)]
+        private void IsAgreeDisclaimerSignalOn(IsAgreeDisclaimerSignal signal)
+        {
+            signal.Response = NannyService.IsAgreeDisclaimer(signal.Id);
+        }
+
+        [SignalListener(ExecutionStage.OnSignal)]
+        private void GetDisclaimerSignalOn(GetDisclaimerSignal signal)
+        {
+            signal.Response = NannyService.GetDisclaimer(signal.Culture);
+        }
+
+        [SignalListener(ExecutionStage.OnSignal)]
+        private void AcceptDisclaimerSignalOn(AcceptDisclaimerSignal signal)
+        {
+            signal.Response = NannyService.AcceptDisclaimer(signal.Id);
+        }
+
+        [SignalListener(ExecutionStage.OnSuccess)]
+        private void LogoutSignalSuccess(LogoutSignal signal)
+        {
+            ParentProfile = null;
+            ParentProfileEmail = null;
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using SelviLia.Framework.Mobile.Utils.Validations;
+using Parents.SoldeDex.CustomControls;
+using Parents.SoldeDex.Services;
+
+namespace Parents.SoldeDex.Managers
+{
+    /// <summary>
+    /// Validates the input controls bound to it (through their ValidationManager property) and the
+    /// extra rules a form adds. Each control shows its own error while it is invalid.
+    /// </summary>
+    public class ValidationManager
+    {
+        private readonly List<IValidatableControl> _controls = new List<IValidatableControl>();
+        private readonly List<Func<bool>> _otherValidators = new List<Func<bool>>();
+
+        public ValidationManager()
+        {
+            EmptyStringValidator = new RuleValidator(AppResourcesService.Instance.GetValue("ValidationEmptyField"),
+                text => !string.IsNullOrWhiteSpace(text));
+            PasswordSimpleValidator = new RuleValidator(AppResourcesService.Instance.GetValue("ValidationPassword"),
+                text => text != null && text.Length >= 6);
+            EmailValidator = new RuleValidator(AppResourcesService.Instance.GetValue("ValidationEmail"),
+                text => text != null && Regex.IsMatch(text.Trim(), @"^[^@\s]+@[^@\s]+\.[^@\s]+$"));
+            PhoneValidator = new RuleValidator(AppResourcesService.Instance.GetValue("ValidationPhone"),
+                text => text != null && Regex.IsMatch(text.Trim(), @"^\+?[0-9 ()-]{6,}$"));
+        }
+
+        public IValidator EmptyStringValidator { get; }
+
+        public IValidator PasswordSimpleValidator { get; }
+
+        public IValidator EmailValidator { get; }
+
+        public IValidator PhoneValidator { get; }
+
+        /// <summary>
+        /// Validates every bound control; each one shows or hides its error.
+        /// </summary>
+        public bool Validate()
+        {
+            return _controls.Aggregate(true, (isValid, control) => control.Validate(this) && isValid);
+        }
+
+        public bool ValidateOtherValidators()
+        {
+            return _otherValidators.Aggregate(true, (isValid, rule) => rule() && isValid);
+        }
+
+        public void AddOtherValidator<TValidator>(TValidator validator, Func<TValidator, bool> rule) where TValidator : IValidator
+        {
+            _otherValidators.Add(() => rule(validator));
+        }
+
+        /// <summary>
+        /// Hides the errors of all bound controls.
+        /// </summary>
+        public void SetAllToTrue()
+        {
+            _controls.ForEach(control => control.SetValid());
+        }
+
+        internal void Add(IValidatableControl control)
+        {
+            if (!_controls.Contains(control))
+            {
+                _controls.Add(control);
+            }
+        }
+
+        internal void Remove(IValidatableControl control)
+        {
+            _controls.Remove(control);
+        }
+
+        private class RuleValidator : IValidator
+        {
+            private readonly Func<string, bool> _rule;
+
+            public RuleValidator(string error, Func<string, bool> rule)
+            {
+                Error = error;
+                _rule = rule;
+            }
+
+            public string Error { get; set; }
+
+            public bool Validate(params object[] input)
+            {
+                return _rule(input.FirstOrDefault() as string);
+            }
+        }
+    }
+}
