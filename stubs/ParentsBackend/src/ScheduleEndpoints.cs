@@ -181,10 +181,11 @@ namespace ParentsBackend
                 var errors = new List<ErrorItem>();
                 foreach (var (child, change, record) in work)
                 {
-                    string error = adds.Any(a => a.Child == child && a.Change == change)
+                    var answer = adds.Any(a => a.Child == child && a.Change == change)
                         ? Request(store, child, change.GroupId != 0 ? change.GroupId : record?.GroupId ?? 0, change.Day != default ? change.Day.Date : ParseDate(change.Date),
-                            change.PartDay != DayPart.None ? change.PartDay.ToString().ToLowerInvariant() : ParseDayPart(change.DayPart), change.TimeStart, change.TimeEnd, change.Comment, true).Message
-                        : Change(store, record, change);
+                            change.PartDay != DayPart.None ? change.PartDay.ToString().ToLowerInvariant() : ParseDayPart(change.DayPart), change.TimeStart, change.TimeEnd, change.Comment, true)
+                        : null;
+                    string error = answer == null ? Change(store, record, change) : answer.Success ? null : answer.Message;
                     if (error != null)
                         errors.Add(new ErrorItem { Text = error, Message = error });
                 }
