@@ -1,6 +1,7 @@
 // Stand-in for the app's server: an organisation server's calls about the parent's account and
 // the app itself (profile, disclaimer, theme, about, salutations, push token, report, removal).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -64,9 +65,18 @@ namespace ParentsBackend
             {
                 var form = await http.Request.ReadFormAsync();
                 var parent = store.ParentOf(http.Request);
-                lock (store)
-                    parent.PushTokens.Add(form.ToDictionary(f => f.Key, f => f.Value.ToString()));
+                parent.PushTokens.RemoveAll(t => t.GetValueOrDefault("token") == form["token"]);
+                parent.PushTokens.Add(form.ToDictionary(f => f.Key, f => f.Value.ToString()));
                 return Json(new SendRequestResponse { Success = true });
+            });
+
+            // No NannyService method sends this yet: the device's token leaves the parent.
+            organization.MapPost("parents/push/remove-token", async (HttpContext http, Store store) =>
+            {
+                var form = await http.Request.ReadFormAsync();
+                return Session(http).PushTokens.RemoveAll(t => t.GetValueOrDefault("token") == form["token"]) > 0
+                    ? Json(new SendRequestResponse { Success = true })
+                    : Error(HttpStatusCode.NotFound, "No such token");
             });
 
             organization.MapPost("save-report", async (HttpContext http, Store store) =>

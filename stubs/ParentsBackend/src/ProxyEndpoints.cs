@@ -56,6 +56,9 @@ namespace ParentsBackend
                 return Json(new LoginModel { Success = true });
             });
 
+            // The brand's about text, for the about page before log-in.
+            proxy.MapGet("get-about", (Store store) => Json(new GetAboutResponse { Success = true, About = store.About }));
+
             proxy.MapGet("show-invite", (Store store) =>
                 store.Invite == null ? Error(HttpStatusCode.NotFound, "No invitation") : Json(store.Invite));
 

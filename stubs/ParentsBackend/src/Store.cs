@@ -44,6 +44,7 @@ namespace ParentsBackend
         public List<ParentRecord> Parents { get; set; } = new List<ParentRecord>();
         public List<SalutationModel> Salutations { get; set; } = new List<SalutationModel>();
         public RegisterModel Invite { get; set; }
+        public string About { get; set; }
         public Dictionary<string, List<LocationModel>> Locations { get; set; } = new Dictionary<string, List<LocationModel>>();
 
         public List<ChildRecord> Children { get; set; } = new List<ChildRecord>();
