@@ -41,7 +41,7 @@ namespace ExtendedImageExample
         /// <summary>
         /// Sets SourceExtended and waits for the background load to set Source.
         /// </summary>
-        public static async Task<SKCodec> Show(ExtendedImage image, object source)
+        private static async Task<SKCodec> Show(ExtendedImage image, object source)
         {
             var shown = new TaskCompletionSource<ImageSource>();
             image.PropertyChanged += (s, e) =>
