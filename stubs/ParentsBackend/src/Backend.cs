@@ -161,6 +161,9 @@ namespace ParentsBackend
             foreach (var field in form.Where(f => f.Key != "culture" && !skip.Contains(f.Key)))
                 json[field.Key] = field.Value.ToString();
             JsonConvert.PopulateObject(json.ToString(), model, FormSettings);
+            // A birth date is kept as yyyy-MM-dd, whichever form the app sent.
+            if (model is UserModel user && ParseDate(user.Birthdate) is var day && day != DateTime.MinValue)
+                user.Birthdate = day.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
         }
 
         public static int FormInt(IFormCollection form, string key)

@@ -387,7 +387,7 @@ namespace ParentsBackend
         /// What a new request of the change needs the parent to allow (a place over the group's
         /// places, hours over the flex budget), or null.
         /// </summary>
-        private static string Extra(Store store, ChildRecord child, ScheduleEvent change)
+        private static string Extra(Store store, ChildRecord child, ScheduleEvent change, EventRecord changed = null)
         {
             var group = store.Groups.FirstOrDefault(g => g.Id == change.GroupId);
             if (group == null)
@@ -395,16 +395,18 @@ namespace ParentsBackend
             var day = change.Day != default ? change.Day.Date : ParseDate(change.Date);
             string dayPart = change.PartDay != DayPart.None ? change.PartDay.ToString().ToLowerInvariant() : ParseDayPart(change.DayPart);
             var times = group.Times(dayPart);
-            if (store.Events.Count(e => e.GroupId == group.Id && e.Day == day && e.DayPart == dayPart
+            if (store.Events.Count(e => e != changed && e.GroupId == group.Id && e.Day == day && e.DayPart == dayPart
                                         && (e.Status == SheduleStatus.Work || e.Status == SheduleStatus.Request)) >= group.Places)
                 return $"{group.Name} is full on {day:dd-MM-yyyy}. Send the request for an extra place?";
-            if (Length(Time(change.TimeStart, times.StartTimeString), Time(change.TimeEnd, times.EndTimeString)) > Hours(Budget(store, child.TrajectId).Flex))
+            var flex = Hours(Budget(store, child.TrajectId).Flex) + (changed == null ? TimeSpan.Zero : Length(changed.TimeStart, changed.TimeEnd));
+            if (Length(Time(change.TimeStart, times.StartTimeString), Time(change.TimeEnd, times.EndTimeString)) > flex)
                 return "The request takes more hours than your flex budget has. Send it anyway?";
             return null;
         }
 
         /// <summary>
-        /// Asks a day part in a group for the child; its hours come off the flex budget.
+        /// Asks a day part in a group for the child (or changes the request of that day part); its
+        /// hours come off the flex budget.
         /// </summary>
         private static SendRequestResponse Request(Store store, ChildRecord child, int groupId, DateTime day, string dayPart, string start, string end, string comment, bool allowExtra)
         {
@@ -416,13 +418,16 @@ namespace ParentsBackend
                 return Refused("Past days cannot be requested");
             if (Closed(store, child, day, dayPart))
                 return Refused("The location is closed then");
-            if (existing != null && (existing.Status == SheduleStatus.Work || existing.Status == SheduleStatus.Request))
-                return Refused("This day part is already planned or requested");
+            if (existing?.Status == SheduleStatus.Work)
+                return Refused("This day part is already planned");
+            var request = existing?.Status == SheduleStatus.Request ? existing : null;
             var times = group.Times(dayPart);
             var change = new ScheduleEvent { GroupId = groupId, Day = day, DayPart = dayPart, TimeStart = start, TimeEnd = end };
-            string info = Extra(store, child, change);
+            string info = Extra(store, child, change, request);
             if (info != null && !allowExtra)
                 return new SendRequestResponse { Success = true, Info = info };
+            if (request != null)
+                Refund(store, request);
             var record = existing ?? new EventRecord { Id = Store.NextId(store.Events.Select(e => e.Id)), ChildId = child.Profile.Id, Date = day.ToString("yyyy-MM-dd"), DayPart = dayPart };
             record.GroupId = groupId;
             record.TimeStart = Time(start, times.StartTimeString);
@@ -445,6 +450,14 @@ namespace ParentsBackend
         private static void RemoveRequest(Store store, EventRecord record)
         {
             store.Events.Remove(record);
+            Refund(store, record);
+        }
+
+        /// <summary>
+        /// The request's hours go back to the flex budget.
+        /// </summary>
+        private static void Refund(Store store, EventRecord record)
+        {
             var budget = Budget(store, Child(store, record).TrajectId);
             budget.Flex = Hours(Hours(budget.Flex) + Length(record.TimeStart, record.TimeEnd));
         }
