@@ -39,15 +39,14 @@ namespace ParentsBackend
                 var books = store.Bookshelf.Where(b => b.OrganizationId == OrganizationId(http)
                                                        && (string.IsNullOrEmpty(name) || b.Name.Contains(name, StringComparison.OrdinalIgnoreCase)))
                     .OrderByDescending(b => b.PublicationDate).ToList();
-                int current = Math.Max(page ?? 1, 1);
                 return Json(new AllDocumentsResponse
                 {
                     Success = true,
                     Data = new AllDocumentsResponse.PageData
                     {
-                        CurrentPage = current,
-                        LastPage = Math.Max((books.Count + PageSize - 1) / PageSize, 1),
-                        Data = books.Skip((current - 1) * PageSize).Take(PageSize)
+                        CurrentPage = Math.Max(page ?? 1, 1),
+                        LastPage = LastPage(books.Count),
+                        Data = Page(books, page)
                             .Select(b => new AllDocumentsResponse.DocumentModel { Id = b.Id, Name = b.Name, Type = b.Type, PublicationDate = b.PublicationDate }).ToList()
                     }
                 });
@@ -84,15 +83,14 @@ namespace ParentsBackend
                                                          && (string.IsNullOrEmpty(debtor_number) || i.DebtorNumber == debtor_number)
                                                          && (year == null || i.InvoiceDate.Year == year))
                     .OrderByDescending(i => i.InvoiceDate).ToList();
-                int current = Math.Max(page ?? 1, 1);
                 return Json(new InvoicesResponse
                 {
                     Success = true,
                     Data = new InvoicesResponse.InvoicesData
                     {
-                        CurrentPage = current,
-                        LastPage = Math.Max((invoices.Count + PageSize - 1) / PageSize, 1),
-                        Invoices = invoices.Skip((current - 1) * PageSize).Take(PageSize).Select(i => Copy<InvoiceModel>(i)).ToList()
+                        CurrentPage = Math.Max(page ?? 1, 1),
+                        LastPage = LastPage(invoices.Count),
+                        Invoices = Page(invoices, page).Select(i => Copy<InvoiceModel>(i)).ToList()
                     }
                 });
             });
@@ -124,6 +122,16 @@ namespace ParentsBackend
             return store.Administrations.Where(a => a.OrganizationId == OrganizationId(http)
                                                     && (store.Invoices.Any(i => i.ParentId == parentId && i.AdministrationId == a.Id)
                                                         || store.YearlyReports.Any(r => r.ParentId == parentId && r.AdministrationId == a.Id))).ToList();
+        }
+
+        private static int LastPage(int count)
+        {
+            return Math.Max((count + PageSize - 1) / PageSize, 1);
+        }
+
+        private static System.Collections.Generic.IEnumerable<T> Page<T>(System.Collections.Generic.List<T> items, int? page)
+        {
+            return items.Skip((Math.Max(page ?? 1, 1) - 1) * PageSize).Take(PageSize);
         }
 
         private static IResult Download(Store store, string file)
