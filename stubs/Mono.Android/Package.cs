@@ -89,13 +89,46 @@ namespace Android.App
             return value;
         }
 
-        // The installed app: the loaded assemblies and everything they reference (as packaged in the apk).
+        private static bool IsFramework(string name) =>
+            name.StartsWith("System", StringComparison.Ordinal) || name.StartsWith("Microsoft", StringComparison.Ordinal) ||
+            name.StartsWith("xunit", StringComparison.Ordinal) || name.StartsWith("testhost", StringComparison.Ordinal) ||
+            name == "netstandard" || name == "mscorlib";
+
+        // The installed app (the assemblies packaged in the apk): those loaded, those they reference and those in
+        // the program's folder.
         private static IEnumerable<Assembly> AppAssemblies()
         {
             var seen = new HashSet<string>();
-            var queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic));
-            while (queue.Count > 0)
+            var names = new Queue<AssemblyName>(Directory.EnumerateFiles(AppContext.BaseDirectory, "*.dll").Select(path =>
             {
+                try
+                {
+                    return AssemblyName.GetAssemblyName(path);
+                }
+                catch (BadImageFormatException)
+                {
+                    return null;
+                }
+            }).Where(n => n != null));
+            var queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic));
+            while (queue.Count > 0 || names.Count > 0)
+            {
+                if (queue.Count == 0)
+                {
+                    var name = names.Dequeue();
+                    if (seen.Contains(name.FullName) || IsFramework(name.Name))
+                    {
+                        continue;
+                    }
+                    try
+                    {
+                        queue.Enqueue(Assembly.Load(name));
+                    }
+                    catch (Exception e) when (e is FileNotFoundException || e is FileLoadException || e is BadImageFormatException)
+                    {
+                    }
+                    continue;
+                }
                 var assembly = queue.Dequeue();
                 if (!seen.Add(assembly.FullName))
                 {
@@ -104,17 +137,9 @@ namespace Android.App
                 yield return assembly;
                 foreach (var reference in assembly.GetReferencedAssemblies())
                 {
-                    if (seen.Contains(reference.FullName) || reference.Name.StartsWith("System", StringComparison.Ordinal) ||
-                        reference.Name.StartsWith("Microsoft", StringComparison.Ordinal) || reference.Name == "netstandard" || reference.Name == "mscorlib")
+                    if (!seen.Contains(reference.FullName) && !IsFramework(reference.Name))
                     {
-                        continue;
-                    }
-                    try
-                    {
-                        queue.Enqueue(Assembly.Load(reference));
-                    }
-                    catch (Exception e) when (e is FileNotFoundException || e is FileLoadException || e is BadImageFormatException)
-                    {
+                        names.Enqueue(reference);
                     }
                 }
             }

@@ -375,6 +375,12 @@ namespace Xamarin.Forms.Platform.Android
             var shell = page as Shell;
             if (shell != null)
             {
+                // As the Shell renderer does: the shown section's content page is made when it is first shown.
+                var content = shell.CurrentItem?.CurrentItem?.CurrentItem;
+                if (content != null)
+                {
+                    Enable(((IShellContentController)content).GetOrCreateContent());
+                }
                 page = shell.Navigation.ModalStack.LastOrDefault() ?? shell.CurrentPage ?? shell;
             }
             page = Innermost(page);
