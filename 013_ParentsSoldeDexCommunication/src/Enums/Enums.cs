@@ -53,7 +53,7 @@ namespace Parents.SoldeDex.Communication.Enums
         Attended,
         Reserve,
         request = Request,
-        CancelledCare,
+        CancelledCare = Reserve + 1,
         PlacementRequest,
         CareMoments,
         CareMoment = CareMoments,
