@@ -146,8 +146,9 @@ namespace Parents.SoldeDex.Managers
                 loginTab.IsVisible = true;
             }
 
-            // The absolute "///" route replaces the whole navigation stack, so back navigation
-            // cannot return to organization pages.
+            // The tabs are popped to their roots and the absolute "///" route is shown, so back
+            // navigation cannot return to organization pages.
+            NavigationService.GetInstance().ClearNavigationStack();
             NavigationService.GetInstance().GoToAsync($"///LoginView");
         }
 

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Android.App;
+using Android.Content;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using ParentsBackend;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace App.Tests
+{
+    /// <summary>
+    /// A fresh device running the app from its launcher activity against the server stand-in,
+    /// which runs in-process on a free loopback port with the data the test gives.
+    /// </summary>
+    public sealed class RunningApp : IDisposable
+    {
+        private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(15);
+
+        private readonly WebApplication _backend;
+        private readonly Activity _activity;
+
+        public RunningApp(string data)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "app-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var dataFile = Path.Combine(folder, "data.json");
+            File.WriteAllText(dataFile, data);
+
+            var port = FreePort();
+            _backend = Backend.Start(port, dataFile);
+            Environment.SetEnvironmentVariable("PARENTS_PROXY_URL", $"http://127.0.0.1:{port}/index.php/");
+
+            Android.App.Application.DeviceDataDirectory = folder;
+            // The device loads the installed package before it looks for the launcher activity.
+            Assembly.Load("Parents.PRIRINO.Droid");
+            _activity = new Instrumentation().StartActivitySync(new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher));
+            // A renderer builds the page of the shell's first tab when it shows the shell; the
+            // renderer stand-in does not (yet), so the test does what it would.
+            var shell = (Xamarin.Forms.Shell)Xamarin.Forms.Application.Current.MainPage;
+            if (shell.CurrentPage == null)
+                ((Xamarin.Forms.IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent();
+        }
+
+        public Store Store => _backend.Services.GetRequiredService<Store>();
+
+        public static TextScreen Screen => TextScreen.Current;
+
+        public string WaitFor(string text) => Screen.WaitFor(text, Timeout);
+
+        public void Type(string element, string text)
+        {
+            Screen.Render();
+            Screen.Type(Screen.Number(element), text);
+        }
+
+        public void Tap(string element)
+        {
+            Screen.Render();
+            Screen.Tap(Screen.Number(element));
+        }
+
+        public void LogIn(string email, string password)
+        {
+            WaitFor("Log in");
+            Type("E-mail", email);
+            Type("Password", password);
+            Tap("Button: Log in");
+        }
+
+        public void Dispose()
+        {
+            // The screen is the device's: alerts left open would cover the next app's pages.
+            while (Screen.Render().StartsWith("== Alert", StringComparison.Ordinal))
+            {
+                Screen.Back();
+            }
+            _activity.Finish();
+            _backend.StopAsync().GetAwaiter().GetResult();
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
