@@ -49,6 +49,19 @@ namespace Parents.SoldeDex.Managers
             Salutations = signal.Salutations?.Select(s => s.Name).ToList();
         }
 
+        /// <summary>
+        /// Asks the server to mail a password reset; a refusal comes back as the signal's error.
+        /// </summary>
+        [SignalListener(ExecutionStage.OnSignal)]
+        private void ForgotSignalOn(ForgotSignal signal)
+        {
+            var model = NannyService.GetForgotPassword(signal.Email);
+            if (!model.Success)
+            {
+                signal.ErrorMessage = model.Message;
+            }
+        }
+
         [SignalListener(ExecutionStage.OnSignal)]
         private void IsAgreeDisclaimerSignalOn(IsAgreeDisclaimerSignal signal)
         {

@@ -1,4 +1,3 @@
-using Common.SoldeDex.UI.ViewModels;
 using SelviLia.Framework.Mobile.Signaling;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
 using SelviLia.Framework.Ui.Commands;
