@@ -38,12 +38,7 @@ namespace Parents.SoldeDex.CustomControls
                 propertyChanged: (bindable, oldValue, newValue) => ((AutoCompleteEntry)bindable).SetItemTemplate((DataTemplate)newValue));
 
         public static readonly BindableProperty ValidationManagerProperty =
-            BindableProperty.Create(nameof(ValidationManager), typeof(ValidationManager), typeof(AutoCompleteEntry),
-                propertyChanged: (bindable, oldValue, newValue) =>
-                {
-                    (oldValue as ValidationManager)?.Remove((IValidatableControl)bindable);
-                    (newValue as ValidationManager)?.Add((IValidatableControl)bindable);
-                });
+            BindableProperty.Create(nameof(ValidationManager), typeof(ValidationManager), typeof(AutoCompleteEntry), propertyChanged: ValidationManager.OnControlBound);
 
         private readonly Entry _entry;
         private readonly StackLayout _suggestionsLayout;

@@ -35,12 +35,7 @@ namespace Parents.SoldeDex.CustomControls
             BindableProperty.Create(nameof(UsePhoneMask), typeof(bool), typeof(PlaceholderEntry), false);
 
         public static readonly BindableProperty ValidationManagerProperty =
-            BindableProperty.Create(nameof(ValidationManager), typeof(ValidationManager), typeof(PlaceholderEntry),
-                propertyChanged: (bindable, oldValue, newValue) =>
-                {
-                    (oldValue as ValidationManager)?.Remove((IValidatableControl)bindable);
-                    (newValue as ValidationManager)?.Add((IValidatableControl)bindable);
-                });
+            BindableProperty.Create(nameof(ValidationManager), typeof(ValidationManager), typeof(PlaceholderEntry), propertyChanged: ValidationManager.OnControlBound);
 
         private readonly Label _errorLabel;
 

@@ -18,12 +18,7 @@ namespace Parents.SoldeDex.CustomControls
                 });
 
         public static readonly BindableProperty ValidationManagerProperty =
-            BindableProperty.Create(nameof(ValidationManager), typeof(ValidationManager), typeof(ValidationEntry),
-                propertyChanged: (bindable, oldValue, newValue) =>
-                {
-                    (oldValue as ValidationManager)?.Remove((IValidatableControl)bindable);
-                    (newValue as ValidationManager)?.Add((IValidatableControl)bindable);
-                });
+            BindableProperty.Create(nameof(ValidationManager), typeof(ValidationManager), typeof(ValidationEntry), propertyChanged: ValidationManager.OnControlBound);
 
         private string _placeholder;
 

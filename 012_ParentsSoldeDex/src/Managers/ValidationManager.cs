@@ -63,6 +63,16 @@ namespace Parents.SoldeDex.Managers
             _controls.ForEach(control => control.SetValid());
         }
 
+        /// <summary>
+        /// The change handler of a control's ValidationManager property: the control moves from the
+        /// old manager to the new one.
+        /// </summary>
+        public static void OnControlBound(Xamarin.Forms.BindableObject control, object oldValue, object newValue)
+        {
+            (oldValue as ValidationManager)?.Remove((IValidatableControl)control);
+            (newValue as ValidationManager)?.Add((IValidatableControl)control);
+        }
+
         internal void Add(IValidatableControl control)
         {
             if (!_controls.Contains(control))
