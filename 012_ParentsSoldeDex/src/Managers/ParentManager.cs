@@ -63,6 +63,12 @@ namespace Parents.SoldeDex.Managers
         }
 
         [SignalListener(ExecutionStage.OnSignal)]
+        private void ChangePasswordSignalOn(ChangePasswordSignal signal)
+        {
+            NannyService.ChangePassword(signal.NewPassword, signal.OldPassword);
+        }
+
+        [SignalListener(ExecutionStage.OnSignal)]
         private void IsAgreeDisclaimerSignalOn(IsAgreeDisclaimerSignal signal)
         {
             signal.Response = NannyService.IsAgreeDisclaimer(signal.Id);

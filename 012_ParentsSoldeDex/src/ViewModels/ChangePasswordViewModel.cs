@@ -1,5 +1,3 @@
-using Common.SoldeDex.Comm;
-using Common.SoldeDex.Exchange.Users;
 using SelviLia.Framework.Extensibility;
 using SelviLia.Framework.Mobile.Signaling;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
