@@ -39,13 +39,16 @@ using Xamarin.Forms.Platform.Android;
 
 using BranchXamarinSDK;
 
+// The app has its own Managers.PushManager; the launch-intent check is the FCM library's.
+using PushManager = SelviLia.Framework.Mobile.Push.DroidFcm.Dependencies.PushManager;
+
 namespace Parents.PRIRINO.Droid
 {
     /// <summary>
     /// SingleTask keeps one instance, so deep links and notification taps while it runs arrive in
     /// OnNewIntent.
     /// </summary>
-    [Activity(Label = "SoldeDex", Icon = "@mipmap/icon", Theme = "@style/My.SplashScreen", LaunchMode = LaunchMode.SingleTask, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.KeyboardHidden, ScreenOrientation = ScreenOrientation.Portrait, MainLauncher = false)]
+    [Activity(Label = "SoldeDex", Icon = "@mipmap/icon", Theme = "@style/My.SplashScreen", LaunchMode = LaunchMode.SingleTask, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.KeyboardHidden, ScreenOrientation = ScreenOrientation.Portrait, MainLauncher = true)]
     [IntentFilter(new[] { Android.Content.Intent.ActionView }, Categories = new[] { Android.Content.Intent.CategoryDefault, Android.Content.Intent.CategoryBrowsable }, DataScheme = "parents-pririno", DataHost = "open")]
     [IntentFilter(new[] { Android.Content.Intent.ActionView }, Categories = new[] { Android.Content.Intent.CategoryDefault, Android.Content.Intent.CategoryBrowsable }, DataScheme = "https", DataHost = "parents-pririno.app.link")]
     public class MainActivity : FormsAppCompatActivity

@@ -6,7 +6,6 @@ namespace Parents.PRIRINO.Droid {
     /// <summary>
     ///  Application-defined resource ids 
     /// </summary>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.0.0.73")]
     public partial class Resource {
         public partial class Style {
             
