@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Input;
 using SelviLia.Framework.Extensibility;
 using SelviLia.Framework.Mobile.Signaling;
@@ -14,17 +16,21 @@ using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;
 using Parents.SoldeDex.ViewModels.Entities;
 using Parents.SoldeDex.Views.Popups;
+using Xamarin.Forms.Extended;
 
 namespace Parents.SoldeDex.ViewModels
 {
     /// <summary>
-    /// The parent's messages under the chosen filters; picking one opens its details.
+    /// The parent's messages under the chosen filters, a page more at the end of the list;
+    /// picking one opens its details.
     /// </summary>
     public class MessagesViewModel : BaseViewModel
     {
-        private ObservableCollection<BaseMessageItemViewModel> _messages;
+        private InfiniteScrollCollection<BaseMessageItemViewModel> _messages;
         private BaseMessageItemViewModel _selectedMessage;
         private bool _isRefreshing;
+        private int _page = 1;
+        private bool _canLoadMore;
 
         public MessagesViewModel()
             : base(AppResourcesService.Instance.GetValue("Messages"))
@@ -37,7 +43,7 @@ namespace Parents.SoldeDex.ViewModels
 
         public ObservableCollection<MessageFilterViewModel> Filters { get; }
 
-        public ObservableCollection<BaseMessageItemViewModel> Messages
+        public InfiniteScrollCollection<BaseMessageItemViewModel> Messages
         {
             get => _messages;
             set
@@ -98,6 +104,22 @@ namespace Parents.SoldeDex.ViewModels
             SignalDispatcher.SendSignal(new GetBadgesSignal(ParentId));
         }
 
+        /// <summary>
+        /// The next page under the filters of the list; an empty page ends the list.
+        /// </summary>
+        private async Task<IEnumerable<BaseMessageItemViewModel>> LoadMoreAsync()
+        {
+            var signal = new LoadMoreMessagesSignal(ParentId, _page + 1, Filters);
+            await Task.Run(() => SignalDispatcher.SendSignalSync(signal));
+            if (signal.Exception != null)
+            {
+                return Enumerable.Empty<BaseMessageItemViewModel>();
+            }
+            _page = signal.Page;
+            _canLoadMore = signal.Messages.Count > 0;
+            return signal.Messages;
+        }
+
         private void OpenMessage(GroupMessageViewModel message)
         {
             if (message.Type != MessageType.Administration)
@@ -115,13 +137,43 @@ namespace Parents.SoldeDex.ViewModels
         [SignalListener(ExecutionStage.OnSuccess)]
         private void GetParentsMessagesSuccess(GetParentsMessagesSignal signal)
         {
-            Messages = new ObservableCollection<BaseMessageItemViewModel>(signal.Messages);
+            _page = 1;
+            _canLoadMore = signal.Messages.Count > 0;
+            Messages = new InfiniteScrollCollection<BaseMessageItemViewModel>(signal.Messages)
+            {
+                OnLoadMore = LoadMoreAsync,
+                OnCanLoadMore = () => _canLoadMore
+            };
         }
 
         [SignalListener(ExecutionStage.OnFail)]
         private void GetParentsMessagesFail(GetParentsMessagesSignal signal)
         {
             ShowErrorAsync(signal);
+        }
+
+        [SignalListener(ExecutionStage.OnFail)]
+        private void LoadMoreMessagesFail(LoadMoreMessagesSignal signal)
+        {
+            ShowErrorAsync(signal);
+        }
+
+        /// <summary>
+        /// A removed message leaves the list, and the badges are asked again.
+        /// </summary>
+        [SignalListener(ExecutionStage.OnSuccess)]
+        private void DeleteMessageSuccess(DeleteMessageSignal signal)
+        {
+            if (!signal.Success)
+            {
+                return;
+            }
+            var message = Messages?.FirstOrDefault(m => m.Id == signal.MessageId);
+            if (message != null)
+            {
+                Messages.Remove(message);
+            }
+            SignalDispatcher.SendSignal(new GetBadgesSignal(ParentId));
         }
 
         [SignalListener(ExecutionStage.Finalizer)]

@@ -1,10 +1,11 @@
+using Parents.SoldeDex.Services;
 using Xamarin.Forms;
 
 namespace Parents.SoldeDex.Views.Entities
 {
     /// <summary>
     /// One message in the list: its header (date, sender, children), its text, and bold while
-    /// unread.
+    /// unread; its context action deletes it.
     /// </summary>
     public class MessageViewCell : ViewCell
     {
@@ -21,6 +22,10 @@ namespace Parents.SoldeDex.Views.Entities
                 Value = false,
                 Setters = { new Setter { Property = Label.FontAttributesProperty, Value = FontAttributes.Bold } }
             });
+
+            var delete = new MenuItem { Text = AppResourcesService.Instance.GetValue("Remove"), IsDestructive = true };
+            delete.SetBinding(MenuItem.CommandProperty, "DeleteMessageCommand");
+            ContextActions.Add(delete);
 
             View = new StackLayout { Padding = new Thickness(10, 8), Spacing = 2, Children = { header, text } };
         }
