@@ -50,7 +50,8 @@ namespace Parents.SoldeDex.Managers
         }
 
         /// <summary>
-        /// Asks the server to mail a password reset; a refusal comes back as the signal's error.
+        /// Asks the server to mail a password reset; a refusal comes back as the signal's error
+        /// and is shown.
         /// </summary>
         [SignalListener(ExecutionStage.OnSignal)]
         private void ForgotSignalOn(ForgotSignal signal)
@@ -59,6 +60,7 @@ namespace Parents.SoldeDex.Managers
             if (!model.Success)
             {
                 signal.ErrorMessage = model.Message;
+                SendException(AppResourcesService.Instance.GetValue("ForgotTitle"), model.Message);
             }
         }
 

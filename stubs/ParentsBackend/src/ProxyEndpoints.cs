@@ -30,12 +30,13 @@ namespace ParentsBackend
                 });
             });
 
-            // Forgotten password: a reset mail goes to a known address.
+            // Forgotten password: a reset mail goes to a known address; an unknown one is refused
+            // in the answer.
             proxy.MapGet("change-password", (string email, Store store) =>
             {
                 var parent = store.FindParent(email);
                 if (parent == null)
-                    return Error(HttpStatusCode.NotFound, "No account with this e-mail address");
+                    return Json(new ForgotModel { Success = false, Message = "No account with this e-mail address" });
                 lock (store)
                     store.PasswordResetMails.Add(parent.Profile.Email);
                 return Json(new ForgotModel { Success = true, Message = "A reset link has been sent" });

@@ -1,0 +1,44 @@
+using Xunit;
+
+namespace App.Tests
+{
+    /// <summary>
+    /// The account jobs: forgotten password, registration by invitation, a password set from a
+    /// link, biometric log-in, about, a problem report and removing the account.
+    /// </summary>
+    public class AccountTests
+    {
+        [Fact]
+        public void ForgotPassword_MailsAKnownAddressAndRefusesAnUnknownOrEmptyOne()
+        {
+            using var app = new RunningApp(TestData.Json);
+            app.WaitFor("Forgot password?");
+            app.Tap("Forgot password?");
+            app.WaitFor("Button: Send");
+
+            app.Tap("Button: Send");
+            app.WaitFor("Enter a valid e-mail address.");
+
+            app.Type("E-mail", "nobody@example.org");
+            app.Tap("Button: Send");
+            app.WaitFor("No account with this e-mail address");
+            RunningApp.Screen.Back();
+
+            app.Type("E-mail", "anna@example.org");
+            app.Tap("Button: Send");
+            app.WaitFor("An e-mail with instructions has been sent.");
+            Assert.Equal(new[] { "anna@example.org" }, app.Store.PasswordResetMails);
+        }
+
+        [Fact]
+        public void About_BeforeLogIn_ShowsTheBrandTextAndOffersRegistration()
+        {
+            using var app = new RunningApp(TestData.Json);
+            app.WaitFor("About the app");
+            app.Tap("About the app");
+
+            var screen = app.WaitFor("The parents app of your childcare organisation");
+            Assert.Contains("Button: Register", screen);
+        }
+    }
+}
