@@ -79,7 +79,7 @@ namespace Parents.SoldeDex
             {
 
                 //set the Email to the Page property
-                var emailAddress = JsonConvert.SerializeObject(customeMetaData[_emailKey]);
+                var emailAddress = customeMetaData[_emailKey];
                 // The result of GoToAsync is not awaited, so a navigation failure is not observed
                 // here.
                 NavigationService.GetInstance().GoToAsync($"/SetPasswordView?UserEmail={Uri.EscapeDataString(emailAddress)}");

@@ -8,6 +8,13 @@ namespace App.Tests
     /// </summary>
     public class AccountTests
     {
+        /// <summary>
+        /// The test data with Dana, invited to De Regenboog, who has no password yet.
+        /// </summary>
+        private static readonly string InvitedParent = TestData.Json.Replace(@"""parents"": [", @"""parents"": [
+    { ""organization_ids"": [ 1 ], ""agreed_disclaimers"": [ 1 ],
+      ""profile"": { ""id"": 14, ""email"": ""dana@example.org"", ""first_name"": ""Dana"", ""last_name"": ""Smit"" } },");
+
         [Fact]
         public void ForgotPassword_MailsAKnownAddressAndRefusesAnUnknownOrEmptyOne()
         {
@@ -39,6 +46,22 @@ namespace App.Tests
 
             var screen = app.WaitFor("The parents app of your childcare organisation");
             Assert.Contains("Button: Register", screen);
+        }
+
+        [Fact]
+        public void SetPasswordLink_OpensTheFormForTheLinkedAddressAndTheNewPasswordLogsIn()
+        {
+            using var app = new RunningApp(InvitedParent, "parents-pririno://open?email=dana%40example.org");
+            app.WaitFor("dana@example.org");
+
+            app.Type("Password", "secret4");
+            app.Type("Repeat", "secret4");
+            app.Tap("Button: Save");
+            app.WaitFor("Your password has been set. You can now log in.");
+            app.Tap("Button: OK");
+
+            app.LogIn("dana@example.org", "secret4");
+            app.WaitFor("Hello, Dana");
         }
     }
 }

@@ -24,9 +24,10 @@ namespace App.Tests
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(15);
 
         private readonly WebApplication _backend;
-        private readonly Activity _activity;
+        private Activity _activity;
 
-        public RunningApp(string data)
+        /// <param name="link">A link the app is opened with instead of from the launcher.</param>
+        public RunningApp(string data, string link = null)
         {
             var folder = Path.Combine(Path.GetTempPath(), "app-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
@@ -40,17 +41,33 @@ namespace App.Tests
             Android.App.Application.DeviceDataDirectory = folder;
             // The device loads the installed package before it looks for the launcher activity.
             Assembly.Load("Parents.PRIRINO.Droid");
-            _activity = new Instrumentation().StartActivitySync(new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher));
+            Launch(link == null
+                ? new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher)
+                : new Intent(Intent.ActionView, Android.Net.Uri.Parse(link)));
+        }
+
+        public Store Store => _backend.Services.GetRequiredService<Store>();
+
+        public static TextScreen Screen => TextScreen.Current;
+
+        /// <summary>
+        /// Closes the app and starts it again from the launcher on the same device.
+        /// </summary>
+        public void Restart()
+        {
+            _activity.Finish();
+            Launch(new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher));
+        }
+
+        private void Launch(Intent intent)
+        {
+            _activity = new Instrumentation().StartActivitySync(intent);
             // A renderer builds the page of the shell's first tab when it shows the shell; the
             // renderer stand-in does not (yet), so the test does what it would.
             var shell = (Xamarin.Forms.Shell)Xamarin.Forms.Application.Current.MainPage;
             if (shell.CurrentPage == null)
                 ((Xamarin.Forms.IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent();
         }
-
-        public Store Store => _backend.Services.GetRequiredService<Store>();
-
-        public static TextScreen Screen => TextScreen.Current;
 
         public string WaitFor(string text) => Screen.WaitFor(text, Timeout);
 

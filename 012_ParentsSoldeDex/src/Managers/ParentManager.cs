@@ -65,6 +65,12 @@ namespace Parents.SoldeDex.Managers
         }
 
         [SignalListener(ExecutionStage.OnSignal)]
+        private void SetPasswordSignalOn(SetPasswordSignal signal)
+        {
+            NannyService.SetPassword(signal.UserEmail, signal.Password);
+        }
+
+        [SignalListener(ExecutionStage.OnSignal)]
         private void ChangePasswordSignalOn(ChangePasswordSignal signal)
         {
             NannyService.ChangePassword(signal.NewPassword, signal.OldPassword);
