@@ -1,3 +1,4 @@
+using Plugin.Fingerprint;
 using Xunit;
 
 namespace App.Tests
@@ -62,6 +63,38 @@ namespace App.Tests
 
             app.LogIn("dana@example.org", "secret4");
             app.WaitFor("Hello, Dana");
+        }
+
+        [Fact]
+        public void BiometricLogIn_OfferedAfterARememberedLogIn_LogsInWithTheStoredCredentials()
+        {
+            CrossFingerprint.InstallSensor(request => true);
+            try
+            {
+                using var app = new RunningApp(TestData.Json);
+                app.WaitFor("Button: Log in");
+                app.Tap("CheckBox");
+                app.LogIn("anna@example.org", "secret1");
+                app.WaitFor("Do you want to log in with your fingerprint or face next time?");
+                app.Tap("Button: OK");
+                app.WaitFor("Hello, Anna");
+
+                app.Restart();
+                app.WaitFor("Button: Log in with fingerprint");
+                CrossFingerprint.InstallSensor(null);
+                app.Tap("Button: Log in with fingerprint");
+                app.WaitFor("Biometric authentication is not available or is not configured.");
+                app.Tap("Button: OK");
+
+                CrossFingerprint.InstallSensor(request => true);
+                app.Type("Password", "wrong");
+                app.Tap("Button: Log in with fingerprint");
+                app.WaitFor("Hello, Anna");
+            }
+            finally
+            {
+                CrossFingerprint.InstallSensor(null);
+            }
         }
     }
 }
