@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Threading;
+using Android.App;
+using Android.Content;
 using Newtonsoft.Json.Linq;
 using Parents.SoldeDex.ViewModels.Entities;
 using Xamarin.Forms;
@@ -95,6 +97,85 @@ namespace App.Tests
             Assert.Contains("Your request has been received.", screen);
             Assert.Contains("The yearly statement is ready.", screen);
             Assert.DoesNotContain("Note 4", screen);
+        }
+
+        [Fact]
+        public void OpeningARequestMessage_ShowsItsChildAndMarksItRead()
+        {
+            using var app = OpenMessages();
+
+            app.Tap("Your request has been received.");
+
+            var screen = app.WaitFor("Tab: Messages (3)");
+            Assert.Contains("Lotte", screen.Substring(screen.IndexOf("MessageDetailsView")));
+            Assert.Contains(11, app.Store.Messages.Single(m => m.Id == 2).ViewedBy);
+        }
+
+        [Fact]
+        public void CreateMessage_SendsItToTheChildsGroupAndTheListShowsIt()
+        {
+            using var app = OpenMessages();
+            app.Tap("Button: +");
+            app.WaitFor("Picker Child");
+
+            app.Type("Picker Child", "1");
+            app.WaitFor("choose: Zonnetjes");
+            app.Type("Picker Select group", "Zonnetjes");
+            app.Type("Editor", "Lotte has a cold.");
+            app.Tap("Button: Send");
+
+            app.WaitFor("| Lotte has a cold.");
+            var sent = app.Store.Messages.Single(m => m.Text == "Lotte has a cold.");
+            Assert.Equal(new[] { 101 }, sent.ChildIds);
+            Assert.Equal("Zonnetjes", sent.Group);
+        }
+
+        [Fact]
+        public void Comments_AreMarkedReadAndASentCommentShows()
+        {
+            using var app = OpenMessages();
+            app.Tap("We painted today.");
+            app.WaitFor("Button: COMMENTS");
+            app.Tap("Button: COMMENTS");
+
+            app.WaitFor("She loved it!");
+            app.WaitFor("Tab: Messages (2)");
+            app.Type("Editor", "Thank you!");
+            app.Tap("Button: Send comment");
+
+            app.WaitFor("| Thank you!");
+            var comments = app.Store.Messages.Single(m => m.Id == 1).Comments;
+            Assert.Equal("Thank you!", comments.Last().Text);
+            Assert.Contains(11, comments.First().ViewedBy);
+        }
+
+        [Fact]
+        public void DeleteMessage_AfterConfirmationIsGoneFromTheServerAndTheList()
+        {
+            using var app = OpenMessages();
+            var message = MessageList.ItemsSource.Cast<GroupMessageViewModel>().Single(m => m.Text == "Note 4");
+
+            message.DeleteMessageCommand.Execute(null);
+            app.WaitFor("Do you want to remove this message?");
+            app.Tap("Button: OK");
+
+            Assert.DoesNotContain("Note 4", WaitWithout("Note 4"));
+            Assert.DoesNotContain(app.Store.Messages, m => m.Id == 4);
+        }
+
+        [Fact]
+        public void NotificationTap_OpensTheMessageAndRefreshesTheBadge()
+        {
+            using var app = new RunningApp(Data);
+            app.LogIn("anna@example.org", "secret1");
+            app.WaitFor("Hello, Anna");
+
+            new Instrumentation().StartActivitySync(new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher)
+                .PutExtra("type", "message").PutExtra("message_id", "3"));
+
+            var screen = app.WaitFor("The yearly statement is ready.");
+            Assert.Contains("AdministrationMessageDetailsView", screen);
+            app.WaitFor("Tab: Messages (3)");
         }
     }
 }
