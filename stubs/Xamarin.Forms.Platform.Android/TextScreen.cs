@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Android.App;
@@ -570,7 +571,11 @@ namespace Xamarin.Forms.Platform.Android
                     case Picker picker:
                         var options = string.Join(" | ", picker.Items);
                         Add($"Picker {picker.Title}: {picker.SelectedItem ?? (picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : null)} (choose: {options})", null,
-                            value => picker.SelectedIndex = Choose(picker.Items, value));
+                            value =>
+                            {
+                                picker.SelectedIndex = Choose(picker.Items, value);
+                                Closed(picker);
+                            });
                         return;
                     case DatePicker date:
                         Add($"Date: {date.Date.ToString(date.Format ?? "d", CultureInfo.CurrentCulture)}", null,
@@ -618,6 +623,14 @@ namespace Xamarin.Forms.Platform.Android
                     _text.AppendLine("    " + own);
                 }
                 Children(view);
+            }
+
+            // A picker's list closes after the choice: the picker gets and then loses the focus.
+            private static void Closed(VisualElement element)
+            {
+                var focused = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                ((IVisualElementController)element).SetValueFromRenderer(focused, true);
+                ((IVisualElementController)element).SetValueFromRenderer(focused, false);
             }
 
             private static void Enabled(VisualElement element, Action action)

@@ -8,7 +8,7 @@ namespace Parents.SoldeDex.Views
                     autoCompleteEntryCell.Style = FindStyleResource("DefaultAutoCompleteEntryCellStyle");
                     // Binding path "." binds the cell's Text to the whole item, so each suggestion
                     // in the source list must itself be the display text.
-                    autoCompleteEntryCell.SetBinding(global::Parents.SoldeDex.CustomControls.AutoCompleteEntryCell.TextProperty, ".");
+                    autoCompleteEntryCell.SetBinding(global::Parents.SoldeDex.CustomControls.AutoCompleteEntryCell.TextProperty, new Xamarin.Forms.Binding("."));
                     return autoCompleteEntryCell;
                 });
         }

@@ -46,6 +46,18 @@ namespace Parents.SoldeDex.ViewModels.Entities
             }
         }
 
+        /// <summary>
+        /// The Gender value of a text that GenderString shows; any other text means not specified.
+        /// </summary>
+        public static int GenderValue(string genderString)
+        {
+            if (genderString == AppResourcesService.Instance.GetValue("ChildFemale"))
+                return (int)Gender.Female;
+            if (genderString == AppResourcesService.Instance.GetValue("ChildMale"))
+                return (int)Gender.Male;
+            return (int)Gender.NotSpecified;
+        }
+
         public int? SchoolId
         {
             get
