@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using Android.App;
@@ -628,9 +627,8 @@ namespace Xamarin.Forms.Platform.Android
             // A picker's list closes after the choice: the picker gets and then loses the focus.
             private static void Closed(VisualElement element)
             {
-                var focused = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                ((IVisualElementController)element).SetValueFromRenderer(focused, true);
-                ((IVisualElementController)element).SetValueFromRenderer(focused, false);
+                ((IVisualElementController)element).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                ((IVisualElementController)element).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
             }
 
             private static void Enabled(VisualElement element, Action action)

@@ -69,12 +69,12 @@ namespace App.Tests
             app.Type("<First name>", "Sara");
             app.Type("<Last name>", "Jansen");
             app.Type("Picker Add child gender", "Girl");
+            app.Type("Date:", "2021-03-04");
             app.Type("Picker Type of care", "Day care");
             app.Type("Picker Location:", "Klavertje");
             app.Tap("Button: Save");
 
-            var screen = app.WaitFor("Sara");
-            Assert.Contains("Hello, Anna", screen);
+            Assert.Contains("Hello, Anna", app.WaitFor("Grid: Sara"));
             var sara = app.Store.Children.Single(c => c.Profile.FirstName == "Sara");
             Assert.Equal(new[] { 11 }, sara.ParentIds);
             Assert.Equal(("Day care", "6", (int)Parents.SoldeDex.Communication.Enums.Gender.Female), (sara.Profile.TypeOfCare, sara.Profile.LocationId1, sara.Profile.Gender));
