@@ -432,7 +432,8 @@ namespace Xamarin.Forms.Platform.Android
                     add($"Menu: {item.Title}{current}", () => shell.CurrentItem = item, null);
                 }
             }
-            var sections = shell.CurrentItem?.Items.Where(s => s.IsVisible).ToList();
+            // As the renderer does: a tab shows when it has visible contents, a top tab when it is visible.
+            var sections = (shell.CurrentItem as IShellItemController)?.GetItems().Where(s => s.IsVisible).ToList();
             if (sections != null && sections.Count > 1 && Shell.GetTabBarIsVisible(page))
             {
                 foreach (var section in sections)
@@ -440,6 +441,16 @@ namespace Xamarin.Forms.Platform.Android
                     var current = section == shell.CurrentItem.CurrentItem ? " *" : string.Empty;
                     var badge = TabBadges.Select(b => b(section)).FirstOrDefault(b => !string.IsNullOrEmpty(b));
                     add($"Tab: {section.Title}{(badge == null ? string.Empty : $" ({badge})")}{current}", () => shell.CurrentItem.CurrentItem = section, null);
+                }
+            }
+            var shownSection = shell.CurrentItem?.CurrentItem;
+            var contents = (shownSection as IShellSectionController)?.GetItems().ToList();
+            if (contents != null && contents.Count > 1 && shownSection.Stack.Count <= 1)
+            {
+                foreach (var content in contents)
+                {
+                    var current = content == shownSection.CurrentItem ? " *" : string.Empty;
+                    add($"Top tab: {content.Title}{current}", () => shownSection.CurrentItem = content, null);
                 }
             }
         }

@@ -34,6 +34,9 @@ namespace App.Tests
             var dataFile = Path.Combine(folder, "data.json");
             File.WriteAllText(dataFile, data);
 
+            // The server shares this process's thread pool, while the app blocks pool threads on
+            // its calls to it; enough threads keep both going, as on a phone and a separate server.
+            System.Threading.ThreadPool.SetMinThreads(64, 64);
             var port = FreePort();
             _backend = Backend.Start(port, dataFile);
             Environment.SetEnvironmentVariable("PARENTS_PROXY_URL", $"http://127.0.0.1:{port}/index.php/");

@@ -30,8 +30,8 @@ namespace Parents.SoldeDex.Signals
         /// A null administrationId, year or debtorNumber is stored as given. isNewSearch defaults
         /// to true, and Invoices starts empty.
         /// </summary>
-        public GetParentInvoicesSignal(int parentId, int page, int? administrationId = null, string year = null,
-            string debtorNumber = null, bool isNewSearch = true)
+        public GetParentInvoicesSignal(int parentId, int page, int? administrationId, string year,
+            string debtorNumber, bool isNewSearch = true)
         {
             CurrentPage = page;
             ParentId = parentId;

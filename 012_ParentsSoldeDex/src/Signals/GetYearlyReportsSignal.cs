@@ -20,7 +20,7 @@ namespace Parents.SoldeDex.Signals
         /// A null administrationId is stored as given. YearlyReports starts empty and is never
         /// null.
         /// </summary>
-        public GetYearlyReportsSignal(int parentId, int? administrationId = null)
+        public GetYearlyReportsSignal(int parentId, int? administrationId)
         {
             ParentId = parentId;
             AdministrationId = administrationId;

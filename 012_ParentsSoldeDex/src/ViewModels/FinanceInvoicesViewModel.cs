@@ -173,7 +173,8 @@ namespace Parents.SoldeDex.ViewModels
 
             SignalDispatcher.SendSignal(new GetParentAdministrationSignal(_parentId));
             // The first page is requested without filters because none are selected yet.
-            SignalDispatcher.SendSignal(new GetParentInvoicesSignal(_parentId, _invoicesCurrentPage));
+            SignalDispatcher.SendSignal(new GetParentInvoicesSignal(_parentId, _invoicesCurrentPage,
+                SelectedInvoiceAdministration?.Id, SelectedInvoiceYear, SelectedInvoiceDebtorNumber));
             SignalDispatcher.SendSignal(new GetDebtorNumbersSignal(_parentId));
 
             IsBusy = false;

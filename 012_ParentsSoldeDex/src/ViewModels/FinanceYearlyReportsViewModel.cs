@@ -77,7 +77,7 @@ namespace Parents.SoldeDex.ViewModels
             // Before/Success stages could be missed.
             SignalDispatcher.InitializeListeners(this);
             SignalDispatcher.SendSignal(new GetParentAdministrationSignal(_parentId));
-            SignalDispatcher.SendSignal(new GetYearlyReportsSignal(_parentId));
+            SignalDispatcher.SendSignal(new GetYearlyReportsSignal(_parentId, SelectedYearlyReportsAdministration?.Id));
 
             IsBusy = false;
             IsInit = true;

@@ -73,6 +73,11 @@ namespace Parents.SoldeDex.Communication.Models
     {
         public int Id { get; set; }
         public string Name { get; set; }
+
+        /// <summary>
+        /// The name, as the administration lists show it.
+        /// </summary>
+        public override string ToString() => Name;
     }
 
     public class AdministrationResponse : ResponseBase
