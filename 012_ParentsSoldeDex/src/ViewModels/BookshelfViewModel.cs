@@ -148,6 +148,7 @@ namespace Parents.SoldeDex.ViewModels
             SearchText = string.Empty;
             BookshelfDocuments?.Clear();
             BookshelfSignal = null;
+            _bookshelfDocumentsCurrentPage = 1;
             IsInit = false;
             base.Dispose();
         }
@@ -156,8 +157,7 @@ namespace Parents.SoldeDex.ViewModels
         private void GetBookshelfDocumentsBefore(GetBookshelfDocumentsSignal signal)
         {
             IsBusy = true;
-            // This flag is never reset in the code shown, so once a load starts,
-            // BookshelfDocumentsThresholdReached always returns early.
+            // Reset in Finally, so the threshold sends no second request while a page loads.
             _isBookshelfDocumentsAlreadyLoading = true;
         }
 
@@ -165,14 +165,24 @@ namespace Parents.SoldeDex.ViewModels
         private void GetBookshelfDocumentsSuccess(GetBookshelfDocumentsSignal signal)
         {
             _isBookshelfDocumentsHaveNextPage = signal.HasNextPage;
-            // Replaces the whole list with this signal's page instead of appending to it.
-            BookshelfDocuments = new ObservableRangeCollection<AllDocumentsResponse.DocumentModel>(signal.Documents);
+            _bookshelfDocumentsCurrentPage = signal.CurrentPage;
+            OnPropertyChanged(nameof(BookshelfDocumentsRemainingItemsThreshold));
+            // A new search replaces the list; a next page is appended to it.
+            if (signal.IsNewSearch)
+            {
+                BookshelfDocuments = new ObservableRangeCollection<AllDocumentsResponse.DocumentModel>(signal.Documents);
+            }
+            else
+            {
+                BookshelfDocuments.AddRange(signal.Documents);
+            }
         }
 
         [SignalListener(ExecutionStage.Finally)]
         private void GetBookshelfDocumentsFinalizer(GetBookshelfDocumentsSignal signal)
         {
             IsBusy = false;
+            _isBookshelfDocumentsAlreadyLoading = false;
         }
 
         [SignalListener(ExecutionStage.Failed)]
@@ -195,9 +205,8 @@ namespace Parents.SoldeDex.ViewModels
                 return;
             }
 
-            // Sends the current page number, which never changes here, and a null title, so any
-            // search filter is dropped.
-            SignalDispatcher.SendSignal(new GetBookshelfDocumentsSignal(_parentId, _bookshelfDocumentsCurrentPage, null));
+            // Asks for the page after the last one loaded, with the searched title.
+            SignalDispatcher.SendSignal(new GetBookshelfDocumentsSignal(_parentId, _bookshelfDocumentsCurrentPage + 1, SearchText, false));
         }
 
         private void DownloadBookshelfDocuments(object parameter)

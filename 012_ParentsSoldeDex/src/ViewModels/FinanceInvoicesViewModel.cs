@@ -74,9 +74,8 @@ namespace Parents.SoldeDex.ViewModels
                 if (_selectedInvoiceYear == value)
                     return;
 
-                // Choosing "all available" stores an empty year and clears the list but sends no
-                // request, so the list stays empty until another filter changes or the user
-                // scrolls.
+                // Choosing "all available" stores an empty year and asks again for the invoices of
+                // every year.
                 if (value == SoldeDexAppResources.AllAvailable)
                 {
                     value = string.Empty;
@@ -86,6 +85,9 @@ namespace Parents.SoldeDex.ViewModels
                     OnPropertyChanged(nameof(SelectedInvoiceYear));
 
                     ClearInvoicesSearch();
+
+                    SignalDispatcher?.SendSignal(new GetParentInvoicesSignal(_parentId, _invoicesCurrentPage,
+                        SelectedInvoiceAdministration?.Id, _selectedInvoiceYear, SelectedInvoiceDebtorNumber));
                 }
                 else
                 {
@@ -109,8 +111,8 @@ namespace Parents.SoldeDex.ViewModels
             {
                 if (_selectedInvoiceDebtorNumber == value) return;
 
-                // Same as the year setter: "all available" stores an empty debtor number and
-                // clears the list without sending a request.
+                // Same as the year setter: "all available" stores an empty debtor number and asks
+                // again for the invoices of every debtor number.
                 if (value == SoldeDexAppResources.AllAvailable)
                 {
                     value = string.Empty;
@@ -120,6 +122,9 @@ namespace Parents.SoldeDex.ViewModels
                     OnPropertyChanged(nameof(SelectedInvoiceDebtorNumber));
 
                     ClearInvoicesSearch();
+
+                    SignalDispatcher?.SendSignal(new GetParentInvoicesSignal(_parentId, _invoicesCurrentPage,
+                        SelectedInvoiceAdministration?.Id, SelectedInvoiceYear, _selectedInvoiceDebtorNumber));
                 }
                 else
                 {
@@ -231,9 +236,7 @@ namespace Parents.SoldeDex.ViewModels
         {
             if (!(parameter is InvoiceModel invoice)) return;
 
-            // This file name is built from the invoice Id, not the InvoiceNumber that download and
-            // open use, so shared files can be named differently.
-            SignalDispatcher.SendSignal(new ShareInvoiceSignal(_parentId, invoice.Id, string.Format(InvoiceFilenameFormat, invoice.Id)));
+            SignalDispatcher.SendSignal(new ShareInvoiceSignal(_parentId, invoice.Id, string.Format(InvoiceFilenameFormat, invoice.InvoiceNumber)));
         }
 
         private void InvoicesThresholdReached()
@@ -288,6 +291,7 @@ namespace Parents.SoldeDex.ViewModels
             // This value replaces the earlier one. When it is false, the threshold becomes -1 and
             // no more pages are requested.
             _isInvoicesHaveNextPage = signal.HasNextPage;
+            OnPropertyChanged(nameof(InvoicesRemainingItemsThreshold));
             Invoices.AddRange(signal.Invoices, System.Collections.Specialized.NotifyCollectionChangedAction.Add);
 
             // The page number advances only on success, so a failed request leaves it unchanged
