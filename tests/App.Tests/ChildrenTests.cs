@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using CarouselView.FormsPlugin.Abstractions;
+using Newtonsoft.Json.Linq;
+using Xamarin.Essentials;
+using Xamarin.Forms;
 using Xunit;
 
 namespace App.Tests
@@ -43,9 +47,11 @@ namespace App.Tests
   ]
 }";
 
-        private static RunningApp LoggedIn()
+        private const string Jpeg = "/9j/4AAQSkZJRgABAQAAAQABAAD/2wBDAA0JCgsKCA0LCgsODg0PEyAVExISEyccHhcgLikxMC4pLSwzOko+MzZGNywtQFdBRkxOUlNSMj5aYVpQYEpRUk//2wBDAQ4ODhMREyYVFSZPNS01T09PT09PT09PT09PT09PT09PT09PT09PT09PT09PT09PT09PT09PT09PT09PT09PT0//wAARCAAQABADASIAAhEBAxEB/8QAFQABAQAAAAAAAAAAAAAAAAAAAAb/xAAUEAEAAAAAAAAAAAAAAAAAAAAA/8QAFQEBAQAAAAAAAAAAAAAAAAAABQb/xAAUEQEAAAAAAAAAAAAAAAAAAAAA/9oADAMBAAIRAxEAPwCqARpZ/9k=";
+
+        private static RunningApp LoggedIn(string data = Data)
         {
-            var app = new RunningApp(Data);
+            var app = new RunningApp(data);
             app.LogIn("anna@example.org", "secret1");
             app.WaitFor("Hello, Anna");
             return app;
@@ -79,6 +85,40 @@ namespace App.Tests
             Assert.Equal(new[] { 11 }, sara.ParentIds);
             Assert.Equal(("Day care", "6", (int)Parents.SoldeDex.Communication.Enums.Gender.Female), (sara.Profile.TypeOfCare, sara.Profile.LocationId1, sara.Profile.Gender));
             Assert.NotNull(sara.Profile.UserPhoto);
+        }
+    
+        [Fact]
+        public void MessagePhotos_ShowOneAtATimeAndTheShownOneIsSaved()
+        {
+            var data = JObject.Parse(Data);
+            data["messages"] = JArray.Parse(@"[ { ""id"": 1, ""organization_id"": 1, ""parent_ids"": [ 11 ], ""type"": 0, ""text"": ""Our trip."", ""sending_date"": ""2026-12-12T09:30:00"",
+                ""photos"": [ { ""id"": 1, ""path"": ""beach.jpg"" }, { ""id"": 2, ""path"": ""park.jpg"" } ] } ]");
+            data["files"] = new JObject { ["beach.jpg"] = Jpeg, ["park.jpg"] = Jpeg };
+            using var app = LoggedIn(data.ToString());
+            app.Tap("Tab: Messages");
+            app.WaitFor("Our trip.");
+            app.Tap("Our trip.");
+            app.WaitFor("2 Photos");
+
+            app.Tap("2 Photos");
+            app.WaitFor("Toolbar:");
+            var carousel = (CarouselViewControl)((ContentPage)Shell.Current.CurrentPage).Content;
+            Assert.Equal(2, WaitUntil(() => carousel.ItemsSource)?.Cast<object>().Count());
+            // A swipe shows the next photo.
+            carousel.Position = 1;
+            app.Tap("Toolbar:");
+
+            var saved = WaitUntil(() => Launcher.Opened.LastOrDefault(f => f.EndsWith("park.jpg")));
+            Assert.Equal(Convert.FromBase64String(Jpeg), File.ReadAllBytes(saved));
+        }
+
+        private static T WaitUntil<T>(Func<T> value)
+        {
+            for (var i = 0; i < 100 && value() == null; i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            return value();
         }
     }
 }

@@ -22,6 +22,10 @@ namespace Parents.SoldeDex.CustomControls
             BindableProperty.Create(nameof(IsDatePicker), typeof(bool), typeof(PlaceholderDropdownFromEmployees), false,
                 propertyChanged: (bindable, oldValue, newValue) => ((PlaceholderDropdownFromEmployees)bindable).UpdateContent());
 
+        public static readonly BindableProperty ItemDisplayBindingProperty =
+            BindableProperty.Create(nameof(ItemDisplayBinding), typeof(string), typeof(PlaceholderDropdownFromEmployees),
+                propertyChanged: (bindable, oldValue, newValue) => ((PlaceholderDropdownFromEmployees)bindable)._picker.ItemDisplayBinding = new Binding((string)newValue));
+
         private readonly Picker _picker;
         private readonly DatePicker _datePicker;
 
@@ -46,6 +50,15 @@ namespace Parents.SoldeDex.CustomControls
         {
             get => (IList)GetValue(ItemsProperty);
             set => SetValue(ItemsProperty, value);
+        }
+
+        /// <summary>
+        /// The path of the items' member that the picker shows.
+        /// </summary>
+        public string ItemDisplayBinding
+        {
+            get => (string)GetValue(ItemDisplayBindingProperty);
+            set => SetValue(ItemDisplayBindingProperty, value);
         }
 
         public object SelectedItem

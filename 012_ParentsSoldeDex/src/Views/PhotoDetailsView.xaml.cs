@@ -77,11 +77,11 @@ namespace Parents.SoldeDex.Views
 		{
 			switch (e.StatusType)
 			{
-				case GestureStatus.Started:
+				case GestureStatus.Running:
 					_positionX = e.TotalX;
 					_positionY = e.TotalY;
 					break;
-				case GestureStatus.Running:
+				case GestureStatus.Completed:
 					int index = _galleryManager.Items.IndexOf(_context.Item);
 					// A leftward swipe must be longer than the threshold and more horizontal than
 					// vertical.

@@ -83,6 +83,9 @@ namespace Parents.SoldeDex.Communication.Models
     {
         public T Id { get; set; }
         public string Name { get; set; }
+
+        // Suggestion lists show and filter items by their text.
+        public override string ToString() => Name;
     }
 
     [JsonObject(NamingStrategyType = typeof(SnakeCaseNamingStrategy))]
