@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
+using SelviLia.Framework.Extensibility;
 using SelviLia.Framework.Mobile.Signaling;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
+using Parents.SoldeDex.Communication.Extensions;
+using Parents.SoldeDex.Communication.Models.Extensions;
 using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;
 using Parents.SoldeDex.ViewModels.Entities;
@@ -14,6 +17,9 @@ namespace Parents.SoldeDex.Managers
     /// </summary>
     public class ParentManager : BaseManager
     {
+        private const string UrlParents = "parents";
+        private const string UrlParentPhotoUpload = "parents/upload-image";
+
         public ParentManager()
         {
             // Same order as the server's gender values: male, female, not specified.
@@ -74,6 +80,32 @@ namespace Parents.SoldeDex.Managers
         private void ChangePasswordSignalOn(ChangePasswordSignal signal)
         {
             NannyService.ChangePassword(signal.NewPassword, signal.OldPassword);
+        }
+
+        /// <summary>
+        /// A new local photo goes up first, so the profile the server sends back already shows it;
+        /// that profile then replaces ParentProfile.
+        /// </summary>
+        [SignalListener(ExecutionStage.OnSignal)]
+        private void ParentProfileUpdateSignalOn(ParentProfileUpdateSignal signal)
+        {
+            var viewModel = signal.UserEntityViewModel;
+            if (!string.IsNullOrEmpty(viewModel.Photo) &&
+                viewModel.Photo != AppResourcesService.Instance.GetValue("SystemDefaultUser") && !viewModel.Photo.IsValidUri())
+            {
+                ServiceContainerManager.Default.Resolve<MediaManager>().UploadPhotoToServer(UrlParentPhotoUpload, viewModel.Id, viewModel.Photo);
+            }
+            var model = NannyService.ParentProfileUpdate($"{UrlParents}/{viewModel.Id}", viewModel.Entity.GetParentUpdateString());
+            ParentProfile = new UserEntityViewModel(model);
+            Cities = model.Cities ?? Cities;
+            Nationalities = model.Nationalities ?? Nationalities;
+        }
+
+        [SignalListener(ExecutionStage.OnSignal)]
+        private void UpdateChildrenAddressesSignalOn(UpdateChildrenAddressesSignal signal)
+        {
+            NannyService.UpdateChildrenAddresses(signal.ParentId, signal.SelectedChildrenIds, signal.Street, signal.HouseNumber,
+                signal.HouseNumberAddition, signal.Zipcode, signal.City);
         }
 
         [SignalListener(ExecutionStage.OnSignal)]

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using SelviLia.Framework.Extensibility;
+using SelviLia.Framework.Mobile.UI.Managers;
 using SelviLia.Framework.Mobile.Utils.Validations;
 using Parents.SoldeDex.CustomControls;
 using Parents.SoldeDex.Services;
@@ -15,7 +17,7 @@ namespace Parents.SoldeDex.Managers
     public class ValidationManager
     {
         private readonly List<IValidatableControl> _controls = new List<IValidatableControl>();
-        private readonly List<Func<bool>> _otherValidators = new List<Func<bool>>();
+        private readonly List<Tuple<IValidator, Func<bool>>> _otherValidators = new List<Tuple<IValidator, Func<bool>>>();
 
         public ValidationManager()
         {
@@ -45,14 +47,23 @@ namespace Parents.SoldeDex.Managers
             return _controls.Aggregate(true, (isValid, control) => control.Validate(this) && isValid);
         }
 
+        /// <summary>
+        /// Checks the added rules in order; the first that fails shows its validator's error.
+        /// </summary>
         public bool ValidateOtherValidators()
         {
-            return _otherValidators.Aggregate(true, (isValid, rule) => rule() && isValid);
+            var failed = _otherValidators.FirstOrDefault(rule => !rule.Item2());
+            if (failed == null)
+            {
+                return true;
+            }
+            ServiceContainerManager.Default.Resolve<ViewManager>().ShowAlert(string.Empty, failed.Item1.Error, AppResourcesService.Instance.GetValue("Ok"));
+            return false;
         }
 
         public void AddOtherValidator<TValidator>(TValidator validator, Func<TValidator, bool> rule) where TValidator : IValidator
         {
-            _otherValidators.Add(() => rule(validator));
+            _otherValidators.Add(Tuple.Create<IValidator, Func<bool>>(validator, () => rule(validator)));
         }
 
         /// <summary>

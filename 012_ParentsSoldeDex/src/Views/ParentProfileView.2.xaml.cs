@@ -1,5 +1,4 @@
 #nullable enable
-using CarouselView.FormsPlugin.Abstractions;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
 using SelviLia.Framework.Mobile.Native.Resources;

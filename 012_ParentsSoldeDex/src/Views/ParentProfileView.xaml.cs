@@ -11,6 +11,8 @@ namespace Parents.SoldeDex.Views
         public ParentProfileView()
         {
             InitializeComponent();
+            PhotoView.Content = (View)CreatePhotoTemplate();
+            BiometricExpander.ContentTemplate = new DataTemplate(CreatePasswordTemplate);
         }
         
         protected override void OnAppearing()

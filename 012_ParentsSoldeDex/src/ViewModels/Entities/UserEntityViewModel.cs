@@ -167,28 +167,40 @@ namespace Parents.SoldeDex.ViewModels.Entities
                 switch ((Gender) Entity.Gender)
                 {
                     case Gender.Female:
-                        return AppResourcesService.Instance.GetValue("ChildFemale");
+                        return AppResourcesService.Instance.GetValue("AdultFemale");
                     case Gender.Male:
-                        return AppResourcesService.Instance.GetValue("ChildMale");
+                        return AppResourcesService.Instance.GetValue("AdultMale");
                     case Gender.Unknown:
                         return AppResourcesService.Instance.GetValue("GenderNotSpecified");
                 }
 
                 return string.Empty;
             }
+            // Maps a label (the adult or the child wording) back to the gender's number; an
+            // unknown label leaves the entity as it is.
+            set
+            {
+                if (string.Equals(GenderString, value, StringComparison.Ordinal))
+                    return;
+                if (value == AppResourcesService.Instance.GetValue("AdultFemale") || value == AppResourcesService.Instance.GetValue("ChildFemale"))
+                    Entity.Gender = (int)Gender.Female;
+                if (value == AppResourcesService.Instance.GetValue("AdultMale") || value == AppResourcesService.Instance.GetValue("ChildMale"))
+                    Entity.Gender = (int)Gender.Male;
+                if (value == AppResourcesService.Instance.GetValue("GenderNotSpecified"))
+                    Entity.Gender = (int)Gender.Unknown;
+                OnPropertyChanged(nameof(GenderString));
+            }
         }
 
         public string Birthdate
         {
-            // The getter returns the formatted date, but the setter stores the raw input. The
-            // equality check compares the new value with the formatted text, not with the stored
-            // one.
+            // The entity keeps the server's yyyy-MM-dd; the app shows and sets dd-MM-yyyy.
             get => Entity.Birthdate.ToAppDateContent();
             set
             {
                 if (string.Equals(Birthdate, value, StringComparison.Ordinal))
                     return;
-                Entity.Birthdate = value;
+                Entity.Birthdate = value.ToServerDateContent();
                 OnPropertyChanged(nameof(Birthdate));
             }
         }

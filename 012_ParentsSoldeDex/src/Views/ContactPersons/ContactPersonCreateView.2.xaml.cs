@@ -7,19 +7,12 @@ using Parents.SoldeDex.CustomControls;
 using Parents.SoldeDex.ViewModels.ContactPersons;
 using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace Parents.SoldeDex.Views.ContactPersons
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ContactPersonCreateView : ContentPage
 	{
-		public ContactPersonCreateView()
-		{
-			InitializeComponent();
-		}
-
 		private void InitializeComponent()
 		{
 			Shell.SetBackButtonBehavior(this, new BackButtonBehavior
@@ -213,14 +206,7 @@ namespace Parents.SoldeDex.Views.ContactPersons
 			cityEntry.SetBinding(AutoCompleteEntry.SuggestionsProperty, "Cities");
 			cityEntry.SetBinding(AutoCompleteEntry.TextProperty, "City");
 			cityEntry.SetBinding(AutoCompleteEntry.ValidationManagerProperty, "ValidationManager");
-			var suggestionItemTemplate = new DataTemplate();
-			var suggestionItemTemplateLoader = new cz
-			{
-				parentValues = new object[] { suggestionItemTemplate, cityEntry, layout, scrollView, this },
-				root = this
-			};
-			((IDataTemplate)suggestionItemTemplate).LoadTemplate = suggestionItemTemplateLoader.LoadDataTemplate;
-			cityEntry.SetValue(AutoCompleteEntry.SuggestionItemTemplateProperty, suggestionItemTemplate);
+			cityEntry.SetValue(AutoCompleteEntry.SuggestionItemTemplateProperty, CreateAutoCompleteEntryCellTemplate());
 			layout.Children.Add(cityEntry);
 
 			// Email

@@ -4,17 +4,9 @@ using Xamarin.Forms.Xaml;
 
 namespace Parents.SoldeDex.Views.ContactPersons
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views/ContactPersons/ContactPersonCreateView.xaml")]
     public partial class ContactPersonCreateView : ContentPage
     {
         private global::FFImageLoading.Forms.CachedImage CircleImage;
-
-        private void __InitComponentRuntime()
-        {
-            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml((global::Xamarin.Forms.BindableObject)this, typeof(global::Parents.SoldeDex.Views.ContactPersons.ContactPersonCreateView));
-            CircleImage = (global::FFImageLoading.Forms.CachedImage)this.FindByName("CircleImage");
-        }
 
         private DataTemplate CreateAutoCompleteEntryCellTemplate()
         {

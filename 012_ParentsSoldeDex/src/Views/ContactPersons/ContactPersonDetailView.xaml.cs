@@ -1,13 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Parents.SoldeDex.Communication.Services;
-using Parents.SoldeDex.Data;
 using Parents.SoldeDex.Helpers;
-using Parents.SoldeDex.Infrastructure.Helpers;
 using Parents.SoldeDex.Interfaces;
 using Parents.SoldeDex.ViewModels.Entities;
-using Parents.SoldeDex.ViewModels.Users;
-using SkiaSharp.Views.Forms;
 using System;
 using System.Threading.Tasks;
 using Parents.SoldeDex.ViewModels.ContactPersons;

@@ -23,10 +23,8 @@ namespace Parents.SoldeDex.Communication.Models.Extensions
             stringBuilder.Append($"middle_name={model.MiddleName.ToContent()}&");
             stringBuilder.Append($"last_name={model.LastName.ToContent()}&");
             stringBuilder.Append($"gender={model.Gender.ToContent()}&");
-            // Unlike the child and contact bodies, the birthdate goes through ToServerDateContent
-            // here. Which overload runs, and so which format is sent, depends on the type of
-            // Birthdate.
-            stringBuilder.Append($"date_birth={model.Birthdate.ToServerDateContent()}&");
+            // The model keeps the birthdate in the server's yyyy-MM-dd.
+            stringBuilder.Append($"date_birth={model.Birthdate.ToContent()}&");
             stringBuilder.Append($"nationality={model.Nationality.ToContent()}&");
             stringBuilder.Append($"street={model.Street.ToContent()}&");
             stringBuilder.Append($"house_number={model.HouseNumber.ToContent()}&");
