@@ -55,10 +55,16 @@ namespace App.Tests
             app.Tap("Grid: Log in with fingerprint");
             app.WaitFor("Current password");
             CrossFingerprint.InstallSensor(request => true);
-            app.Type("Entry", "secret1");
-            app.Tap("Button: Update save");
-
-            app.WaitFor("Switch: on");
+            try
+            {
+                app.Type("Entry", "secret1");
+                app.Tap("Button: Update save");
+                app.WaitFor("Switch: on");
+            }
+            finally
+            {
+                CrossFingerprint.InstallSensor(null);
+            }
             Assert.Equal("anna@example.org", SettingsManager.BiometricUserEmail);
         }
 
