@@ -50,6 +50,41 @@ namespace App.Tests
         }
 
         [Fact]
+        public void About_FromTheMenu_ShowsTheOrganisationsText()
+        {
+            using var app = new RunningApp(TestData.Json);
+            app.Store.Organizations[0].About = "De Regenboog cares for children since 1990.";
+            app.LogIn("anna@example.org", "secret1");
+            app.WaitFor("Hello, Anna");
+
+            app.Tap("Toolbar: About");
+
+            var screen = app.WaitFor("De Regenboog cares for children since 1990.");
+            Assert.DoesNotContain("Button: Register", screen);
+        }
+
+        [Fact]
+        public void Report_WithoutADescriptionIsRefused_ThenReachesTheServerWithTheDevice()
+        {
+            using var app = new RunningApp(TestData.Json);
+            app.LogIn("anna@example.org", "secret1");
+            app.WaitFor("Hello, Anna");
+            app.Tap("Toolbar: Report a problem");
+            app.WaitFor("Button: Send");
+
+            app.Tap("Button: Send");
+            app.WaitFor("Enter description");
+            Assert.Empty(app.Store.Reports);
+
+            app.Type("Editor", "The schedule does not load.");
+            app.Tap("Button: Send");
+            app.WaitFor("Thank you, your report has been sent.");
+            var report = Assert.Single(app.Store.Reports);
+            Assert.Equal(("The schedule does not load.", 1, 11), (report.Report, report.OrganizationId, report.UserId));
+            Assert.Equal((Android.OS.Build.Model, "Android", Android.OS.Build.VERSION.Release), (report.DeviceModel, report.OS, report.OSVersion));
+        }
+
+        [Fact]
         public void SetPasswordLink_OpensTheFormForTheLinkedAddressAndTheNewPasswordLogsIn()
         {
             using var app = new RunningApp(InvitedParent, "parents-pririno://open?email=dana%40example.org");

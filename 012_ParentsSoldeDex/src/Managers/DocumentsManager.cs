@@ -10,6 +10,7 @@ using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;
 using Plugin.XamarinFormsSaveOpenPDFPackage;
 using Xamarin.Essentials;
+using DeviceInfo = Xamarin.Essentials.DeviceInfo;
 using Xamarin.Forms;
 using Path = System.IO.Path;
 

@@ -5,6 +5,7 @@ using SelviLia.Framework.Mobile.Signaling;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
 using Parents.SoldeDex.Communication.Extensions;
 using Parents.SoldeDex.Communication.Models.Extensions;
+using Parents.SoldeDex.Communication.Models;
 using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;
 using Parents.SoldeDex.ViewModels.Entities;
@@ -68,6 +69,55 @@ namespace Parents.SoldeDex.Managers
                 signal.ErrorMessage = model.Message;
                 SendException(AppResourcesService.Instance.GetValue("ForgotTitle"), model.Message);
             }
+        }
+
+        [SignalListener(ExecutionStage.OnSignal)]
+        private void GetRegisterDataSignalOn(GetRegisterDataSignal signal)
+        {
+            signal.RegisterEntityViewModel = new RegisterEntityViewModel(NannyService.GetRegisterData());
+        }
+
+        /// <summary>
+        /// The organisations, with their locations, that offer the type of care in the city.
+        /// </summary>
+        [SignalListener(ExecutionStage.OnSignal)]
+        private void GetRegisterLocationSignalOn(GetRegisterLocationSignal signal)
+        {
+            signal.OrganizationsAndLocations = NannyService
+                .GetRegisterLocation($"{signal.TypeOfCare.ToContent()}/{signal.City.ToContent()}")
+                .Select(location => new LocationEntityViewModel(location)).ToList();
+        }
+
+        [SignalListener(ExecutionStage.OnSignal)]
+        private void RegisterSignalOn(RegisterSignal signal)
+        {
+            var register = signal.RegisterEntityViewModel;
+            NannyService.ParentRegister($"first_name={register.FirstName.ToContent()}&email={register.Email.ToContent()}" +
+                $"&phone={register.Phone.ToContent()}&child_name={register.ChildName.ToContent()}" +
+                $"&type_of_care={register.TypeOfCare.ToContent()}&city={register.City.ToContent()}" +
+                $"&organization={register.Organization.ToContent()}&location1={register.Location1.ToContent()}" +
+                $"&location2={register.Location2.ToContent()}&location3={register.Location3.ToContent()}");
+        }
+
+        /// <summary>
+        /// The photos are uploaded first; the report names them by the addresses the server gave.
+        /// </summary>
+        [SignalListener(ExecutionStage.OnSignal)]
+        private void SendReportSignalOn(SendReportSignal signal)
+        {
+            NannyService.SendReport(new SendReportRequest
+            {
+                AppName = signal.AppName,
+                OrganizationUrl = signal.OrganizationUrl,
+                OrganizationId = signal.OrganizationId,
+                UserId = signal.UserId,
+                Photos = signal.Photos.Select(photo => new Photo { Id = photo.Id, Path = NannyService.UploadPhoto(photo.Path).Message }).ToList(),
+                Report = signal.Report,
+                AppVersion = signal.AppVersion,
+                DeviceModel = signal.DeviceInfo.DeviceModel,
+                OS = signal.DeviceInfo.OS,
+                OSVersion = signal.DeviceInfo.OSVersion
+            });
         }
 
         [SignalListener(ExecutionStage.OnSignal)]

@@ -1,4 +1,5 @@
 using Parents.SoldeDex.Interfaces;
+using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;
 using Parents.SoldeDex.ViewModels;
 using System;
@@ -35,6 +36,19 @@ namespace Parents.SoldeDex.Views
             // The same view model instance from the XAML is disposed here and initialized again on
             // the next OnAppearing.
             _viewModel.Dispose();
+        }
+
+        /// <summary>
+        /// The menu's about entry: the organisation's about text.
+        /// </summary>
+        private void OnAboutClicked(object sender, EventArgs e)
+        {
+            NavigationService.GetInstance().GoToAsync("/AboutView");
+        }
+
+        private void OnReportClicked(object sender, EventArgs e)
+        {
+            NavigationService.GetInstance().GoToAsync("/ReportView");
         }
 
         /// <summary>

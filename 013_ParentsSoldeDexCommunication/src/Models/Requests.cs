@@ -57,6 +57,16 @@ namespace Parents.SoldeDex.Communication.Models
     }
 
     /// <summary>
+    /// The device a problem report comes from.
+    /// </summary>
+    public class DeviceInfo
+    {
+        public string DeviceModel { get; set; }
+        public string OS { get; set; }
+        public string OSVersion { get; set; }
+    }
+
+    /// <summary>
     /// Each public property names a file in local storage that is uploaded as one part.
     /// </summary>
     public class UploadPhotoRequest
