@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Parents.SoldeDex.Communication.Common;
+using Parents.SoldeDex.Communication.Models;
 using Plugin.Fingerprint;
 using Xunit;
 
@@ -130,6 +133,45 @@ namespace App.Tests
             {
                 CrossFingerprint.InstallSensor(null);
             }
+        }
+
+        [Fact]
+        public void Register_LoadsTheInvitationAndLocationsAndSendsTheForm()
+        {
+            using var app = new RunningApp(TestData.Json);
+            app.Store.Invite = new RegisterModel
+            {
+                Email = "dana@example.org",
+                FirstName = "Dana",
+                TypeItems = new List<string> { "Day care" },
+                CityItems = new List<string> { "Amersfoort", "Utrecht" },
+                OrganizationItems = new List<ValueItem>()
+            };
+            app.Store.Organizations[0].TypesOfCare.Add(new AddChildDataModel
+            {
+                TypeOfCareName = "Day care",
+                Locations = new List<AddChildLocationModel> { new AddChildLocationModel { Name = "Centrum" }, new AddChildLocationModel { Name = "Oost" } }
+            });
+            app.Tap("About the app");
+            app.Tap("Button: Register");
+            app.WaitFor("dana@example.org");
+            app.Type("Picker Type of care", "Day care");
+            app.Type("Picker City", "Utrecht");
+            app.WaitFor("(choose: De Regenboog)");
+            app.Type("Picker Organization", "De Regenboog");
+            app.Type("Picker Location:", "Oost");
+            app.WaitFor("(choose: Centrum)");
+            app.Type("Picker Location (second choice)", "Centrum");
+
+            app.Tap("Button: Send");
+            app.WaitFor("This field is required.");
+            Assert.Null(app.Store.FindParent("dana@example.org"));
+
+            app.Type("Phone", "0612345678");
+            app.Type("Child name", "Sara");
+            app.Tap("Button: Send");
+            app.WaitFor("Your registration has been sent.");
+            Assert.Equal(new[] { 1 }, app.Store.FindParent("dana@example.org").OrganizationIds);
         }
     }
 }

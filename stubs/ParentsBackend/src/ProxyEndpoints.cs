@@ -63,10 +63,13 @@ namespace ParentsBackend
             proxy.MapGet("show-invite", (Store store) =>
                 store.Invite == null ? Error(HttpStatusCode.NotFound, "No invitation") : Json(store.Invite));
 
-            proxy.MapGet("show-location/{key}", (string key, Store store) =>
-                store.Locations.TryGetValue(key, out var locations)
-                    ? Json(locations)
-                    : Error(HttpStatusCode.NotFound, "Unknown location list"));
+            // The organisations in a city that offer a type of care, each with its locations for it.
+            proxy.MapGet("show-location/{typeOfCare}/{city}", (string typeOfCare, string city, Store store) =>
+                Json(store.Organizations
+                    .Where(o => o.City == city)
+                    .SelectMany(o => o.TypesOfCare.Where(t => t.TypeOfCareName == typeOfCare)
+                        .Select(t => new LocationModel { Id = o.Id, Name = o.Name, Locations = t.Locations.Select(l => l.Name).ToList() }))
+                    .ToList()));
 
             // Registration: a new parent without a password, in the organisation named on the form.
             proxy.MapPost("add-invite", async (HttpRequest request, Store store) =>

@@ -45,7 +45,6 @@ namespace ParentsBackend
         public List<SalutationModel> Salutations { get; set; } = new List<SalutationModel>();
         public RegisterModel Invite { get; set; }
         public string About { get; set; }
-        public Dictionary<string, List<LocationModel>> Locations { get; set; } = new Dictionary<string, List<LocationModel>>();
 
         public List<ChildRecord> Children { get; set; } = new List<ChildRecord>();
         public List<SchoolRecord> Schools { get; set; } = new List<SchoolRecord>();
