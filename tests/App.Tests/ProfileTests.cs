@@ -1,7 +1,12 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
+using Parents.SoldeDex.Communication.Models.Extensions;
 using Parents.SoldeDex.Managers;
+using Parents.SoldeDex.ViewModels.Entities;
 using Plugin.Fingerprint;
+using SelviLia.Framework.Extensibility;
 using Xunit;
 
 namespace App.Tests
@@ -50,6 +55,7 @@ namespace App.Tests
             var screen = app.WaitFor("Anna Jansen");
             Assert.Contains("12-04-1988", screen);
             Assert.Contains("Oudegracht 12 3511 AB  UTRECHT", screen);
+            Assert.Contains("Female", screen);
             Assert.Contains("Switch: off", screen);
 
             app.Tap("Grid: Log in with fingerprint");
@@ -68,13 +74,28 @@ namespace App.Tests
             Assert.Equal("anna@example.org", SettingsManager.BiometricUserEmail);
         }
 
-        [Fact]
-        public void UpdateProfile_SavesTheFieldsOnTheServerAndShowsThem()
+        /// <summary>
+        /// A device whose pictures folder holds one picture, which the gallery then gives.
+        /// </summary>
+        private static void PictureOnTheDevice()
         {
+            var pictures = Path.Combine(Path.GetTempPath(), "app-tests-pictures-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pictures);
+            File.WriteAllBytes(Path.Combine(pictures, "me.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
+            Environment.SetEnvironmentVariable("PARENTS_PICTURES_DIR", pictures);
+        }
+
+        [Fact]
+        public void UpdateProfile_SavesTheFieldsAndPhotoOnTheServerAndShowsThem()
+        {
+            PictureOnTheDevice();
             using var app = OpenProfile();
             app.Tap("Button: Update");
             app.WaitFor("Button: Update save");
 
+            app.Tap("CachedImage");
+            app.Tap("Button: " + MediaManager.MediaChooseFromGallery);
+            app.WaitFor("me.png");
             app.Type("Oudegracht", "Nieuwegracht");
             app.Type("Date:", "1985-03-04");
             app.Tap("ContentView: Utrecht");
@@ -87,6 +108,8 @@ namespace App.Tests
             Assert.Equal("Nieuwegracht", profile.Street);
             Assert.Equal("1985-03-04", profile.Birthdate);
             Assert.Contains("04-03-1985", app.WaitFor("== My profile =="));
+            Assert.NotNull(profile.UserPhoto);
+            Assert.StartsWith("http://127.0.0.1", ServiceContainerManager.Default.Resolve<ParentManager>().ParentProfile.Photo);
         }
 
         [Fact]
@@ -102,6 +125,15 @@ namespace App.Tests
 
             app.WaitFor("Enter a valid phone number.");
             Assert.Equal("0612345678", app.Store.Parents.Single().Profile.MobilePhone);
+        }
+
+        [Fact]
+        public void BirthDate_IsKeptInTheServersFormAndShownInTheAppsForm()
+        {
+            var parent = new UserEntityViewModel { Birthdate = "04-03-1985" };
+
+            Assert.Equal("04-03-1985", parent.Birthdate);
+            Assert.Contains("date_birth=1985-03-04&", parent.Entity.GetParentUpdateString());
         }
 
         [Fact]
@@ -156,14 +188,24 @@ namespace App.Tests
             app.Tap("Button: Contact persons");
             app.WaitFor("Joke Jansen");
 
+            PictureOnTheDevice();
             app.Tap("Button: +");
             app.WaitFor("Button: Save");
+            app.Tap("Button: Save");
+            app.WaitFor("This field is required.");
+            Assert.Single(app.Store.ContactPersons);
+            app.Tap("CachedImage");
+            app.Tap("Button: " + MediaManager.MediaChooseFromGallery);
+            app.Type("Picker Gender", "Female");
+            app.Type("Picker Status", "Inactive");
             app.Type("<First name *>", "Piet");
             app.Type("<Last name *>", "Smit");
             app.Type("Picker Role *", "Neighbour");
             app.Tap("Button: Save");
             app.WaitFor("Piet Smit");
-            Assert.Equal("Neighbour", app.Store.ContactPersons.Single(p => p.FirstName == "Piet").RoleName);
+            var piet = app.Store.ContactPersons.Single(p => p.FirstName == "Piet");
+            Assert.Equal(("Neighbour", "1", "0"), (piet.RoleName, piet.Gender, piet.IsActive));
+            Assert.NotNull(piet.Photo);
 
             app.Tap("Joke Jansen");
             app.WaitFor("Button: Remove");
