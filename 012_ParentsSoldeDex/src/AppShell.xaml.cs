@@ -1,9 +1,7 @@
 using SelviLia.Framework.Mobile.Native.Resources;
 using Parents.SoldeDex.ViewModels;
 using Parents.SoldeDex.Views;
-#if !LEFT_OUT_ContactPersonsView
 using Parents.SoldeDex.Views.ContactPersons;
-#endif
 using Parents.SoldeDex.Views.Finance;
 using System.Threading;
 using Xamarin.Forms;
@@ -53,24 +51,12 @@ namespace Parents.SoldeDex
 #if !LEFT_OUT_ChildProfileView
             Routing.RegisterRoute($"ChildProfileView", typeof(ChildProfileView));
 #endif
-#if !LEFT_OUT_ParentProfileView
             Routing.RegisterRoute($"ParentProfileView", typeof(ParentProfileView));
-#endif
-#if !LEFT_OUT_UpdateParentProfileView
             Routing.RegisterRoute($"UpdateParentProfileView", typeof(UpdateParentProfileView));
-#endif
-#if !LEFT_OUT_ChangePasswordView
             Routing.RegisterRoute($"ChangePasswordView", typeof(ChangePasswordView));
-#endif
-#if !LEFT_OUT_ContactPersonsView
             Routing.RegisterRoute($"ContactPersonsView", typeof(ContactPersonsView));
-#endif
-#if !LEFT_OUT_ContactPersonDetailView
             Routing.RegisterRoute($"ContactPersonDetailView", typeof(ContactPersonDetailView));
-#endif
-#if !LEFT_OUT_ContactPersonCreateView
             Routing.RegisterRoute($"ContactPersonCreateView", typeof(ContactPersonCreateView));
-#endif
 #if !LEFT_OUT_AdministrationMessageDetailsView
             Routing.RegisterRoute($"AdministrationMessageDetailsView", typeof(AdministrationMessageDetailsView));
 #endif
