@@ -54,12 +54,13 @@ namespace App.Tests
         public static TextScreen Screen => TextScreen.Current;
 
         /// <summary>
-        /// Closes the app and starts it again from the launcher on the same device.
+        /// Closes the app and starts it again from the launcher (or with the given intent) on the
+        /// same device.
         /// </summary>
-        public void Restart()
+        public void Restart(Intent launch = null)
         {
             _activity.Finish();
-            Launch(new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher));
+            Launch(launch ?? new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher));
         }
 
         private void Launch(Intent intent)

@@ -78,6 +78,7 @@ namespace Parents.PRIRINO.Droid
             Xamarin.Forms.DependencyService.Register<ToastNotification>();
             ToastNotification.Init(this);
             CarouselViewRenderer.Init();
+            Push.Init();
             var app = new Parents.SoldeDex.App();
             // The same App instance goes to Branch and to LoadApplication, so both work with one
             // App.
