@@ -1,16 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Android.Content;
 using Firebase.Iid;
 using Firebase.Messaging;
 using Parents.SoldeDex.Communication.Models;
-using Parents.SoldeDex.Signals;
 using ParentsBackend;
-using SelviLia.Framework.Extensibility;
-using SelviLia.Framework.Mobile.Signaling;
-using SelviLia.Framework.Mobile.Signaling.Attributes;
 using Xunit;
 
 namespace App.Tests
@@ -81,24 +76,11 @@ namespace App.Tests
             using var app = new RunningApp(TestData.Json);
             AddMessage(app);
             app.Restart(tap);
-            var opened = new OpenedMessages();
-            ServiceContainerManager.Default.Resolve<SignalDispatcher>().InitializeListeners(opened);
 
             app.LogIn("anna@example.org", "secret1");
 
-            app.WaitFor("Hello, Anna");
-            Eventually(() => opened.Ids.Contains(7));
-        }
-
-        /// <summary>
-        /// What reaches the app: the message details view (issue 12) does not open here yet.
-        /// </summary>
-        private sealed class OpenedMessages
-        {
-            public List<int> Ids { get; } = new List<int>();
-
-            [SignalListener(ExecutionStage.OnSignal)]
-            private void PushMessageDetailsViewSignalOn(PushMessageDetailsViewSignal signal) => Ids.Add(signal.MessageId);
+            var screen = app.WaitFor("We painted today.");
+            Assert.Contains("== MessageDetailsView ==", screen);
         }
     }
 }

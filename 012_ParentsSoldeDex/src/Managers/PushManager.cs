@@ -34,13 +34,20 @@ namespace Parents.SoldeDex.Managers
 
         /// <summary>
         /// The platform answers the registration with a DeviceRegisteredSignal carrying the token.
-        /// A message that a launch intent asked for opens now that its parent is connected.
         /// </summary>
         [SignalListener(ExecutionStage.OnSuccess)]
         private void ConnectToOrganizationSignalSuccess(ConnectToOrganizationSignal signal)
         {
             Push.PushManager?.Register();
+        }
 
+        /// <summary>
+        /// Home shows once the organization's theme is applied (MenuManager, which listens first);
+        /// a message that a launch intent asked for opens on top of it.
+        /// </summary>
+        [SignalListener(ExecutionStage.OnSuccess)]
+        private void GetThemeSignalSuccess(GetThemeSignal signal)
+        {
             if (_messageId != 0)
             {
                 SignalDispatcher.SendSignal(new PushMessageDetailsViewSignal(_messageId));
