@@ -79,10 +79,10 @@ namespace Communication.Tests
         [Fact]
         public void ForgotPasswordOfAnUnknownAddressGivesTheServersError()
         {
-            var error = Assert.Throws<ResponseException>(() => _service.GetForgotPassword("nobody@example.org"));
+            var answer = _service.GetForgotPassword("nobody@example.org");
 
-            Assert.Equal(HttpStatusCode.NotFound, error.StatusCode);
-            Assert.Equal("No account with this e-mail address", error.Message);
+            Assert.False(answer.Success);
+            Assert.Equal("No account with this e-mail address", answer.Message);
         }
     }
 }
