@@ -530,6 +530,8 @@ namespace Xamarin.Forms.Platform.Android
                         return button.Text;
                     case InputView input:
                         return (input as Xamarin.Forms.Entry)?.Text ?? (input as Editor)?.Text;
+                    case WebView web:
+                        return (web.Source as HtmlWebViewSource)?.Html ?? (web.Source as UrlWebViewSource)?.Url;
                     default:
                         return null;
                 }

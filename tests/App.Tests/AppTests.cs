@@ -87,8 +87,7 @@ namespace App.Tests
 
             app.LogIn("bram@example.org", "secret2");
             app.WaitFor("Button: Accept");
-            var disclaimer = (HtmlWebViewSource)((Grid)((ContentPage)Shell.Current.CurrentPage).Content).Children.OfType<WebView>().Single().Source;
-            Assert.Equal("Kasteel terms", disclaimer.Html);
+            app.WaitFor("Kasteel terms");
             app.Tap("Button: Accept");
 
             app.WaitFor("Hello, Bram");
