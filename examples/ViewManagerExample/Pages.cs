@@ -1,7 +1,6 @@
 using SelviLia.Framework.Extensibility;
 using SelviLia.Framework.Mobile.UI.Managers;
 using SelviLia.Framework.Mobile.UI.ViewModels;
-using SelviLia.Framework.Mobile.UI.Views.Carousel;
 using SelviLia.Framework.Mobile.UI.Views.Tabbed;
 using Xamarin.Forms;
 
@@ -32,18 +31,6 @@ namespace ViewManagerExample
             list.SetBinding(ListView.ItemsSourceProperty, "DetailViewModels");
             list.SetBinding(ListView.SelectedItemProperty, "SelectedDetailViewModel", BindingMode.TwoWay);
             Content = list;
-        }
-    }
-
-    /// <summary>
-    /// The carousel of 010 with its bindable properties bound to the CarouselViewModel.
-    /// </summary>
-    public class PhotosPage : CustomCarouselPage
-    {
-        public PhotosPage()
-        {
-            this.SetBinding(ChildViewModelsProperty, "ChildViewModels");
-            this.SetBinding(SelectedItemIndexProperty, "SelectedItemIndex");
         }
     }
 

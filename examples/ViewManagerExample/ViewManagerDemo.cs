@@ -8,7 +8,7 @@ using SelviLia.Framework.Mobile.UI.ViewModels;
 using SelviLia.Framework.Mobile.UI.ViewModels.Carousel;
 using SelviLia.Framework.Mobile.UI.ViewModels.MasterDetail;
 using SelviLia.Framework.Mobile.UI.Views;
-using SelviLia.Framework.Mobile.UI.Views.MasterDetail;
+using SelviLia.Framework.Mobile.UI.Views.Carousel;
 using Xamarin.Forms;
 
 namespace ViewManagerExample
@@ -31,7 +31,7 @@ namespace ViewManagerExample
             Manager.RegisterView<TitledPage, HomeViewModel>();
             Manager.RegisterView<TitledPage, NoteViewModel>();
             Manager.RegisterView<TitledPage, DetailViewModel>();
-            Manager.RegisterView<PhotosPage, CarouselViewModel>();
+            Manager.RegisterView<CustomCarouselPage, CarouselViewModel>();
             Manager.RegisterView<TabsPage, TabsViewModel>();
             Menu = new MenuViewModel(new List<DetailViewModel> { new DetailViewModel("Inbox", "Inbox"), new DetailViewModel("Sent", "Sent") });
             Manager.RegisterMasterView<MenuPage, MenuViewModel>(Menu);
@@ -62,21 +62,12 @@ namespace ViewManagerExample
             Manager.Pop();
             Print("pop");
 
-            ShowMasterDetail();
+            Manager.SetMasterDetailView();
             Print("master-detail");
             Menu.SelectedDetailViewModel = Menu.DetailViewModels[1];
             Print("menu: Sent");
             Manager.Pop();
             Print("pop");
-        }
-
-        public void ShowMasterDetail()
-        {
-            // CustomMasterPage's XAML binds nothing yet: Master and Detail follow the view model here.
-            var page = (CustomMasterPage)Manager.Resolve(Manager.GetMasterDetailView);
-            page.SetBinding(CustomMasterPage.MasterProperty, nameof(MasterDetailViewModel.MasterViewModel));
-            page.SetBinding(CustomMasterPage.DetailProperty, nameof(MasterDetailViewModel.DetailViewModel));
-            Manager.SetMasterDetailView();
         }
 
         public static string Describe(Page page)

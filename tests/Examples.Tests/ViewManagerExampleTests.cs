@@ -14,7 +14,7 @@ namespace Examples.Tests
             var demo = new ViewManagerDemo(System.IO.TextWriter.Null);
             demo.Manager.SetMainPage(demo.Home);
 
-            demo.ShowMasterDetail();
+            demo.Manager.SetMasterDetailView();
             var page = Assert.IsType<CustomMasterPage>(demo.Shown);
             Assert.Same(demo.Menu, page.Master.BindingContext);
             Assert.Same(demo.Menu.DetailViewModels[0], page.Detail.BindingContext);
