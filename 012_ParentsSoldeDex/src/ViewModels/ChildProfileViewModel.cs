@@ -25,7 +25,7 @@ using Parents.SoldeDex.Interfaces;
 using Parents.SoldeDex.Managers;
 using Parents.SoldeDex.Models;
 using Parents.SoldeDex.Models.Payloads;
-using Parents.SoldeDex.Models.Signals;
+using Parents.SoldeDex.Communication.Common;
 using Parents.SoldeDex.Services;
 using Parents.SoldeDex.ViewModels.Entities;
 using Parents.SoldeDex.Views;

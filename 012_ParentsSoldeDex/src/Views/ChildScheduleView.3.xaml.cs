@@ -5,13 +5,10 @@ using System.Windows.Input;
 
 using Xamarin.Forms;
 
-using Parents.SoldeDex.Communication.Infrastructure;
-using Parents.SoldeDex.Communication.Models.Response;
 
 using Common.SoldeDex.Controls.Calendar.Models;
 using Common.SoldeDex.Controls.Calendar.Interfaces;
 using Common.SoldeDex.Helpers;
-using Common.SoldeDex.Models.Enums;
 
 namespace Parents.SoldeDex.Views
 {

@@ -6,7 +6,6 @@ using Parents.SoldeDex.Views.Entities;
 
 namespace Parents.SoldeDex.Views
 {
-    [XamlFilePath("Views/ChildScheduleView.xaml")]
     public partial class ChildScheduleView : ContentView
     {
         /// <summary>

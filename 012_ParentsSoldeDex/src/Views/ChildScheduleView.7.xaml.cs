@@ -7,11 +7,12 @@ using Xamarin.Forms.Xaml;
 
 namespace Parents.SoldeDex.Views
 {
-	[XamlFilePath("Views/ChildScheduleView.xaml")]
 	public partial class ChildScheduleView : ContentView
 	{
 		private sealed partial class ScheduleGroupTemplate
 		{
+			internal ChildScheduleView root;
+
 			/// <summary>
 			/// Builds one schedule card by hand, mirroring the XAML item template. Every call
 			/// creates a new visual tree, so the result can be returned once per item.

@@ -12,10 +12,8 @@ using Common.SoldeDex.Services;
 using SelviLia.Framework.Extensibility;
 using SelviLia.Framework.Mobile.UI.Managers;
 using SelviLia.Framework.Ui.Commands;
-using Parents.SoldeDex.Abstractions.Commands;
 using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Views.Popups;
-using Plugin.DeviceInfo;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PopupTransition = Common.SoldeDex.Enums.PopupTransition;
@@ -259,7 +257,7 @@ namespace Parents.SoldeDex.Views
             if (DisabledDates.Contains(DateTime.Today))
             {
                 ServiceContainerManager.Default.Resolve<ViewManager>()
-                    .ShowAlert(string.Empty, AppResourcesService.Instance.GetValue(nameof(AppKeys.TodayIsClosed)), AppResourcesService.Instance.GetValue(nameof(AppKeys.Ok)));
+                    .ShowAlert(string.Empty, AppResourcesService.Instance.GetValue("TodayIsClosed"), AppResourcesService.Instance.GetValue("Ok"));
                 return;
             }            
             // SelectedDate is set before ChoosedMonth, so the selection is already today when the

@@ -41,7 +41,7 @@ namespace Parents.SoldeDex.Communication.Models
     /// A group placement of a child on a day part. Date is the server's text of Day.
     /// </summary>
     [JsonObject(NamingStrategyType = typeof(SnakeCaseNamingStrategy))]
-    public class Group : SelectableModel
+    public class Group : SelectableModel, global::Common.SoldeDex.Controls.Calendar.Interfaces.IColoredIndicator
     {
         public int Id { get; set; }
         public int GroupId { get; set; }
@@ -61,6 +61,8 @@ namespace Parents.SoldeDex.Communication.Models
         public bool IsManagementUnavailable { get; set; }
         public string Comment { get; set; }
         public string IndicatorColor { get; set; }
+
+        Xamarin.Forms.Color global::Common.SoldeDex.Controls.Calendar.Interfaces.IColoredIndicator.IndicatorColor => Xamarin.Forms.Color.FromHex(IndicatorColor ?? string.Empty);
 
         public string ScheduleTimeRange => $"{TimeStart} - {TimeEnd}";
     }

@@ -316,7 +316,7 @@ namespace ParentsBackend
                 Id = record.Id, GroupId = group.Id, GroupName = group.Name, RouteId = child.TrajectId, IsRoute = record.Status != SheduleStatus.Request,
                 Date = record.Date, Day = record.Day, DayPart = record.DayPart, PartDay = morning ? DayPart.Morning : DayPart.Afternoon,
                 TimeStart = record.TimeStart, TimeEnd = record.TimeEnd, TimeRange = $"{record.TimeStart} - {record.TimeEnd}",
-                Status = record.Status, Type = KindOf(record.Status), Comment = record.Comment, TypeOfCare = child.Profile.TypeOfCare,
+                Status = record.Status, Type = KindOf(record.Status), Comment = record.Comment, TypeOfCare = child.Profile.TypeOfCare, IndicatorColor = ColorOf(record.Status),
                 Description = store.DayStatuses.FirstOrDefault(s => s.TrajectId == child.TrajectId && s.Day == record.Day && s.DayPart == record.DayPart)?.Description,
                 MorningTime = morning ? times : null, AfternoonTime = morning ? null : times, SiblingsIds = new List<int> { record.ChildId }
             };
@@ -331,6 +331,20 @@ namespace ParentsBackend
                 SheduleStatus.Sick => EventType.Sickness,
                 SheduleStatus.Absent or SheduleStatus.Holidays => EventType.CancelledCare,
                 _ => EventType.None
+            };
+        }
+
+        /// <summary>
+        /// The dot the calendar shows for the event: expected green, requested orange, cancelled red.
+        /// </summary>
+        private static string ColorOf(SheduleStatus status)
+        {
+            return status switch
+            {
+                SheduleStatus.Work => "#7ED321",
+                SheduleStatus.Request => "#F5A623",
+                SheduleStatus.Sick or SheduleStatus.Absent or SheduleStatus.Holidays => "#D0021B",
+                _ => "#9B9B9B"
             };
         }
 

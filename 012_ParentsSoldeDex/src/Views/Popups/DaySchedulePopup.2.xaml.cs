@@ -2,7 +2,6 @@ using Common.SoldeDex.Abstractions;
 using FFImageLoading.Forms;
 using SelviLia.Framework.Mobile.Native.Resources;
 using Parents.SoldeDex.Communication.Enums;
-using Parents.SoldeDex.Communication.Services;
 using Parents.SoldeDex.Resources;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
@@ -15,9 +14,10 @@ using Xamarin.Forms.Xaml;
 
 namespace Parents.SoldeDex.Views.Popups
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DaySchedulePopup : BasePopup
     {
+        private DaySchedulePopup Popup;
+
         public DaySchedulePopup()
         {
             InitializeComponent();
@@ -36,7 +36,7 @@ namespace Parents.SoldeDex.Views.Popups
                 PositionOut = MoveAnimationOptions.Bottom
             };
 
-            var radioButtonTemplate = new ControlTemplate(CreateRadioButtonTemplate);
+            var radioButtonTemplate = new ControlTemplate(CreateCheckTemplate);
             Resources.Add("RadioButtonTemplate", radioButtonTemplate);
 
             var radioButtonStyle = new Style(typeof(RadioButton));
@@ -182,7 +182,7 @@ namespace Parents.SoldeDex.Views.Popups
             employeesHeader.HorizontalOptions = LayoutOptions.Start;
             employeesHeader.Text = Translate("TakenCareBy");
             employeesView.Header = employeesHeader;
-            employeesView.ItemTemplate = new DataTemplate(CreateTakenCareEmployeeTemplate);
+            employeesView.ItemTemplate = CreateEmployeeTemplate();
             listsGrid.Children.Add(employeesView);
 
             var listsSeparator = new BoxView();
@@ -229,7 +229,7 @@ namespace Parents.SoldeDex.Views.Popups
             siblingsHeader.HorizontalOptions = LayoutOptions.Start;
             siblingsHeader.Text = Translate("OtherChildrenSelectionText");
             siblingsView.Header = siblingsHeader;
-            siblingsView.ItemTemplate = new DataTemplate(CreateSiblingTemplate);
+            siblingsView.ItemTemplate = CreateSiblingItemTemplate();
             listsGrid.Children.Add(siblingsView);
 
             mainGrid.Children.Add(listsGrid);

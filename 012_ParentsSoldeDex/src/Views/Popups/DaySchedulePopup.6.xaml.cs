@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Parents.SoldeDex.Views.Popups
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DaySchedulePopup : BasePopup
 	{
 		/// <summary>

@@ -9,6 +9,7 @@ using Parents.SoldeDex.Communication.Enums;
 using Parents.SoldeDex.Communication.Models;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Pages;

@@ -11,9 +11,10 @@ namespace Parents.SoldeDex.Views.Popups
     using Rg.Plugins.Popup.Animations;
     using Rg.Plugins.Popup.Enums;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MedicalInfoDetailsPopup : BasePopup
 	{
+		private MedicalInfoDetailsPopup Popup;
+
 		private void InitializeComponent()
 		{
 			Popup = this;

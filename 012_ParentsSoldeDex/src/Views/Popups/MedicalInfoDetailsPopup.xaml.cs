@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using Common.SoldeDex.Abstractions;
 using Parents.SoldeDex.Communication.Models;
-using Parents.SoldeDex.Resx;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;

@@ -366,13 +366,13 @@ namespace Parents.SoldeDex.Views.Popups
                     // The times are sent as TimeSpan's default text, so 08:30 becomes "08:30:00".
                     SignalDispatcher.SendSignal(new SendRequestSignal(
                         groupId: Group.GroupId,
-                        routeId: Group.RouteId,
+                        trajectId: Group.RouteId,
                         dayPart: Group.DayPart,
                         date: Group.Date,
                         childId: ChildId,
-                        type: 0,
-                        timeStart: $"{FromTime}",
-                        timeEnd: $"{ToTime}",
+                        allowE: 0,
+                        startTime: $"{FromTime}",
+                        endTime: $"{ToTime}",
                         comment: Comment
                     ));
                 }

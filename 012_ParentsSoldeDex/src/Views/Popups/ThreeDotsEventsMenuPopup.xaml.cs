@@ -12,8 +12,6 @@ using ToolTipPosition = Common.SoldeDex.Enums.ToolTipPosition;
 
 namespace Parents.SoldeDex.Views.Popups
 {
-    [XamlFilePath("Views/Popups/ThreeDotsEventsMenuPopup.xaml")]
-
     public partial class ThreeDotsEventsMenuPopup : BaseToolTipPopup
     {
         Group _group;

@@ -29,7 +29,7 @@ namespace Parents.SoldeDex.Views.Popups
             }
         }
 
-        public ToolTipClearEventsPopup(ICommand clearallCommand, VisualElement tappedElement, ToolTipPosition toolTipPosition = ToolTipPosition.AboveCenter) : base(tappedElement, toolTipPosition)
+        public ToolTipClearEventsPopup(ICommand clearallCommand, Xamarin.Forms.VisualElement tappedElement, ToolTipPosition toolTipPosition = ToolTipPosition.AboveCenter) : base(tappedElement, toolTipPosition)
         {
             this.On<Xamarin.Forms.PlatformConfiguration.iOS>().SetUseSafeArea(false);
             // This is set before InitializeComponent so the button's Command binding finds the

@@ -1,0 +1,36 @@
+using System;
+
+namespace App.Tests
+{
+    /// <summary>
+    /// Anna's children Lotte and Daan in De Regenboog: Lotte is expected on Monday mornings in
+    /// the Zonnetjes, has a care moment tomorrow afternoon and a closed day in a week.
+    /// </summary>
+    public static class ScheduleData
+    {
+        public static readonly string Json = @"{
+  ""organizations"": [ { ""id"": 1, ""name"": ""De Regenboog"", ""city"": ""Utrecht"" } ],
+  ""parents"": [
+    { ""password"": ""secret1"", ""organization_ids"": [ 1 ], ""agreed_disclaimers"": [ 1 ],
+      ""profile"": { ""id"": 11, ""email"": ""anna@example.org"", ""first_name"": ""Anna"", ""last_name"": ""Jansen"" } }
+  ],
+  ""children"": [
+    { ""parent_ids"": [ 11 ], ""organization_id"": 1, ""traject_id"": 1, ""profile"": { ""id"": 101, ""first_name"": ""Lotte"", ""last_name"": ""Jansen"" },
+      ""placements"": [ { ""group_id"": 1, ""weekday"": ""monday"", ""day_part"": ""morning"" } ] },
+    { ""parent_ids"": [ 11 ], ""organization_id"": 1, ""traject_id"": 5, ""profile"": { ""id"": 105, ""first_name"": ""Daan"", ""last_name"": ""Jansen"" } }
+  ],
+  ""groups"": [
+    { ""id"": 1, ""organization_id"": 1, ""name"": ""Zonnetjes"", ""places"": 12, ""morning"": { ""start"": ""08:00"", ""end"": ""13:00"" },
+      ""afternoon"": { ""start"": ""13:00"", ""end"": ""18:00"" }, ""employees"": [ { ""full_name"": ""Sanne de Boer"" } ] }
+  ],
+  ""events"": [
+    { ""id"": 1, ""child_id"": 101, ""group_id"": 1, ""date"": ""+1"", ""day_part"": ""afternoon"", ""time_start"": ""13:00"", ""time_end"": ""18:00"", ""status"": 7 }
+  ],
+  ""day_statuses"": [
+    { ""date"": ""+7"", ""day_part"": ""morning"", ""traject_id"": 1, ""description"": ""Closed for a training day"", ""status"": 4 }
+  ],
+  ""budgets"": [ { ""traject_id"": 1, ""flex"": ""10:00"", ""absence"": ""5:00"", ""vacation"": ""40:00"" } ],
+  ""salutations"": [ { ""id"": 1, ""name"": ""Mr."" } ]
+}";
+    }
+}
