@@ -1,8 +1,9 @@
 using System;
 using System.Linq;
 using Parents.SoldeDex.Communication.Enums;
+using Parents.SoldeDex.ViewModels;
+using Xamarin.Forms;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace App.Tests
 {
@@ -12,12 +13,7 @@ namespace App.Tests
     /// </summary>
     public class ScheduleTests
     {
-        private readonly ITestOutputHelper _output;
-
-        public ScheduleTests(ITestOutputHelper output)
-        {
-            _output = output;
-        }
+        private static ChildProfileViewModel Schedule => (ChildProfileViewModel)Shell.Current.CurrentPage.BindingContext;
 
         private static RunningApp OpenSchedule()
         {
@@ -25,15 +21,43 @@ namespace App.Tests
             app.LogIn("anna@example.org", "secret1");
             app.WaitFor("Hello, Anna");
             app.Tap("Lotte");
-            app.WaitFor("Zonnetjes");
+            app.WaitFor(DateTime.Today.ToString("MMMM yyyy"));
+            // The profile fills itself after it shows; the month's events come last.
+            var deadline = DateTime.Now.AddSeconds(15);
+            while (Schedule.Events.Count == 0 && DateTime.Now < deadline)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
             return app;
         }
 
+        private static int FirstMonday(DateTime month)
+        {
+            var day = new DateTime(month.Year, month.Month, 1);
+            return Enumerable.Range(0, 7).Select(i => day.AddDays(i)).First(d => d.DayOfWeek == DayOfWeek.Monday).Day;
+        }
+
         [Fact]
-        public void Schedule_ShowsTheMonthFromTheServer()
+        public void Schedule_ShowsTheMonthsEventsAndDayStatusesFromTheServer()
         {
             using var app = OpenSchedule();
-            _output.WriteLine(RunningApp.Screen.Render());
+
+            app.Tap("Grid: " + DateTime.Today.AddDays(1).Day);
+            var screen = app.WaitFor("13:00-18:00");
+            Assert.Contains("Zonnetjes", screen);
+            app.Tap("Grid: " + DateTime.Today.AddDays(7).Day);
+            app.WaitFor("Closed for a training day");
+
+            app.Tap("\uf105");
+            var next = DateTime.Today.AddMonths(1);
+            app.WaitFor(next.ToString("MMMM yyyy"));
+            app.Tap("Grid: " + FirstMonday(next));
+            app.WaitFor("08:00-13:00");
+            app.Tap("\uf783");
+            app.WaitFor(DateTime.Today.ToString("MMMM yyyy"));
+
+            app.Tap("\uf05a");
+            Assert.Contains("A day with this outline", app.WaitFor("== Popup"));
         }
     }
 }

@@ -6,17 +6,13 @@ using Parents.SoldeDex.Signals;
 namespace Parents.SoldeDex.Helpers
 {
     /// <summary>
-    /// Asks for a child's month schedule; a move inside the month already shown asks for nothing.
+    /// Asks the server for a child's month schedule; the answer goes to the listeners of
+    /// GetMonthScheduleSignal. The month shown before is passed by the month setter only.
     /// </summary>
     public static class GetScheduleHelper
     {
         public static void GetSchedule(int childId, DateTime month, DateTime? previousMonth = null)
         {
-            if (previousMonth.HasValue && previousMonth.Value.Year == month.Year && previousMonth.Value.Month == month.Month)
-            {
-                return;
-            }
-
             ServiceContainerManager.Default.Resolve<SignalDispatcher>().SendSignal(new GetMonthScheduleSignal(childId, month));
         }
     }

@@ -63,7 +63,18 @@ namespace Parents.SoldeDex.Views
 
             Calendar.EventTemplate = new DataTemplate(new ScheduleGroupTemplate { root = this }.LoadDataTemplate);
 
-            Content = Calendar;
+            // The selected day's status description (from ChildScheduleView.xaml), hidden for an unknown status.
+            var ancestor = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(ChildProfileViewModel));
+            var descriptionLabel = new Label { Margin = new Thickness(20, 0, 20, 0), HorizontalOptions = LayoutOptions.Start, LineBreakMode = LineBreakMode.TailTruncation, MaxLines = 1 };
+            descriptionLabel.SetBinding(Label.TextProperty, new Binding("SelectedDateStatus.Description", source: ancestor));
+            var unknownTrigger = new DataTrigger(typeof(Label)) { Binding = new Binding("SelectedDateStatus.Status", source: ancestor), Value = ScheduleDayStatus.Unknown };
+            unknownTrigger.Setters.Add(new Setter { Property = IsVisibleProperty, Value = false });
+            descriptionLabel.Triggers.Add(unknownTrigger);
+            var descriptionTap = new TapGestureRecognizer();
+            descriptionTap.Tapped += DescriptionLabel_Tapped;
+            descriptionLabel.GestureRecognizers.Add(descriptionTap);
+
+            Content = new StackLayout { Spacing = 15, Children = { descriptionLabel, Calendar } };
         }
     }
 }
