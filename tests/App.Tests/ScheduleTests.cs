@@ -58,6 +58,8 @@ namespace App.Tests
 
             app.Tap("\uf05a");
             Assert.Contains("A day with this outline", app.WaitFor("== Popup"));
+            app.Tap("AbsoluteLayout");
+            app.WaitFor("== Lotte Jansen");
         }
     }
 }
