@@ -58,7 +58,6 @@ namespace Parents.SoldeDex.Managers
         [SignalListener(ExecutionStage.OnSuccess)]
         private void LogoutSignalSuccess(LogoutSignal signal)
         {
-            _token = null;
             Push.PushManager?.Unregister();
         }
 
