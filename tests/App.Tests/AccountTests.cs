@@ -173,5 +173,22 @@ namespace App.Tests
             app.WaitFor("Your registration has been sent.");
             Assert.Equal(new[] { 1 }, app.Store.FindParent("dana@example.org").OrganizationIds);
         }
+
+        [Fact]
+        public void RemoveAccount_FromTheMenu_LogsOutAndTheAccountNoLongerLogsIn()
+        {
+            using var app = new RunningApp(TestData.Json);
+            app.LogIn("anna@example.org", "secret1");
+            app.WaitFor("Hello, Anna");
+
+            app.Tap("Toolbar: Remove account");
+            app.WaitFor("Do you want to remove your account?");
+            app.Tap("Button: OK");
+            app.WaitFor("Button: Log in");
+            Assert.Null(app.Store.FindParent("anna@example.org"));
+
+            app.LogIn("anna@example.org", "secret1");
+            app.WaitFor("Wrong e-mail or password.");
+        }
     }
 }

@@ -8,6 +8,7 @@ using Parents.SoldeDex.Communication.Models.Extensions;
 using Parents.SoldeDex.Communication.Models;
 using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;
+using Parents.SoldeDex.ViewModels;
 using Parents.SoldeDex.ViewModels.Entities;
 
 namespace Parents.SoldeDex.Managers
@@ -118,6 +119,27 @@ namespace Parents.SoldeDex.Managers
                 OS = signal.DeviceInfo.OS,
                 OSVersion = signal.DeviceInfo.OSVersion
             });
+        }
+
+        [SignalListener(ExecutionStage.OnSignal)]
+        private void RemoveAccountSignalOn(RemoveAccountSignal signal)
+        {
+            NannyService.RemoveAccount(signal.Email);
+        }
+
+        /// <summary>
+        /// The removed account's session is over on the server, so the app logs out.
+        /// </summary>
+        [SignalListener(ExecutionStage.OnSuccess)]
+        private void RemoveAccountSignalSuccess(RemoveAccountSignal signal)
+        {
+            new LogoutViewModel().Logout();
+        }
+
+        [SignalListener(ExecutionStage.OnFail)]
+        private void RemoveAccountSignalFail(RemoveAccountSignal signal)
+        {
+            SendException(AppResourcesService.Instance.GetValue("RemoveAccount"), signal.Exception.InnerException?.Message);
         }
 
         [SignalListener(ExecutionStage.OnSignal)]

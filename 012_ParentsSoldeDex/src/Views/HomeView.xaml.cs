@@ -1,7 +1,10 @@
 using Parents.SoldeDex.Interfaces;
+using Parents.SoldeDex.Managers;
 using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;
 using Parents.SoldeDex.ViewModels;
+using SelviLia.Framework.Extensibility;
+using SelviLia.Framework.Mobile.UI.Managers;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -49,6 +52,19 @@ namespace Parents.SoldeDex.Views
         private void OnReportClicked(object sender, EventArgs e)
         {
             NavigationService.GetInstance().GoToAsync("/ReportView");
+        }
+
+        /// <summary>
+        /// The menu's entry to remove the parent's account; once removed, the parent is logged out.
+        /// </summary>
+        private async void OnRemoveAccountClicked(object sender, EventArgs e)
+        {
+            if (await ServiceContainerManager.Default.Resolve<ViewManager>().ShowAlert(string.Empty, AppResourcesService.Instance.GetValue("RemoveAccountMessage"),
+                AppResourcesService.Instance.GetValue("Ok"),
+                AppResourcesService.Instance.GetValue("Cancel")))
+            {
+                _viewModel.SignalDispatcher.SendSignal(new RemoveAccountSignal(ServiceContainerManager.Default.Resolve<ParentManager>().ParentProfileEmail));
+            }
         }
 
         /// <summary>
