@@ -71,15 +71,15 @@ namespace App.Tests
 
         private static string DocumentsFolder => Path.Combine(FileSystem.AppDataDirectory, "Documents");
 
-        /// <summary>Waits until the list (one the device keeps) holds one more entry than it had.</summary>
-        private static string WaitForNew<T>(System.Collections.Generic.IReadOnlyCollection<T> list, int had, Func<T, string> show)
+        /// <summary>Waits until the list the device keeps holds one more entry than it had; returns that entry.</summary>
+        private static T WaitForNew<T>(Func<System.Collections.Generic.IReadOnlyList<T>> list, int had)
         {
-            for (var i = 0; i < 100 && list.Count == had; i++)
+            for (var i = 0; i < 100 && list().Count == had; i++)
             {
                 Thread.Sleep(100);
             }
-            Assert.Equal(had + 1, list.Count);
-            return show(list.Last());
+            Assert.Equal(had + 1, list().Count);
+            return list().Last();
         }
 
         [Fact]
@@ -89,14 +89,72 @@ namespace App.Tests
 
             var opened = Launcher.Opened.Count;
             app.Tap("Grid: Welcome letter.pdf");
-            var path = WaitForNew(Launcher.Opened, opened, p => p);
+            var path = WaitForNew(() => Launcher.Opened, opened);
             Assert.Equal(Path.Combine(DocumentsFolder, "Welcome letter.pdf"), path);
             Assert.Equal(Pdf, File.ReadAllBytes(path));
 
             var shared = Share.Shared.Count;
             var document = ((ListView)((Grid)((ContentPage)Shell.Current.CurrentPage).Content).Children[0]).ItemsSource.Cast<DocumentViewModel>().Last();
             document.ShareCommand.Execute(null);
-            Assert.Equal(Path.Combine(DocumentsFolder, "Price list.pdf"), WaitForNew(Share.Shared, shared, p => p));
+            Assert.Equal(Path.Combine(DocumentsFolder, "Price list.pdf"), WaitForNew(() => Share.Shared, shared));
         }
+    
+        [Fact]
+        public void Bookshelf_OpensDownloadsAndSharesADocument()
+        {
+            using var app = Open("Tab: Documents", "Welcome letter.pdf");
+            app.Tap("Top tab: Bookshelf");
+            var screen = app.WaitFor("Link: Opening hours");
+            Assert.DoesNotContain("House rules", screen);
+
+            var opened = CrossXamarinFormsSaveOpenPDFPackage.OpenedFiles.Count;
+            app.Tap("Link: Opening hours");
+            var file = WaitForNew(() => CrossXamarinFormsSaveOpenPDFPackage.OpenedFiles, opened).FilePath;
+            Assert.Equal("Opening hours", Path.GetFileName(file));
+            Assert.Equal(Pdf, File.ReadAllBytes(file));
+
+            app.Tap("Button: Download");
+            app.WaitFor("The file Opening hours has been saved.");
+            app.Tap("Button: OK");
+            Assert.Equal(Pdf, File.ReadAllBytes(Path.Combine(DocumentsFolder, "Opening hours")));
+
+            app.Tap("Button: \u22EE");
+            app.WaitFor("15-06-2026");
+            var shared = Share.Shared.Count;
+            app.Tap("Button: Share");
+            Assert.Equal(Path.Combine(DocumentsFolder, "Opening hours (1)"), WaitForNew(() => Share.Shared, shared));
+        }
+    
+        [Fact]
+        public void Bookshelf_SearchShowsTheMatchingTitlesAndTheEndOfTheListLoadsTheNextPage()
+        {
+            using var app = Open("Tab: Documents", "Welcome letter.pdf");
+            app.Tap("Top tab: Bookshelf");
+            app.WaitFor("Link: Opening hours");
+            var bookshelf = (Parents.SoldeDex.ViewModels.BookshelfViewModel)Shell.Current.CurrentPage.BindingContext;
+
+            bookshelf.BookshelfDocumentsThresholdReachedCommand.Execute(null);
+            var screen = app.WaitFor("Link: House rules");
+            Assert.Contains("Link: Opening hours", screen);
+            Assert.Equal(-1, bookshelf.BookshelfDocumentsRemainingItemsThreshold);
+
+            app.Type("Entry:", "policy");
+            app.Tap("Frame");
+            WaitWithout("Link: Opening hours");
+            screen = app.WaitFor("Link: Safety policy");
+            Assert.Equal(new[] { "Safety policy", "Pedagogical policy" }, Links(screen));
+        }
+
+        private static void WaitWithout(string text)
+        {
+            for (var i = 0; i < 100 && RunningApp.Screen.Render().Contains(text); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.DoesNotContain(text, RunningApp.Screen.Render());
+        }
+
+        private static string[] Links(string screen) =>
+            screen.Split('\n').Where(l => l.Contains("] Link: ")).Select(l => l.Substring(l.IndexOf("Link: ") + 6).Trim()).ToArray();
     }
 }

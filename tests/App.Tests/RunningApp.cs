@@ -97,8 +97,8 @@ namespace App.Tests
 
         public void Dispose()
         {
-            // The screen is the device's: alerts left open would cover the next app's pages.
-            while (Screen.Render().StartsWith("== Alert", StringComparison.Ordinal))
+            // The screen is the device's: alerts and popups left open would cover the next app's pages.
+            while (Screen.Render().StartsWith("== Alert", StringComparison.Ordinal) || Screen.Render().StartsWith("== Popup", StringComparison.Ordinal))
             {
                 Screen.Back();
             }

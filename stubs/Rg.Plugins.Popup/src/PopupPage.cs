@@ -85,6 +85,15 @@ namespace Rg.Plugins.Popup.Pages
             return CloseWhenBackgroundIsClicked;
         }
 
+        /// <summary>
+        /// The back button closes a popup unless an override keeps it (returns true); a page's own
+        /// handling would look for a modal page to pop instead.
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+            return false;
+        }
+
         protected virtual void OnAppearingAnimationBegin()
         {
         }
