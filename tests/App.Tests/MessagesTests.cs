@@ -12,18 +12,16 @@ using Xunit;
 namespace App.Tests
 {
     /// <summary>
-    /// The jobs of the messages tab. Anna's inbox at De Regenboog holds twelve messages: three
+    /// The jobs of the messages tab. Anna's inbox at De Regenboog holds thirteen messages: three
     /// unread (a group message with an unread comment, a request about Lotte, a message of the
-    /// administration) and nine read group notes, newest first.
+    /// administration), nine read group notes and, oldest, a read wizard message.
     /// </summary>
     public class MessagesTests
     {
-        private static readonly string Data = WithMessages();
-
-        private static string WithMessages()
+        private static string Data(bool messagingAllowed = true)
         {
             var data = JObject.Parse(TestData.Json);
-            data["organizations"][0]["messaging_allowed"] = true;
+            data["organizations"][0]["messaging_allowed"] = messagingAllowed;
             data["groups"] = JArray.Parse(@"[ { ""id"": 1, ""organization_id"": 1, ""name"": ""Zonnetjes"", ""morning"": { ""start"": ""08:00"", ""end"": ""13:00"" } } ]");
             data["children"][0]["placements"] = JArray.Parse(@"[ { ""group_id"": 1, ""weekday"": ""monday"", ""day_part"": ""morning"" } ]");
             var messages = JArray.Parse(@"[
@@ -32,7 +30,8 @@ namespace App.Tests
     ""comments"": [ { ""id"": 1, ""author_name"": ""Sanne de Boer"", ""text"": ""She loved it!"", ""sending_date"": ""2026-12-12T10:00:00"" } ] },
   { ""id"": 2, ""organization_id"": 1, ""parent_ids"": [ 11 ], ""type"": 2, ""text"": ""Your request has been received."", ""sending_date"": ""2026-12-11T14:00:00"",
     ""child_ids"": [ 101 ], ""date_placement"": ""2026-12-16"" },
-  { ""id"": 3, ""organization_id"": 1, ""parent_ids"": [ 11 ], ""type"": 4, ""text"": ""The yearly statement is ready."", ""sending_date"": ""2026-12-10T12:00:00"" }
+  { ""id"": 3, ""organization_id"": 1, ""parent_ids"": [ 11 ], ""type"": 4, ""text"": ""The yearly statement is ready."", ""sending_date"": ""2026-12-10T12:00:00"" },
+  { ""id"": 13, ""organization_id"": 1, ""parent_ids"": [ 11 ], ""type"": 3, ""text"": ""Wizard step done."", ""sending_date"": ""2026-11-01T08:00:00"", ""viewed_by"": [ 11 ] }
 ]");
             for (var id = 4; id <= 12; id++)
             {
@@ -43,9 +42,9 @@ namespace App.Tests
             return data.ToString();
         }
 
-        private static RunningApp OpenMessages()
+        private static RunningApp OpenMessages(bool messagingAllowed = true)
         {
-            var app = new RunningApp(Data);
+            var app = new RunningApp(Data(messagingAllowed));
             app.LogIn("anna@example.org", "secret1");
             app.WaitFor("Hello, Anna");
             app.Tap("Tab: Messages");
@@ -62,6 +61,20 @@ namespace App.Tests
                 screen = RunningApp.Screen.Render();
             }
             return screen;
+        }
+
+        /// <summary>
+        /// Taps the message in the list and waits until its details page shows it.
+        /// </summary>
+        private static void OpenDetails(RunningApp app, string text)
+        {
+            app.Tap(text);
+            var screen = RunningApp.Screen.Render();
+            for (var i = 0; i < 100 && !(screen.StartsWith("== MessageDetailsView") && screen.Contains(text)); i++)
+            {
+                Thread.Sleep(100);
+                screen = RunningApp.Screen.Render();
+            }
         }
 
         private static ListView MessageList => ((Grid)((ContentPage)Shell.Current.CurrentPage).Content).Children.OfType<ListView>().Single();
@@ -134,8 +147,7 @@ namespace App.Tests
         public void Comments_AreMarkedReadAndASentCommentShows()
         {
             using var app = OpenMessages();
-            app.Tap("We painted today.");
-            app.WaitFor("Button: COMMENTS");
+            OpenDetails(app, "We painted today.");
             app.Tap("Button: COMMENTS");
 
             app.WaitFor("She loved it!");
@@ -153,7 +165,7 @@ namespace App.Tests
         public void DeleteMessage_AfterConfirmationIsGoneFromTheServerAndTheList()
         {
             using var app = OpenMessages();
-            var message = MessageList.ItemsSource.Cast<GroupMessageViewModel>().Single(m => m.Text == "Note 4");
+            var message = MessageList.ItemsSource.OfType<GroupMessageViewModel>().Single(m => m.Text == "Note 4");
 
             message.DeleteMessageCommand.Execute(null);
             app.WaitFor("Do you want to remove this message?");
@@ -166,7 +178,7 @@ namespace App.Tests
         [Fact]
         public void NotificationTap_OpensTheMessageAndRefreshesTheBadge()
         {
-            using var app = new RunningApp(Data);
+            using var app = new RunningApp(Data());
             app.LogIn("anna@example.org", "secret1");
             app.WaitFor("Hello, Anna");
 
@@ -176,6 +188,78 @@ namespace App.Tests
             var screen = app.WaitFor("The yearly statement is ready.");
             Assert.Contains("AdministrationMessageDetailsView", screen);
             app.WaitFor("Tab: Messages (3)");
+        }
+
+        [Fact]
+        public void Filter_WithNoTypeTickedStaysOpen()
+        {
+            using var app = OpenMessages();
+            app.Tap("Toolbar:");
+            foreach (var type in new[] { "MessageFromGroup", "DefaultMessages", "PlacementMessages", "WizardMessages", "AdministrationMessage" })
+                app.Tap("Grid: " + type);
+
+            Assert.Contains("Button: OK (disabled)", RunningApp.Screen.Render());
+            RunningApp.Screen.Back();
+            Assert.Contains("Select filter", RunningApp.Screen.Render());
+
+            app.Tap("Grid: WizardMessages");
+            app.Tap("Button: OK");
+            app.WaitFor("Wizard step done.");
+        }
+
+        [Fact]
+        public void WizardMessage_HasNoDetailsToOpen()
+        {
+            using var app = OpenMessages();
+            ((IInfiniteScrollLoader)MessageList.ItemsSource).LoadMoreAsync().Wait();
+
+            app.Tap("Wizard step done.");
+
+            Assert.Contains("MessagesView", app.WaitFor("Note 12"));
+        }
+
+        [Fact]
+        public void LoadMore_StopsAfterAnEmptyPage()
+        {
+            using var app = OpenMessages();
+            var loader = (IInfiniteScrollLoader)MessageList.ItemsSource;
+
+            loader.LoadMoreAsync().Wait();
+            Assert.True(loader.CanLoadMore);
+            loader.LoadMoreAsync().Wait();
+
+            Assert.False(loader.CanLoadMore);
+            Assert.Equal(13, MessageList.ItemsSource.Cast<object>().Count());
+        }
+
+        [Fact]
+        public void DeleteMessage_CancelledKeepsIt()
+        {
+            using var app = OpenMessages();
+            MessageList.ItemsSource.OfType<GroupMessageViewModel>().Single(m => m.Text == "Note 4").DeleteMessageCommand.Execute(null);
+            app.WaitFor("Do you want to remove this message?");
+
+            app.Tap("Button: Cancel");
+
+            Assert.Contains("Note 4", app.WaitFor("MessagesView"));
+            Assert.Contains(app.Store.Messages, m => m.Id == 4);
+        }
+
+        [Fact]
+        public void WithoutMessagingPermission_NoMessageOrCommentCanBeSent()
+        {
+            using var app = OpenMessages(messagingAllowed: false);
+            app.Tap("Button: +");
+            app.Type("Picker Child", "1");
+            app.WaitFor("choose: Zonnetjes");
+            app.Type("Picker Select group", "Zonnetjes");
+            app.Type("Editor", "Lotte has a cold.");
+            Assert.Contains("Button: Send (disabled)", RunningApp.Screen.Render());
+
+            RunningApp.Screen.Back();
+            OpenDetails(app, "We painted today.");
+            app.Tap("Button: COMMENTS");
+            Assert.DoesNotContain("Send comment", app.WaitFor("She loved it!"));
         }
     }
 }

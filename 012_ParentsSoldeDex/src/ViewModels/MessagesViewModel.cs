@@ -120,16 +120,19 @@ namespace Parents.SoldeDex.ViewModels
             return signal.Messages;
         }
 
-        private void OpenMessage(GroupMessageViewModel message)
+        /// <summary>
+        /// The message reaches its page once the page is open.
+        /// </summary>
+        private async void OpenMessage(GroupMessageViewModel message)
         {
             if (message.Type != MessageType.Administration)
             {
-                NavigationService.GetInstance().GoToAsync("/MessageDetailsView");
+                await NavigationService.GetInstance().GoToAsync("/MessageDetailsView");
                 RefreshDataService.Instance.Refresh<IMessageDetailsPage>(null, message);
             }
             else
             {
-                NavigationService.GetInstance().GoToAsync("/AdministrationMessageDetailsView");
+                await NavigationService.GetInstance().GoToAsync("/AdministrationMessageDetailsView");
                 RefreshDataService.Instance.Refresh<IAdministrationMessageDetailsPage>(null, message);
             }
         }

@@ -124,9 +124,10 @@ namespace Parents.SoldeDex.Views.Popups
 
         protected override bool OnBackButtonPressed()
         {
+            // Kept open, as on a background tap, until a filter is ticked.
             if (IsAnyFilterSelected)
-                return true;
-            return false;
+                return false;
+            return true;
         }
 
         protected override bool OnBackgroundClicked()
