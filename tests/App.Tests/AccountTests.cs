@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using Parents.SoldeDex.Communication.Common;
 using Parents.SoldeDex.Communication.Models;
 using Plugin.Fingerprint;
@@ -67,8 +69,12 @@ namespace App.Tests
         }
 
         [Fact]
-        public void Report_WithoutADescriptionIsRefused_ThenReachesTheServerWithTheDevice()
+        public void Report_WithoutADescriptionIsRefused_ThenReachesTheServerWithTheDeviceAndPhoto()
         {
+            var pictures = Path.Combine(Path.GetTempPath(), "app-tests-pictures-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pictures);
+            File.WriteAllBytes(Path.Combine(pictures, "screen.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
+            Environment.SetEnvironmentVariable("PARENTS_PICTURES_DIR", pictures);
             using var app = new RunningApp(TestData.Json);
             app.LogIn("anna@example.org", "secret1");
             app.WaitFor("Hello, Anna");
@@ -79,11 +85,16 @@ namespace App.Tests
             app.WaitFor("Enter description");
             Assert.Empty(app.Store.Reports);
 
+            app.Tap("Link:");
+            app.Tap("Button: " + Parents.SoldeDex.Managers.MediaManager.MediaChooseFromGallery);
+            // The picked photo shows with its own remove mark.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => RunningApp.Screen.Render().Split("Link:").Length == 3, TimeSpan.FromSeconds(15)));
             app.Type("Editor", "The schedule does not load.");
             app.Tap("Button: Send");
             app.WaitFor("Thank you, your report has been sent.");
             var report = Assert.Single(app.Store.Reports);
             Assert.Equal(("The schedule does not load.", 1, 11), (report.Report, report.OrganizationId, report.UserId));
+            Assert.StartsWith("http://127.0.0.1", Assert.Single(report.Photos).Path);
             Assert.Equal((Android.OS.Build.Model, "Android", Android.OS.Build.VERSION.Release), (report.DeviceModel, report.OS, report.OSVersion));
         }
 
@@ -189,6 +200,47 @@ namespace App.Tests
 
             app.LogIn("anna@example.org", "secret1");
             app.WaitFor("Wrong e-mail or password.");
+        }
+
+        [Fact]
+        public void SetPassword_AShortOrUnrepeatedPasswordIsNotSent()
+        {
+            using var app = new RunningApp(InvitedParent, "https://parents-pririno.app.link/set?email=dana%40example.org");
+            app.WaitFor("dana@example.org");
+
+            app.Type("Password", "four");
+            app.Tap("Button: Save");
+            app.WaitFor("The password must have at least 6 characters.");
+
+            app.Type("Password", "secret4");
+            app.Type("Repeat", "secret5");
+            app.Tap("Button: Save");
+            app.WaitFor("The passwords do not match.");
+            Assert.Null(app.Store.FindParent("dana@example.org").Password);
+        }
+
+        [Fact]
+        public void BiometricOffer_Declined_IsNotMadeAgainAndLeavesTheFingerprintOff()
+        {
+            CrossFingerprint.InstallSensor(request => true);
+            try
+            {
+                using var app = new RunningApp(TestData.Json);
+                app.LogIn("anna@example.org", "secret1");
+                app.WaitFor("Do you want to log in with your fingerprint or face next time?");
+                app.Tap("Button: Cancel");
+                app.WaitFor("Hello, Anna");
+
+                app.Restart();
+                var screen = app.WaitFor("Button: Log in");
+                Assert.DoesNotContain("fingerprint", screen);
+                app.LogIn("anna@example.org", "secret1");
+                Assert.DoesNotContain("fingerprint", app.WaitFor("Hello, Anna"));
+            }
+            finally
+            {
+                CrossFingerprint.InstallSensor(null);
+            }
         }
     }
 }

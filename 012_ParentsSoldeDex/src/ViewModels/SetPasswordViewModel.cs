@@ -28,7 +28,7 @@ namespace Parents.SoldeDex.ViewModels
             ValidationManager = new ValidationManager();
             _repeatedPasswordValidator = new CompareStringsValidator
             {
-                Error = AppResourcesService.Instance.GetValue("ValidationCompareOldPassword")
+                Error = AppResourcesService.Instance.GetValue("ValidationCompareNewPassword")
             };
             ValidationManager.AddOtherValidator(_repeatedPasswordValidator, x => x.Validate(Password, RepeatedPassword));
 
