@@ -4,12 +4,12 @@ namespace App.Tests
 {
     /// <summary>
     /// Anna's children Lotte and Daan in De Regenboog: Lotte is expected on Monday mornings in
-    /// the Zonnetjes, has a care moment tomorrow afternoon and a closed day in a week.
+    /// the Zonnetjes, has a care moment tomorrow afternoon (as has Daan) and a closed day in a week.
     /// </summary>
     public static class ScheduleData
     {
         public static readonly string Json = @"{
-  ""organizations"": [ { ""id"": 1, ""name"": ""De Regenboog"", ""city"": ""Utrecht"" } ],
+  ""organizations"": [ { ""id"": 1, ""name"": ""De Regenboog"", ""city"": ""Utrecht"", ""is_allowed_schedule_employees"": true } ],
   ""parents"": [
     { ""password"": ""secret1"", ""organization_ids"": [ 1 ], ""agreed_disclaimers"": [ 1 ],
       ""profile"": { ""id"": 11, ""email"": ""anna@example.org"", ""first_name"": ""Anna"", ""last_name"": ""Jansen"" } }
@@ -24,7 +24,8 @@ namespace App.Tests
       ""afternoon"": { ""start"": ""13:00"", ""end"": ""18:00"" }, ""employees"": [ { ""full_name"": ""Sanne de Boer"" } ] }
   ],
   ""events"": [
-    { ""id"": 1, ""child_id"": 101, ""group_id"": 1, ""date"": ""+1"", ""day_part"": ""afternoon"", ""time_start"": ""13:00"", ""time_end"": ""18:00"", ""status"": 7 }
+    { ""id"": 1, ""child_id"": 101, ""group_id"": 1, ""date"": ""+1"", ""day_part"": ""afternoon"", ""time_start"": ""13:00"", ""time_end"": ""18:00"", ""status"": 7 },
+    { ""id"": 2, ""child_id"": 105, ""group_id"": 1, ""date"": ""+1"", ""day_part"": ""afternoon"", ""time_start"": ""13:00"", ""time_end"": ""18:00"", ""status"": 7 }
   ],
   ""day_statuses"": [
     { ""date"": ""+7"", ""day_part"": ""morning"", ""traject_id"": 1, ""description"": ""Closed for a training day"", ""status"": 4 }

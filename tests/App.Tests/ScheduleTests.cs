@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Parents.SoldeDex.Communication.Enums;
+using Parents.SoldeDex.Communication.Models;
 using Parents.SoldeDex.ViewModels;
 using Xamarin.Forms;
 using Xunit;
@@ -29,6 +30,16 @@ namespace App.Tests
                 System.Threading.Thread.Sleep(100);
             }
             return app;
+        }
+
+        /// <summary>
+        /// Taps the card of the selected day's event that shows the text.
+        /// </summary>
+        private static void TapEvent(RunningApp app, string text)
+        {
+            var screen = app.WaitFor(text);
+            var card = System.Text.RegularExpressions.Regex.Match(screen.Substring(screen.IndexOf(text, StringComparison.Ordinal)), @"\[(\d+)\] BoxView");
+            RunningApp.Screen.Tap(int.Parse(card.Groups[1].Value));
         }
 
         private static int FirstMonday(DateTime month)
@@ -60,6 +71,29 @@ namespace App.Tests
             Assert.Contains("A day with this outline", app.WaitFor("== Popup"));
             app.Tap("AbsoluteLayout");
             app.WaitFor("== Lotte Jansen");
+        }
+
+        [Fact]
+        public void DaySchedule_MarkingTheDaySick_ChangesItOnTheServerAndInTheCalendar()
+        {
+            using var app = OpenSchedule();
+            var tomorrow = DateTime.Today.AddDays(1);
+
+            app.Tap("Grid: " + tomorrow.Day);
+            TapEvent(app, "13:00-18:00");
+            app.WaitFor("Sanne de Boer");
+            RunningApp.Screen.Tap(2); // Sick
+            RunningApp.Screen.Tap(4); // Daan, on the same group then
+            app.Tap("Button: OK");
+
+            var deadline = DateTime.Now.AddSeconds(15);
+            while ((Schedule.Events[tomorrow].Cast<Group>().Where(e => e.DayPart == "afternoon").Any(e => e.Status != SheduleStatus.Sick)
+                    || app.Store.Events.Any(e => e.Day == tomorrow && e.DayPart == "afternoon" && e.Status != SheduleStatus.Sick)) && DateTime.Now < deadline)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.All(Schedule.Events[tomorrow].Cast<Group>().Where(e => e.DayPart == "afternoon"), e => Assert.Equal(SheduleStatus.Sick, e.Status));
+            Assert.All(app.Store.Events.Where(e => e.Day == tomorrow && e.DayPart == "afternoon"), e => Assert.Equal(SheduleStatus.Sick, e.Status));
         }
     }
 }

@@ -1143,13 +1143,14 @@ namespace Parents.SoldeDex.ViewModels
             // GetChildPhotosSignal whose handlers must already be attached.
             InitializeListeners();
             Child = ChildManager.CurrentChild;
-            ChoosedMonth = DateTime.Now;
             SelectedDate = DateTime.Today;
             DisabledDates = new List<DateTime>();
             DatesSettings = new List<IDayModel>();
             Items = new FlowObservableCollection<GalleryItemViewModel>();
             SelectedDates = new List<DateTime>();
             Events = new EventCollection();
+            // Asks for the month's schedule, so it follows the reset of what the answer fills.
+            ChoosedMonth = DateTime.Now;
 
             // RefreshProfile reads Child, so it runs only after CurrentChild is assigned.
             RefreshProfile();
@@ -1452,6 +1453,9 @@ namespace Parents.SoldeDex.ViewModels
                         string selectedDaypart = SelectedGroup.DayPart;
                         string nameDaypart = GetDayOfWeekWithPartOfDay(selectedDate,
                             selectedDaypart == DayPart.Morning.ToString().ToLowerInvariant());
+                        // The popup is kept in a property because the employee and sibling
+                        // handlers fill it in when their responses arrive, so it is made first.
+                        DaySchedulePopup = new DaySchedulePopup(SelectedGroup, Child.Id, SelectedGroup.DayPart == DayPart.Morning.ToString().ToLowerInvariant());
                         // Employees are requested only when the helper reports that feature as
                         // available.
                         if (ScheduleEmployeesAvailabilityHelper.GetScheduleEmployeesAvailable())
@@ -1462,9 +1466,6 @@ namespace Parents.SoldeDex.ViewModels
 
                         SignalDispatcher.SendSignal(new GetSiblingsGroupsSignal(Child.Id, SelectedGroup.Date,
                             SelectedGroup.DayPart));
-                        // The popup is kept in a property because the employee and sibling
-                        // handlers fill it in when their responses arrive.
-                        DaySchedulePopup = new DaySchedulePopup(SelectedGroup, Child.Id, SelectedGroup.DayPart == DayPart.Morning.ToString().ToLowerInvariant());
                         await DaySchedulePopup.ShowAsync(true);
                         return;
                     }
@@ -1731,8 +1732,7 @@ namespace Parents.SoldeDex.ViewModels
             if (signal.Response.TakenCareEmployees != null)
             {
                 TakenCareEmployees = new ObservableCollection<EmployeeModel>(signal.Response.TakenCareEmployees.ToList());
-                // DaySchedulePopup must already exist; it is created right after this request is
-                // sent.
+                // DaySchedulePopup already exists; it is created before this request is sent.
                 DaySchedulePopup.TakenCareEmployees = TakenCareEmployees;
             }
         }

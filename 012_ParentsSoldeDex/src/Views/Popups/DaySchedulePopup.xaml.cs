@@ -156,7 +156,7 @@ namespace Parents.SoldeDex.Views.Popups
 					if (sibling.IsSelected)
 					{
 						foreach (var siblingScheduleDay in sibling.Groups)
-							if (siblingScheduleDay.Status == SheduleStatus.Group)
+							if (siblingScheduleDay.Status == SheduleStatus.Work)
 							{
 								SignalDispatcher.SendSignal(new UpdateDayScheduleStatusSignal(siblingScheduleDay, ScheduleStatusSelection, sibling.Id, IsMorning));
 							}
