@@ -95,5 +95,44 @@ namespace App.Tests
             Assert.All(Schedule.Events[tomorrow].Cast<Group>().Where(e => e.DayPart == "afternoon"), e => Assert.Equal(SheduleStatus.Sick, e.Status));
             Assert.All(app.Store.Events.Where(e => e.Day == tomorrow && e.DayPart == "afternoon"), e => Assert.Equal(SheduleStatus.Sick, e.Status));
         }
+
+        [Fact]
+        public void Request_InAFullGroup_AsksToAllowAnExtraPlaceAndSendsItAgain()
+        {
+            using var app = OpenSchedule();
+            var day = DateTime.Today.AddDays(2);
+
+            app.Tap("Grid: " + day.Day);
+            TapEvent(app, "12:30-17:30");
+            var popup = app.WaitFor("== Popup: RequestPopup");
+            Assert.Contains("Maantjes", popup);
+            Assert.Contains("Flex budget 10:00", popup);
+            app.Type("Editor", "Grandma brings her");
+            app.Tap("Button: OK");
+
+            Assert.Contains("Maantjes is full", app.WaitFor("== Alert"));
+            app.Tap("Button: OK");
+
+            var request = app.Store.Events.Single(e => e.ChildId == 101 && e.Day == day);
+            var deadline = DateTime.Now.AddSeconds(15);
+            while (request.Comment != "Grandma brings her" && DateTime.Now < deadline)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.Equal("Grandma brings her", request.Comment);
+
+            app.Tap("\uf142");
+            app.WaitFor("== Popup: ThreeDotsEventsMenuPopup");
+            app.Tap("Button: Remove");
+            app.WaitFor("== Popup: RemoveRequestConfirmationPopup");
+            app.Tap("Button: OK");
+            deadline = DateTime.Now.AddSeconds(15);
+            while (app.Store.Events.Contains(request) && DateTime.Now < deadline)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.DoesNotContain(request, app.Store.Events);
+            app.WaitFor("== Lotte Jansen");
+        }
     }
 }
