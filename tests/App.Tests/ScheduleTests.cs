@@ -134,5 +134,33 @@ namespace App.Tests
             Assert.DoesNotContain(request, app.Store.Events);
             app.WaitFor("== Lotte Jansen");
         }
+
+        [Fact]
+        public void NewPlacement_ForTheChosenDay_SendsTheRequestOfTheChosenGroupAndTime()
+        {
+            using var app = OpenSchedule();
+            var day = DateTime.Today.AddDays(3);
+
+            app.Tap("Grid: " + day.Day);
+            app.Tap("Button: New placement");
+            app.WaitFor("== New placement");
+            app.Tap("Link: Group");
+            app.WaitFor("Maantjes");
+            app.Tap("Radio: ( ) Zonnetjes");
+            app.Tap("Link: Time");
+            app.Tap("\uf00d");
+            app.WaitFor("== Popup: TimeRangeSelectionPopup");
+            app.Tap("Button: OK");
+            app.WaitFor("== New placement");
+            app.Tap("Button: Save");
+
+            var deadline = DateTime.Now.AddSeconds(15);
+            while (!app.Store.Events.Any(e => e.ChildId == 101 && e.Day == day) && DateTime.Now < deadline)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            var request = app.Store.Events.Single(e => e.ChildId == 101 && e.Day == day);
+            Assert.Equal((1, "morning", "08:00", "13:00", SheduleStatus.Request), (request.GroupId, request.DayPart, request.TimeStart, request.TimeEnd, request.Status));
+        }
     }
 }

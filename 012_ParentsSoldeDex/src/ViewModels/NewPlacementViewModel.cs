@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Common.SoldeDex.Services;
 using SelviLia.Framework.Extensibility;
 using SelviLia.Framework.Ui.Commands;
-using Parents.SoldeDex.Communication.Constants;
 using Parents.SoldeDex.Communication.Enums;
 using Parents.SoldeDex.Communication.Models;
 using Parents.SoldeDex.Extensions;

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Parents.SoldeDex.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewPlacementView : ContentPage, INewPlacementPage, IRefreshablePage
     {
         private DataTemplate CreatePlacementGroupTemplate()

@@ -9,31 +9,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Parents.SoldeDex.Views
 {
-    [XamlFilePath("Views/NewPlacementView.xaml")]
     public partial class NewPlacementView : ContentPage, INewPlacementPage, IRefreshablePage
     {
-        public NewPlacementView()
-        {
-            InitializeComponent();
-        }
-
-        public NewPlacementView
-        (
-            bool newPlacement,
-            Guid? placementId = null
-        )
-            : this()
-        {
-            BindingContext = new NewPlacementViewModel(newPlacement, placementId);
-        }
-
-        /// <summary>
-        /// Re-measuring the warning label means its visibility or text size changed; the view model
-        /// is asked to refresh so the page can adjust, and the returned task is discarded on
-        /// purpose.
-        /// </summary>
-        void WholeDayCareWarningMeasureInvalidated(object sender, EventArgs e) => _ = (BindingContext as IRefreshablePage)?.Refresh();
-
         View LoadDayPartTimesTemplate()
         {
             var stackLayout = new StackLayout

@@ -42,6 +42,16 @@ namespace Parents.SoldeDex.Views
         public NewPlacementView()
         {
             InitializeComponent();
+
+            // The expanders' contents are built by the pieces: the groups, the day part times and the budgets.
+            var groups = new StackLayout();
+            BindableLayout.SetItemTemplate(groups, CreatePlacementGroupTemplate());
+            groups.SetBinding(BindableLayout.ItemsSourceProperty, "Groups");
+            RadioButtonGroup.SetGroupName(groups, "Groups");
+            groups.SetBinding(RadioButtonGroup.SelectedValueProperty, new Binding("SelectedGroupId", BindingMode.TwoWay));
+            GroupExpander.Content = groups;
+            TimeExpander.Content = LoadDayPartTimesTemplate();
+            FinanceExpander.Content = (View)new BudgetTemplate().LoadDataTemplate();
         }
 
         #endregion

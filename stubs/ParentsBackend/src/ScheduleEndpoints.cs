@@ -225,7 +225,9 @@ namespace ParentsBackend
                     return Error(HttpStatusCode.BadRequest, "No such child, or a past date");
                 var groups = store.Groups.Where(g => g.OrganizationId == child.OrganizationId).Select(g => new NewPlacementGroupModel
                 {
-                    Id = g.Id, GroupName = g.Name, RouteId = child.TrajectId, Details = g.Details, IsFullDayExpected = g.IsFullDayExpected,
+                    // A group the child is placed in is on the child's traject; any other would be a new traject (see get-budgets).
+                    Id = g.Id, GroupName = g.Name, RouteId = child.Placements.Any(p => p.GroupId == g.Id) ? child.TrajectId : child.TrajectId * 100 + g.Id,
+                    Details = g.Details, IsFullDayExpected = g.IsFullDayExpected,
                     SuggestedMorningTime = Closed(store, child, day, "morning") ? null : g.Morning,
                     SuggestedAfternoonTime = Closed(store, child, day, "afternoon") ? null : g.Afternoon
                 }).Where(g => g.SuggestedMorningTime != null || g.SuggestedAfternoonTime != null);
@@ -238,9 +240,11 @@ namespace ParentsBackend
 
             organization.MapGet("parents/get-budgets/{trajectId:int}/{date}", (int trajectId, string date, HttpContext http, Store store) =>
             {
-                if (store.ChildrenOf(Session(http), OrganizationId(http)).All(c => c.TrajectId != trajectId) || ParseDate(date) == DateTime.MinValue)
+                // A new traject in another group (child traject * 100 + group) shares the child's budgets.
+                var child = store.ChildrenOf(Session(http), OrganizationId(http)).FirstOrDefault(c => c.TrajectId == trajectId || c.TrajectId == trajectId / 100);
+                if (child == null || ParseDate(date) == DateTime.MinValue)
                     return Error(HttpStatusCode.NotFound, "No such traject or date");
-                var budget = Budget(store, trajectId);
+                var budget = Budget(store, child.TrajectId);
                 return Json(new GetBudgetsResponse { Success = true, FlexBudget = budget.Flex, AbsenceBudget = budget.Absence, VacationBudget = budget.Vacation });
             });
 
