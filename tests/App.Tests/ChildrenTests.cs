@@ -2,7 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using CarouselView.FormsPlugin.Abstractions;
+using DLToolkit.Forms.Controls;
 using Newtonsoft.Json.Linq;
+using Parents.SoldeDex.Managers;
+using Parents.SoldeDex.ViewModels;
+using Parents.SoldeDex.Views.Popups;
+using SelviLia.Framework.Extensibility;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
@@ -110,6 +115,134 @@ namespace App.Tests
 
             var saved = WaitUntil(() => Launcher.Opened.LastOrDefault(f => f.EndsWith("park.jpg")));
             Assert.Equal(Convert.FromBase64String(Jpeg), File.ReadAllBytes(saved));
+        }
+
+        private static RunningApp LotteProfile(string data = Data)
+        {
+            var app = LoggedIn(data);
+            app.Tap("Lotte");
+            app.WaitFor("Oudegracht");
+            return app;
+        }
+
+        /// <summary>The screen once no popup covers it and it shows the text.</summary>
+        private static string WaitForPage(string text)
+        {
+            return WaitUntil(() =>
+            {
+                var screen = RunningApp.Screen.Render();
+                return !screen.StartsWith("== Popup") && screen.Contains(text) ? screen : null;
+            });
+        }
+
+        [Fact]
+        public void ChildProfile_ShowsDetailsAndAddressAndManageSiblingsSwitchesToASibling()
+        {
+            using var app = LotteProfile();
+
+            var screen = app.WaitFor("Domschool");
+            Assert.Contains("Girl", screen);
+            Assert.Contains("Street", screen);
+            Assert.Contains("Button: Medical info", screen);
+            Assert.Contains("Button: Additional info", screen);
+
+            // The profile offers the siblings once the chosen events are handled.
+            new ManageSiblingsPopup(ServiceContainerManager.Default.Resolve<ChilldManager>().Children.ToList()).ShowAsync();
+            app.WaitFor("== Popup: ManageSiblingsPopup");
+            app.Tap("Mees");
+
+            Assert.DoesNotContain("Oudegracht", WaitForPage("Mees"));
+        }
+
+        [Fact]
+        public void UpdateChild_LoadsSchoolsLevelsAndClassesAsEachIsChosenAndSavesOnTheServer()
+        {
+            using var app = LotteProfile();
+            app.Tap("Toolbar:");
+            app.WaitFor("Picker School: Domschool");
+
+            app.Type("<Initials>", "L.");
+            app.Type("<First name>", "Charlotte");
+            app.Type("<City of the school>", "Amers");
+            app.Tap("ContentView: Amersfoort");
+            app.WaitFor("choose: Eemschool)");
+            app.Type("Picker School", "Eemschool");
+            app.WaitFor("choose: Group 3)");
+            app.Type("Picker Level", "Group 3");
+            app.WaitFor("choose: 3B | 3C)");
+            app.Type("Picker Class", "3C");
+            app.Tap("Button: Update save");
+
+            app.WaitFor("== Charlotte");
+            var lotte = app.Store.Children.Single(c => c.Profile.Id == 101).Profile;
+            Assert.Equal(("Charlotte", "L.", 2, 2, 3), (lotte.FirstName, lotte.Initials, lotte.SchoolId, lotte.LevelId, lotte.ClassId));
+        }
+
+        [Fact]
+        public void MedicalInfo_ShowsInThePopupAndSavingSendsTheChanges()
+        {
+            using var app = LotteProfile();
+            app.Tap("Button: Medical info");
+            Assert.Contains("Asthma", app.WaitFor("== Popup"));
+
+            app.Type("Editor: Peanuts", "Peanuts, eggs");
+            app.Tap("Button: Save");
+
+            var info = WaitUntil(() => app.Store.Children.Single(c => c.Profile.Id == 101).MedicalInfo is var i && i.AllergiesNotes == "Peanuts, eggs" ? i : null);
+            Assert.Equal(("Asthma", "Anna Jansen"), (info.GeneralMedicalInfo, info.ChangedByParent));
+            WaitForPage("Button: Medical info");
+            app.Tap("Button: Medical info");
+            Assert.Contains("Editor: Peanuts, eggs", app.WaitFor("== Popup"));
+            app.Tap("Button: Cancel");
+        }
+
+        [Fact]
+        public void AdditionalInfo_TheChosenConsentsAreSavedAndShownAfterReload()
+        {
+            using var app = LotteProfile();
+            app.Tap("Button: Additional info");
+            app.WaitFor("Trips by car");
+
+            app.Tap("CheckBox: [ ]");
+            app.Tap("Button: Save");
+
+            Assert.NotNull(WaitUntil(() => app.Store.Children.Single(c => c.Profile.Id == 101).Consents.Count == 2 ? "saved" : null));
+            WaitForPage("Button: Additional info");
+            app.Tap("Button: Additional info");
+            Assert.DoesNotContain("CheckBox: [ ]", app.WaitFor("Trips by car"));
+            app.Tap("Button: Cancel");
+        }
+
+        [Fact]
+        public void Photos_TheGalleryLoadsMoreAtTheEndAndADetailSwipesToTheNextAndPrevious()
+        {
+            var data = JObject.Parse(Data);
+            data["photos"] = new JArray(Enumerable.Range(1, 55).Select(i => new JObject { ["id"] = i, ["child_id"] = 101, ["file"] = $"p{i}.jpg", ["text"] = $"Photo {i}." }));
+            using var app = LotteProfile(data.ToString());
+            var gallery = (FlowListView)((ContentPage)Shell.Current.CurrentPage).FindByName("GalleryListView");
+            Assert.Equal(50, WaitUntil(() => gallery.FlowItemsSource?.Count == 50 ? RunningApp.Screen.Render() : null).Split("GalleryItemView").Length - 1);
+
+            // The last row has appeared.
+            gallery.FlowLoadingCommand.Execute(null);
+            Assert.NotNull(WaitUntil(() => gallery.FlowItemsSource.Count == 55 ? "more" : null));
+
+            app.Tap("GalleryItemView");
+            app.WaitFor("Photo 55.");
+            var page = (ContentPage)Shell.Current.CurrentPage;
+            Swipe(page, -80);
+            app.WaitFor("Photo 54.");
+            Swipe(page, 80);
+            app.WaitFor("Photo 55.");
+        }
+
+        private static void Swipe(ContentPage page, double totalX)
+        {
+            var grid = (Grid)page.Content;
+            var pan = (IPanGestureController)grid.GestureRecognizers.OfType<PanGestureRecognizer>().Single();
+            pan.SendPanStarted(grid, 1);
+            pan.SendPan(grid, totalX / 2, 5, 1);
+            pan.SendPan(grid, totalX, 10, 1);
+            pan.SendPanCompleted(grid, 1);
         }
 
         private static T WaitUntil<T>(Func<T> value)

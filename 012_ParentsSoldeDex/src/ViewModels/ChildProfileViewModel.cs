@@ -1592,6 +1592,9 @@ namespace Parents.SoldeDex.ViewModels
             FullAddress = Child.FullAddress;
             PhotoPermission = Child.PhotoPermission;
             SocialSecurityNumber = Child.SocialSecurityNumber;
+            School = Schools?.FirstOrDefault(s => s.Id == Child.SchoolId)?.Name;
+            Level = Levels?.FirstOrDefault(l => l.Id == Child.LevelId)?.Name;
+            Class = Classes?.FirstOrDefault(c => c.Id == Child.ClassId)?.Name;
             
 
             // Mentors are replaced only when the child has them, so a null list keeps the previous

@@ -12,6 +12,8 @@ namespace Parents.SoldeDex.Views
     {
         private sealed partial class AddressTemplate
         {
+            internal object[] parentValues;
+
             /// <summary>
             ///  Load data template.
             /// </summary>

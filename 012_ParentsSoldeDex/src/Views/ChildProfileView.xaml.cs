@@ -36,6 +36,9 @@ namespace Parents.SoldeDex.Views
             _signalDispatcher = ServiceContainerManager.Default.Resolve<SignalDispatcher>();
 
             InitializeComponent();
+            GalleryListView.FlowColumnTemplate = CreateGalleryItemTemplate();
+            GalleryListView.FlowLoadingTemplate = CreateLoadingTemplate();
+            AddressView.Content = (View)new AddressTemplate().LoadDataTemplate();
         }
 
         protected override void OnBindingContextChanged()
