@@ -132,6 +132,7 @@ namespace App.Tests
             app.Tap("Top tab: Bookshelf");
             app.WaitFor("Link: Opening hours");
             var bookshelf = (Parents.SoldeDex.ViewModels.BookshelfViewModel)Shell.Current.CurrentPage.BindingContext;
+            WaitUntilIdle();
 
             bookshelf.BookshelfDocumentsThresholdReachedCommand.Execute(null);
             var screen = app.WaitFor("Link: House rules");
@@ -145,6 +146,15 @@ namespace App.Tests
             Assert.Equal(new[] { "Safety policy", "Pedagogical policy" }, Links(screen));
         }
 
+        /// <summary>Waits until no request of the page is running (the end of the list asks only then).</summary>
+        private static void WaitUntilIdle()
+        {
+            for (var i = 0; i < 100 && Common.SoldeDex.Services.ActivityIndicatorService.Instance.IsBusy; i++)
+            {
+                Thread.Sleep(100);
+            }
+        }
+
         private static void WaitWithout(string text)
         {
             for (var i = 0; i < 100 && RunningApp.Screen.Render().Contains(text); i++)
@@ -156,5 +166,115 @@ namespace App.Tests
 
         private static string[] Links(string screen) =>
             screen.Split('\n').Where(l => l.Contains("] Link: ")).Select(l => l.Substring(l.IndexOf("Link: ") + 6).Trim()).ToArray();
+    
+        [Fact]
+        public void Invoices_OpenDownloadDetailsAndShare()
+        {
+            using var app = Open("Tab: Finance", "Link: F01");
+            Assert.Equal(new[] { "F01", "F02", "F03", "F04", "B07" }, Links(RunningApp.Screen.Render()));
+
+            var opened = CrossXamarinFormsSaveOpenPDFPackage.OpenedFiles.Count;
+            app.Tap("Link: F01");
+            Assert.Equal("Invoice_F01.pdf", Path.GetFileName(WaitForNew(() => CrossXamarinFormsSaveOpenPDFPackage.OpenedFiles, opened).FilePath));
+
+            app.Tap("Button: Download");
+            app.WaitFor("The file Invoice_F01.pdf has been saved.");
+            app.Tap("Button: OK");
+            Assert.Equal(Pdf, File.ReadAllBytes(Path.Combine(DocumentsFolder, "Invoice_F01.pdf")));
+
+            app.Tap("Button: \u22EE");
+            var popup = app.WaitFor("Invoice: F01");
+            Assert.Contains("Debtor number: D-1001", popup);
+            var shared = Share.Shared.Count;
+            app.Tap("Button: Share");
+            Assert.Equal(Path.Combine(DocumentsFolder, "Invoice_F01 (1).pdf"), WaitForNew(() => Share.Shared, shared));
+        }
+
+        [Fact]
+        public void Invoices_FiltersByAdministrationDebtorNumberAndYear_AllShowsAllAndTheEndLoadsMore()
+        {
+            using var app = Open("Tab: Finance", "Link: F01");
+
+            app.Type("Entry:", "BSO");
+            app.Tap("Regenboog BSO");
+            WaitWithout("Link: F01");
+            Assert.Equal(new[] { "B07" }, Links(app.WaitFor("Link: B07")));
+            app.Type("Entry:", string.Empty);
+            app.WaitFor("Link: F01");
+
+            app.Type("Picker", "D-1001");
+            app.WaitFor("Link: F05");
+            app.Type("choose: All | 2026", "2025");
+            WaitWithout("Link: F01");
+            Assert.Equal(new[] { "F05", "F06" }, Links(app.WaitFor("Link: F05")));
+
+            app.Type("choose: All | 2026", "All");
+            app.WaitFor("Link: F01");
+            var invoices = (Parents.SoldeDex.ViewModels.FinanceInvoicesViewModel)Shell.Current.CurrentPage.BindingContext;
+            WaitUntilIdle();
+            invoices.InvoicesThresholdReachedCommand.Execute(null);
+            Assert.Equal(new[] { "F01", "F02", "F03", "F04", "F05", "F06" }, Links(app.WaitFor("Link: F06")));
+            Assert.Equal(-1, invoices.InvoicesRemainingItemsThreshold);
+        }
+    
+        [Fact]
+        public void YearlyReports_PerAdministration_OpenDownloadDetailsAndShare()
+        {
+            using var app = Open("Tab: Finance", "Link: F01");
+            app.Tap("Top tab: Yearly reports");
+            Assert.Equal(new[] { "Yearly report 1", "Yearly report 3", "Yearly report 2" }, Links(app.WaitFor("Link: Yearly report 2")));
+
+            app.Type("Entry:", "BSO");
+            app.Tap("Regenboog BSO");
+            WaitWithout("Link: Yearly report 1");
+            Assert.Equal(new[] { "Yearly report 3" }, Links(app.WaitFor("Link: Yearly report 3")));
+
+            var opened = CrossXamarinFormsSaveOpenPDFPackage.OpenedFiles.Count;
+            app.Tap("Link: Yearly report 3");
+            Assert.Equal("YearlyReport_3.pdf", Path.GetFileName(WaitForNew(() => CrossXamarinFormsSaveOpenPDFPackage.OpenedFiles, opened).FilePath));
+
+            app.Tap("Button: Download");
+            app.WaitFor("The file YearlyReport_3.pdf has been saved.");
+            app.Tap("Button: OK");
+            Assert.Equal(Pdf, File.ReadAllBytes(Path.Combine(DocumentsFolder, "YearlyReport_3.pdf")));
+
+            app.Tap("Button: \u22EE");
+            Assert.Contains("Debtor number: D-1002", app.WaitFor("Yearly report: BSO 2025"));
+            var shared = Share.Shared.Count;
+            app.Tap("Button: Share");
+            Assert.Equal(Path.Combine(DocumentsFolder, "YearlyReport_3 (1).pdf"), WaitForNew(() => Share.Shared, shared));
+        }
+
+        [Fact]
+        public void FinanceTab_ShowsTheTabsTheOrganisationAllows()
+        {
+            using var app = new RunningApp(Data);
+            app.LogIn("chris@example.org", "secret3");
+            app.WaitFor("Het Kasteel");
+            app.Tap("Het Kasteel");
+            app.WaitFor("Hello, Chris");
+            app.Tap("Tab: Finance");
+            var screen = app.WaitFor("Administration name");
+            Assert.DoesNotContain("Top tab:", screen);
+
+            app.Tap("Tab: Home");
+            app.Tap("Toolbar: Log out");
+            app.WaitFor("Button: OK");
+            app.Tap("Button: OK");
+            app.LogIn("chris@example.org", "secret3");
+            app.WaitFor("De Regenboog");
+            app.Tap("De Regenboog");
+            app.WaitFor("Hello, Chris");
+            app.Tap("Tab: Finance");
+            Assert.Contains("Top tab: Yearly reports", app.WaitFor("Top tab: Invoices"));
+        }
+
+        [Fact]
+        public void FinanceTab_IsHiddenWhenTheOrganisationAllowsNoFinance()
+        {
+            using var app = new RunningApp(TestData.Json);
+            app.LogIn("anna@example.org", "secret1");
+            Assert.DoesNotContain("Tab: Finance", app.WaitFor("Hello, Anna"));
+        }
     }
 }

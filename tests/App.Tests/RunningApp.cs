@@ -97,13 +97,15 @@ namespace App.Tests
 
         public void Dispose()
         {
+            _activity.Finish();
+            _backend.StopAsync().GetAwaiter().GetResult();
+            // Calls the app still had on their way fail once the server is gone, and say so.
+            System.Threading.Thread.Sleep(300);
             // The screen is the device's: alerts and popups left open would cover the next app's pages.
             while (Screen.Render().StartsWith("== Alert", StringComparison.Ordinal) || Screen.Render().StartsWith("== Popup", StringComparison.Ordinal))
             {
                 Screen.Back();
             }
-            _activity.Finish();
-            _backend.StopAsync().GetAwaiter().GetResult();
         }
 
         private static int FreePort()

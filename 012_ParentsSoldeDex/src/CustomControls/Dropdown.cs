@@ -31,7 +31,15 @@ namespace Parents.SoldeDex.CustomControls
         public Dropdown()
         {
             _picker = new Picker();
-            _picker.SelectedIndexChanged += (sender, e) => Text = _picker.SelectedItem?.ToString();
+            // Only a chosen item sets Text: a Text that is none of the items (shown as no choice)
+            // is kept.
+            _picker.SelectedIndexChanged += (sender, e) =>
+            {
+                if (_picker.SelectedItem != null)
+                {
+                    Text = _picker.SelectedItem.ToString();
+                }
+            };
             _datePicker = new DatePicker { Format = DateFormat };
             _datePicker.DateSelected += (sender, e) => Text = e.NewDate.ToString(DateFormat, CultureInfo.InvariantCulture);
             UpdateContent();
