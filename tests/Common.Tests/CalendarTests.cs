@@ -6,6 +6,7 @@ using Common.SoldeDex.Controls.Calendar.Controls;
 using Common.SoldeDex.Controls.Calendar.Enums;
 using Common.SoldeDex.Controls.Calendar.Interfaces;
 using Common.SoldeDex.Controls.Calendar.Models;
+using Framework.Tests;
 using Xamarin.Forms;
 using Xunit;
 using CalendarControl = Common.SoldeDex.Controls.Calendar.Controls.Calendar;

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Common.SoldeDex.Abstractions;
 using Common.SoldeDex.Enums;
+using Framework.Tests;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;

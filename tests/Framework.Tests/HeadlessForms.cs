@@ -9,7 +9,7 @@ using Xamarin.Forms.Internals;
 namespace Framework.Tests
 {
     /// <summary>
-    /// Minimal platform services so Forms pages and Application work without a device.
+    /// Minimal platform services so Forms views, pages and Application work without a device.
     /// </summary>
     internal static class HeadlessForms
     {
