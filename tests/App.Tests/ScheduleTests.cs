@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Parents.SoldeDex.Communication.Enums;
 using Parents.SoldeDex.Communication.Models;
@@ -40,6 +41,18 @@ namespace App.Tests
             var screen = app.WaitFor(text);
             var card = System.Text.RegularExpressions.Regex.Match(screen.Substring(screen.IndexOf(text, StringComparison.Ordinal)), @"\[(\d+)\] BoxView");
             RunningApp.Screen.Tap(int.Parse(card.Groups[1].Value));
+        }
+
+        /// <summary>
+        /// Holds a finger on the calendar's day (the screen has no long press; the device's touch does this).
+        /// </summary>
+        private static void LongPress(DateTime day)
+        {
+            IEnumerable<Element> All(Element element) => new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
+            var dayView = All(Shell.Current.CurrentPage).OfType<View>()
+                .First(v => v.BindingContext is Common.SoldeDex.Controls.Calendar.Models.DayModel d && d.Date == day && Xamarin.CommunityToolkit.Effects.TouchEffect.GetLongPressCommand(v) != null);
+            Device.BeginInvokeOnMainThread(() => Xamarin.CommunityToolkit.Effects.TouchEffect.GetLongPressCommand(dayView)
+                .Execute(Xamarin.CommunityToolkit.Effects.TouchEffect.GetLongPressCommandParameter(dayView)));
         }
 
         private static int FirstMonday(DateTime month)
@@ -161,6 +174,23 @@ namespace App.Tests
             }
             var request = app.Store.Events.Single(e => e.ChildId == 101 && e.Day == day);
             Assert.Equal((1, "morning", "08:00", "13:00", SheduleStatus.Request), (request.GroupId, request.DayPart, request.TimeStart, request.TimeEnd, request.Status));
+        }
+
+        [Fact]
+        public void Period_ByLongPress_SelectsItsEventsWhichCanBeCleared()
+        {
+            using var app = OpenSchedule();
+
+            LongPress(DateTime.Today.AddDays(1));
+            LongPress(DateTime.Today.AddDays(2));
+            app.WaitFor("Button: Clear selection");
+            Assert.Equal(new[] { DateTime.Today.AddDays(1), DateTime.Today.AddDays(2) }, Schedule.SelectedDates.OrderBy(d => d));
+
+            app.Tap("Button: Clear selection");
+            app.WaitFor("== Popup: ToolTipClearEventsPopup");
+            app.Tap("Button: Clear all");
+            app.WaitFor("== Lotte Jansen");
+            Assert.Empty(Schedule.SelectedEvents);
         }
     }
 }
