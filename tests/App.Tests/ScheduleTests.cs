@@ -94,7 +94,7 @@ namespace App.Tests
 
             app.Tap("Grid: " + tomorrow.Day);
             TapEvent(app, "13:00-18:00");
-            app.WaitFor("Sanne de Boer");
+            Assert.Contains("Sanne de Boer", app.WaitFor("CheckBox"));
             RunningApp.Screen.Tap(2); // Sick
             RunningApp.Screen.Tap(4); // Daan, on the same group then
             app.Tap("Button: OK");
