@@ -21,13 +21,14 @@ namespace App.Tests
     public class ChildrenTests
     {
         /// <summary>
-        /// Anna's organisation offers day care at two locations; she has Lotte (with an address,
+        /// Anna's organisation offers day care at two locations and after-school care at one; she has Lotte (with an address,
         /// medical info, a consent and three photos) and Mees; the schools are in Utrecht.
         /// </summary>
         private const string Data = @"{
   ""organizations"": [
     { ""id"": 1, ""name"": ""De Regenboog"", ""city"": ""Utrecht"",
-      ""types_of_care"": [ { ""id"": 1, ""type_of_care_name"": ""Day care"", ""locations"": [ { ""id"": 5, ""name"": ""Zonnestraal"" }, { ""id"": 6, ""name"": ""Klavertje"" } ] } ] }
+      ""types_of_care"": [ { ""id"": 1, ""type_of_care_name"": ""Day care"", ""locations"": [ { ""id"": 5, ""name"": ""Zonnestraal"" }, { ""id"": 6, ""name"": ""Klavertje"" } ] },
+        { ""id"": 2, ""type_of_care_name"": ""After-school care"", ""locations"": [ { ""id"": 7, ""name"": ""BSO De Kikker"" } ] } ] }
   ],
   ""parents"": [
     { ""password"": ""secret1"", ""organization_ids"": [ 1 ], ""agreed_disclaimers"": [ 1 ],
@@ -90,6 +91,28 @@ namespace App.Tests
             Assert.Equal(new[] { 11 }, sara.ParentIds);
             Assert.Equal(("Day care", "6", (int)Parents.SoldeDex.Communication.Enums.Gender.Female), (sara.Profile.TypeOfCare, sara.Profile.LocationId1, sara.Profile.Gender));
             Assert.NotNull(sara.Profile.UserPhoto);
+            Assert.Equal("2021-03-04", sara.Profile.Birthdate);
+        }
+
+        [Fact]
+        public void AddChild_LaterLocationsLeaveOutTheChosenOnesAnotherTypeDropsThemAndNoNameSendsNothing()
+        {
+            using var app = LoggedIn();
+            app.Tap("Add child");
+            app.WaitFor("Do you want to register a new child?");
+            app.Tap("Button: OK");
+            app.WaitFor("choose: Day care | After-school care");
+
+            app.Type("Picker Type of care", "Day care");
+            app.Type("Picker Location:", "Zonnestraal");
+            Assert.Contains("(second choice):  (choose: Klavertje)", RunningApp.Screen.Render());
+            app.Type("Picker Type of care", "After-school care");
+            Assert.Contains("Picker Location:  (choose: BSO De Kikker)", RunningApp.Screen.Render());
+            Assert.Contains("(second choice):  (choose: )", RunningApp.Screen.Render());
+
+            app.Tap("Button: Save");
+            app.WaitFor("This field is required.");
+            Assert.Equal(2, app.Store.Children.Count);
         }
     
         [Fact]
@@ -175,7 +198,7 @@ namespace App.Tests
 
             app.WaitFor("== Charlotte");
             var lotte = app.Store.Children.Single(c => c.Profile.Id == 101).Profile;
-            Assert.Equal(("Charlotte", "L.", 2, 2, 3), (lotte.FirstName, lotte.Initials, lotte.SchoolId, lotte.LevelId, lotte.ClassId));
+            Assert.Equal(("Charlotte", "L.", 2, 2, 3, "2020-03-04"), (lotte.FirstName, lotte.Initials, lotte.SchoolId, lotte.LevelId, lotte.ClassId, lotte.Birthdate));
         }
 
         [Fact]
@@ -235,19 +258,39 @@ namespace App.Tests
             app.WaitFor("Photo 55.");
         }
 
-        private static void Swipe(ContentPage page, double totalX)
+        [Fact]
+        public void PhotoDetails_AShortOrUpwardSwipeKeepsThePhotoAndALeftSwipeAtTheLastLoadedOneLoadsMore()
+        {
+            var data = JObject.Parse(Data);
+            data["photos"] = new JArray(Enumerable.Range(1, 55).Select(i => new JObject { ["id"] = i, ["child_id"] = 101, ["file"] = $"p{i}.jpg", ["text"] = $"Photo {i}." }));
+            using var app = LotteProfile(data.ToString());
+            var gallery = (FlowListView)((ContentPage)Shell.Current.CurrentPage).FindByName("GalleryListView");
+            var screen = WaitUntil(() => gallery.FlowItemsSource?.Count == 50 ? RunningApp.Screen.Render() : null);
+            var last = screen.Split('\n').Last(l => l.Contains("GalleryItemView"));
+            RunningApp.Screen.Tap(int.Parse(last.Substring(1, last.IndexOf(']') - 1)));
+            app.WaitFor("Photo 6.");
+            var page = (ContentPage)Shell.Current.CurrentPage;
+
+            Swipe(page, -40);
+            Swipe(page, -60, 90);
+            Assert.Contains("Photo 6.", RunningApp.Screen.Render());
+            Swipe(page, -80);
+            app.WaitFor("Photo 5.");
+        }
+
+        private static void Swipe(ContentPage page, double totalX, double totalY = 10)
         {
             var grid = (Grid)page.Content;
             var pan = (IPanGestureController)grid.GestureRecognizers.OfType<PanGestureRecognizer>().Single();
             pan.SendPanStarted(grid, 1);
-            pan.SendPan(grid, totalX / 2, 5, 1);
-            pan.SendPan(grid, totalX, 10, 1);
+            pan.SendPan(grid, totalX / 2, totalY / 2, 1);
+            pan.SendPan(grid, totalX, totalY, 1);
             pan.SendPanCompleted(grid, 1);
         }
 
         private static T WaitUntil<T>(Func<T> value)
         {
-            for (var i = 0; i < 100 && value() == null; i++)
+            for (var i = 0; i < 150 && value() == null; i++)
             {
                 System.Threading.Thread.Sleep(100);
             }

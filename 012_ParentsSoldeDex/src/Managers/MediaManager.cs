@@ -54,6 +54,21 @@ namespace Parents.SoldeDex.Managers
         #region Public methods
 
         /// <summary>
+        /// Asks whether to take a photo or to choose one from the gallery, and gets it; null when
+        /// the choice is cancelled.
+        /// </summary>
+        internal async Task<string> ChoosePhoto()
+        {
+            var action = await ViewManager.ShowAlertDisplayActionSheet(null, AppResourcesService.Instance.GetValue("Cancel"), null, MediaTakePhoto, MediaChooseFromGallery);
+            if (action == null || string.Equals(action, AppResourcesService.Instance.GetValue("Cancel")))
+            {
+                return null;
+            }
+
+            return await SelectPhoto(action);
+        }
+
+        /// <summary>
         /// The result is compared with the localized menu labels, so the caller must pass one of
         /// those exact strings. Any other text returns null.
         /// </summary>

@@ -334,13 +334,7 @@ namespace Parents.SoldeDex.ViewModels
 
         private async void OnPhoto(object obj)
         {
-            var action = await ViewManager.ShowAlertDisplayActionSheet(null, AppResourcesService.Instance.GetValue("Cancel"), null, MediaManager.MediaTakePhoto, MediaManager.MediaChooseFromGallery);
-            if (action == null || string.Equals(action, AppResourcesService.Instance.GetValue("Cancel")))
-            {
-                return;
-            }
-
-            var path = await ServiceContainerManager.Default.Resolve<MediaManager>().SelectPhoto(action);
+            var path = await ServiceContainerManager.Default.Resolve<MediaManager>().ChoosePhoto();
             if (!string.IsNullOrEmpty(path))
             {
                 Photo = path;
@@ -366,7 +360,6 @@ namespace Parents.SoldeDex.ViewModels
                 MiddleName = MiddleName,
                 LastName = LastName,
                 Gender = ChildEntityViewModel.GenderValue(Gender),
-                Birthdate = Birthdate,
                 Street = parent.Street,
                 HouseNumber = parent.HouseNumber,
                 HouseNumberAddition = parent.HouseNumberAddition,
@@ -376,6 +369,7 @@ namespace Parents.SoldeDex.ViewModels
                 TypeOfCare = TypeOfCare
             })
             {
+                Birthdate = Birthdate,
                 LocationId1 = LocationId(Location1),
                 LocationId2 = LocationId(Location2),
                 LocationId3 = LocationId(Location3),

@@ -351,13 +351,7 @@ namespace Parents.SoldeDex.ViewModels
 
         private async void OnPhoto(object obj)
         {
-            var action = await ViewManager.ShowAlertDisplayActionSheet(null, AppResourcesService.Instance.GetValue("Cancel"), null, MediaManager.MediaTakePhoto, MediaManager.MediaChooseFromGallery);
-            if (action == null || string.Equals(action, AppResourcesService.Instance.GetValue("Cancel")))
-            {
-                return;
-            }
-
-            var path = await ServiceContainerManager.Default.Resolve<MediaManager>().SelectPhoto(action);
+            var path = await ServiceContainerManager.Default.Resolve<MediaManager>().ChoosePhoto();
             if (!string.IsNullOrEmpty(path))
             {
                 Photo = path;
@@ -386,11 +380,13 @@ namespace Parents.SoldeDex.ViewModels
                 SchoolId = SelectedSchool?.Id,
                 LevelId = SelectedLevel?.Id,
                 ClassId = SelectedClass?.Id,
-                Birthdate = Birthday,
                 Gender = ChildEntityViewModel.GenderValue(Gender),
                 PhotoPermission = PhotoPermission ? "1" : "0",
                 UserPhoto = Photo
-            });
+            })
+            {
+                Birthdate = Birthday
+            };
 
             SignalDispatcher.SendSignal(new ChildProfileUpdateSignal(child));
         }
