@@ -192,5 +192,19 @@ namespace App.Tests
             app.WaitFor("== Lotte Jansen");
             Assert.Empty(Schedule.SelectedEvents);
         }
+
+        [Fact]
+        public void ManageEvents_OpensWithTheEventsOfTheSelectedPeriod()
+        {
+            using var app = OpenSchedule();
+
+            LongPress(DateTime.Today.AddDays(1));
+            LongPress(DateTime.Today.AddDays(2));
+            app.WaitFor("Button: Manage events");
+            app.Tap("Button: Manage events");
+
+            var screen = app.WaitFor("Item: " + DateTime.Today.AddDays(2).ToString("dd-MM-yyyy") + " | Maantjes");
+            Assert.Contains("Item: " + DateTime.Today.AddDays(1).ToString("dd-MM-yyyy") + " | Zonnetjes", screen);
+        }
     }
 }

@@ -285,6 +285,16 @@ namespace Parents.SoldeDex.Managers
         }
 
         [SignalListener]
+        private void ManageScheduleEventsSignalOn(ManageScheduleEventsSignal signal)
+        {
+            signal.Response = NannyService.ManageEventsSchedule(signal.ParentId, new ManageEventsRequest
+            {
+                Events = signal.Events.ToList(),
+                AllowExtra = signal.AllowExtraPlacement
+            });
+        }
+
+        [SignalListener]
         private void GetScheduleEmployeesSignalOn(GetScheduleEmployeesSignal signal)
         {
             var employeesPayload = new GetEmployeesSchedulePayload

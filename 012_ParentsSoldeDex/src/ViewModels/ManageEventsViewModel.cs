@@ -145,7 +145,7 @@ namespace Parents.SoldeDex.ViewModels
         #endregion
 
         #region Constructor
-        public ManageEventsViewModel()
+        public ManageEventsViewModel() : base(string.Empty)
         {
             EventsGroups = new ObservableCollection<EventsGroup<ScheduleEvent>>();
             SelectedEvents = new List<ScheduleEvent>();
@@ -328,7 +328,7 @@ namespace Parents.SoldeDex.ViewModels
                 // The edit page is navigated to first and then given its payload, so it must exist
                 // before RefreshAsync runs.
                 await NavigationService.GetInstance().GoToAsync("/EditPlacementView");
-                await RefreshDataService.Instance.RefreshAsync<Interfaces.IEditPlacementPage>(payload: new Models.Payloads.EditPlacementPayload { Child = Child, ScheduleEvent = scheduleEvent });
+                await RefreshDataService.Instance.RefreshAsync<Interfaces.IEditPlacementPage>(null, payload: new Models.Payloads.EditPlacementPayload { Child = Child, ScheduleEvent = scheduleEvent });
             }
         }
         private void ShowManageWarning()

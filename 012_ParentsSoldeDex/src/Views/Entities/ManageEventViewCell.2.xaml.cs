@@ -17,11 +17,6 @@ namespace Parents.SoldeDex.Views.Entities
         private Label GroupName;
         private SideMenuView StackLayoutSideMenuView;
 
-        public ManageEventViewCell()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds two side-menu layouts, grid-based and stack-based, and shows both. Each one's
         /// open or closed state is bound to the cell's SideMenuState.

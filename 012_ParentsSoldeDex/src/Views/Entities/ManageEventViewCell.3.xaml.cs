@@ -1,9 +1,7 @@
-using Parents.SoldeDex.Common.Entities;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using XFShapeView;
 
 
 
