@@ -11,6 +11,15 @@ using Rg.Plugins.Popup.Enums;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+// Code from another app that matches nothing here stays out of the build (see README).
+#if OTHER_APP
+using Common.SoldeDex.Settings;
+using SelviLia.Framework.Mobile.Native.Threading;
+using Parents.SoldeDex.Communication.JsonModels.Request;
+using Parents.SoldeDex.Data;
+using Parents.SoldeDex.ViewModels.Abstractions;
+using Parents.SoldeDex.Views.Smart;
+#endif
 
 namespace Parents.SoldeDex.Views.Popups
 {
@@ -229,5 +238,173 @@ namespace Parents.SoldeDex.Views.Popups
 		{
 			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
 		}
+#if OTHER_APP
+
+		protected override void OnAppearingAnimationBegin()
+		{
+			base.OnAppearingAnimationBegin();
+			// Copies the selected nanny's groups before sorting so DataStorage.Groups can be
+			// cleared and refilled without touching the source list.
+			var listGroupData = new List<GroupData>((ObservableList<GroupData>)GroupsPage.SelectedNanny.GroupsList);
+			var sortList = Sorter.SortByDayOfWeekName(listGroupData);
+			DataStorage.Groups.Clear();
+			foreach (var groupData in sortList)
+			{
+				DataStorage.Groups.Add(groupData);
+			}
+		}
+
+		protected override void OnAppearingAnimation()
+		{
+			((BaseViewModel)BindingContext).IsRemoveButtonShown = false;
+			// The last GroupsPage on the stack supplies the group index the view model reloads
+			// from; with no such page the view model is not updated.
+			var serviceRequestsPage = Navigation.NavigationStack.FindLast(x => x.GetType() == typeof(GroupsPage));
+			if (serviceRequestsPage is GroupsPage page)
+			{
+				((BaseViewModel)BindingContext).UpdateAsync(page.GroupIndex);
+			}
+		}
+
+		/// <summary>
+		/// RequestRequired sends a new request carrying the schedule's comment and check-in/out
+		/// times; any other state resends by placement request id only.
+		/// </summary>
+		private async void OnRequestClicked(object sender, EventArgs e)
+		{
+			UserDialogs.ShowLoading(CommonStrings.LoadingData);
+
+			var groupInfo = ((BaseViewModel)BindingContext).Group as GroupsViewModel;
+			var groupData = groupInfo?.GroupData;
+			
+			if (((BaseViewModel)BindingContext).State == RequestState.RequestRequired)
+			{
+				RequestStateModel model = new RequestStateModel
+				{
+					ServiceRequestId = groupData?.BabysitterServiceRequestId,
+					SenderId = SettingsManager.ParentId,
+					Comment = groupInfo?.SelectedSchedule?.ServicePlacementRequest?.Comment,
+					CheckInTime = groupInfo?.SelectedSchedule?.ServicePlacementRequest?.CheckInTime,						
+					CheckOutTime = groupInfo?.SelectedSchedule?.ServicePlacementRequest?.CheckOutTime
+				};
+
+				var response = await RequestsTransferHelper.SendServiceRequestState(model);
+
+				// Only a null payload with MobileApiError or Fail shows the error dialog; other
+				// combinations fall through and the popup closes.
+				switch (response)
+				{
+					case (HttpResponseState.MobileApiError, null):
+					case (HttpResponseState.Fail, null):
+					{
+						await ShowErrorAsync();
+						break;
+					}
+					case (HttpResponseState.Success, RequestResponse result):
+					{
+						break;
+					}
+				}
+				// The loading overlay is hidden and the popup closed even after an error, since
+				// ShowErrorAsync has already run to completion by then.
+				UserDialogs.HideLoading();
+				await Disappear();
+			}
+			else
+			{
+				RequestStateModel model = new RequestStateModel
+				{
+					ServiceRequestId = groupData?.ServicePlacementRequestId,
+					SenderId = SettingsManager.ParentId
+				};
+
+				var response = await RequestsTransferHelper.SendRetryRequestState(model);
+
+				switch (response)
+				{
+					case (HttpResponseState.MobileApiError, null):
+					case (HttpResponseState.Fail, null):
+					{
+						await ShowErrorAsync();
+						break;
+					}
+					case (HttpResponseState.Success, RequestResponse result):
+					{
+						break;
+					}
+				}
+				UserDialogs.HideLoading();
+				await Disappear();
+
+			}
+		}
+
+		/// <summary>
+		/// Withdraws the placement request; a failure offers the same retry dialog, whose retry
+		/// path resends through OnRequestClicked rather than repeating the removal.
+		/// </summary>
+		private async void OnRemovePlacementRequestClicked(object sender, EventArgs e)
+		{
+			UserDialogs.ShowLoading(CommonStrings.LoadingData);
+			var groupData = ((BaseViewModel)BindingContext).Group as GroupsViewModel;
+			
+			RequestStateModel model = new RequestStateModel
+			{
+				ServiceRequestId = groupData?.GroupData?.ServicePlacementRequestId,
+				SenderId = SettingsManager.ParentId
+			};
+
+			var response = await RequestsTransferHelper.RemoveServicePlacementRequest(model);
+
+			switch (response)
+			{
+				case (HttpResponseState.MobileApiError, null):
+				case (HttpResponseState.Fail, null):
+				{
+					await ShowErrorAsync();
+					break;
+				}
+				case (HttpResponseState.Success, RequestResponse result):
+				{
+					break;
+				}
+			}
+			UserDialogs.HideLoading();
+			await Disappear();
+			
+		}
+
+		private async Task ShowErrorAsync()
+		{
+			var neutral = Application.Current.Resources["NeutralButtonStyle"] as Style;
+			var result = await Popup.YesNoAsync(AppStrings.ErrorMessage, AppStrings.CommonError, AppStrings.ErrorButton, AppStrings.CancelButton,
+				true, false, neutral, neutral);
+			switch (result)
+			{
+				case false:
+				{
+					// Declining the retry pops the modal page from the main thread.
+					BeginInvokeOnMainThread(async () => await Navigation.PopModalAsync());
+					break;
+				}
+				case true:
+				{
+					// Retry re-enters the request handler, which shows its own loading overlay
+					// again.
+					UserDialogs.ShowLoading(CommonStrings.LoadingData);
+					OnRequestClicked(null, null);
+					break;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Public so it can also be wired from outside; closing is marshalled to the main thread.
+		/// </summary>
+		public void OnCancelButtonClicked(object sender, EventArgs eventArgs)
+		{
+			BeginInvokeOnMainThread(async () => await Disappear());
+		}
+#endif
 	}
 }
