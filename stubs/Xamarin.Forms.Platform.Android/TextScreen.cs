@@ -691,6 +691,12 @@ namespace Xamarin.Forms.Platform.Android
                     if (group != null)
                     {
                         _text.AppendLine("  -- " + list.GetDisplayTextFromGroup(group));
+                        if (Create(list.GroupHeaderTemplate, group, list) is ViewCell groupHeader && groupHeader.View != null)
+                        {
+                            groupHeader.BindingContext = group;
+                            groupHeader.Parent = list;
+                            Inside(groupHeader.View);
+                        }
                     }
                     var index = 0;
                     foreach (var item in members)

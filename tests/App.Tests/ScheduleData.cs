@@ -4,7 +4,7 @@ namespace App.Tests
 {
     /// <summary>
     /// Anna's children Lotte and Daan in De Regenboog: Lotte is expected on Monday mornings in
-    /// the Zonnetjes, has a care moment tomorrow afternoon (as has Daan), a request in the full Maantjes the day after and a closed day in a week.
+    /// the Zonnetjes, is sick tomorrow morning, has a care moment tomorrow afternoon (as has Daan), a request in the full Maantjes the day after and a closed day in a week.
     /// </summary>
     public static class ScheduleData
     {
@@ -29,7 +29,8 @@ namespace App.Tests
     { ""id"": 1, ""child_id"": 101, ""group_id"": 1, ""date"": ""+1"", ""day_part"": ""afternoon"", ""time_start"": ""13:00"", ""time_end"": ""18:00"", ""status"": 7 },
     { ""id"": 2, ""child_id"": 105, ""group_id"": 1, ""date"": ""+1"", ""day_part"": ""afternoon"", ""time_start"": ""13:00"", ""time_end"": ""18:00"", ""status"": 7 },
     { ""id"": 3, ""child_id"": 105, ""group_id"": 2, ""date"": ""+2"", ""day_part"": ""afternoon"", ""time_start"": ""12:30"", ""time_end"": ""17:30"", ""status"": 7 },
-    { ""id"": 4, ""child_id"": 101, ""group_id"": 2, ""date"": ""+2"", ""day_part"": ""afternoon"", ""time_start"": ""12:30"", ""time_end"": ""17:30"", ""status"": 4 }
+    { ""id"": 4, ""child_id"": 101, ""group_id"": 2, ""date"": ""+2"", ""day_part"": ""afternoon"", ""time_start"": ""12:30"", ""time_end"": ""17:30"", ""status"": 4 },
+    { ""id"": 5, ""child_id"": 101, ""group_id"": 1, ""date"": ""+1"", ""day_part"": ""morning"", ""time_start"": ""08:00"", ""time_end"": ""13:00"", ""status"": 2 }
   ],
   ""day_statuses"": [
     { ""date"": ""+7"", ""day_part"": ""morning"", ""traject_id"": 1, ""description"": ""Closed for a training day"", ""status"": 4 }

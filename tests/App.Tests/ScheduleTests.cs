@@ -206,5 +206,32 @@ namespace App.Tests
             var screen = app.WaitFor("Item: " + DateTime.Today.AddDays(2).ToString("dd-MM-yyyy") + " | Maantjes");
             Assert.Contains("Item: " + DateTime.Today.AddDays(1).ToString("dd-MM-yyyy") + " | Zonnetjes", screen);
         }
+
+        [Fact]
+        public void ManageEvents_NextStepOfTheSickDays_SetsTheirUnavailabilityOnTheServer()
+        {
+            using var app = OpenSchedule();
+
+            LongPress(DateTime.Today.AddDays(1));
+            LongPress(DateTime.Today.AddDays(2));
+            app.WaitFor("Button: Manage events");
+            app.Tap("Button: Manage events");
+            var screen = app.WaitFor("Button: Next step");
+            var events = (ManageEventsViewModel)Shell.Current.CurrentPage.BindingContext;
+            var sick = events.EventsGroups.IndexOf(events.EventsGroups.Single(g => g.Type == EventType.Sickness));
+            var nextStep = System.Text.RegularExpressions.Regex.Matches(screen, @"\[(\d+)\] Button: Next step")[sick];
+            RunningApp.Screen.Tap(int.Parse(nextStep.Groups[1].Value));
+            app.WaitFor("== Popup: SetEventsUnavailabilityPopup");
+            RunningApp.Screen.Tap(3); // Holidays
+            app.Tap("Button: OK");
+
+            var record = app.Store.Events.Single(e => e.Id == 5);
+            var deadline = DateTime.Now.AddSeconds(15);
+            while (record.Status != SheduleStatus.Holidays && DateTime.Now < deadline)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.Equal(SheduleStatus.Holidays, record.Status);
+        }
     }
 }

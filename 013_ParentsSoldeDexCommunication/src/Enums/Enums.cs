@@ -59,11 +59,13 @@ namespace Parents.SoldeDex.Communication.Enums
         CareMoment = CareMoments,
         PreferredPlacement = CareMoments + 1,
         Sickness,
-        NewPlacement,
-        ChangeOfPlace,
-        Birthday,
-        PlannedDay,
-        Holiday
+        // The manage-events screen names the kinds the server sends as another app did: its
+        // change of place opens the unavailability popup, as sickness does for all children.
+        NewPlacement = PlacementRequest,
+        ChangeOfPlace = Sickness,
+        Birthday = CareMoments,
+        PlannedDay = CancelledCare,
+        Holiday = Sickness + 1
     }
 
     public enum FinanceMenu

@@ -173,7 +173,8 @@ namespace ParentsBackend
                         work.Add((child, change, store.Events.FirstOrDefault(e => e.ChildId == id && e.Day == day && e.DayPart == dayPart)));
                     }
                 }
-                var adds = work.Where(w => w.Change.Action != Actions.Remove
+                // A confirmed unavailability only changes the day part's status.
+                var adds = work.Where(w => w.Change.Action != Actions.Remove && w.Change.Action != Actions.Confirm
                                             && (w.Record == null || w.Record.Status != SheduleStatus.Work && w.Record.Status != SheduleStatus.Request)).ToList();
                 string info = adds.Select(a => Extra(store, a.Child, a.Change)).FirstOrDefault(i => i != null);
                 if (info != null && request.AllowExtra == 0)
