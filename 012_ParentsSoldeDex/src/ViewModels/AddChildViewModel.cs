@@ -292,11 +292,6 @@ namespace Parents.SoldeDex.ViewModels
             IsBusy = false;
         }
 
-        public void ClearListeners()
-        {
-            SignalDispatcher.ClearListeners(this);
-        }
-
         /// <summary>
         /// The first location list holds the locations of the chosen type of care; the choices made
         /// under another type are dropped.

@@ -73,12 +73,7 @@ namespace Parents.SoldeDex.ViewModels
 
         private async void OnImage(object obj)
         {
-            var action = await ViewManager.ShowAlertDisplayActionSheet(null, AppResourcesService.Instance.GetValue("Cancel"), null, MediaManager.MediaTakePhoto, MediaManager.MediaChooseFromGallery);
-            if (action == null || string.Equals(action, AppResourcesService.Instance.GetValue("Cancel")))
-            {
-                return;
-            }
-            var path = await ServiceContainerManager.Default.Resolve<MediaManager>().SelectPhoto(action);
+            var path = await ServiceContainerManager.Default.Resolve<MediaManager>().ChoosePhoto();
             if (!string.IsNullOrEmpty(path))
             {
                 Images.Add(new ReportImage { Logo = path });

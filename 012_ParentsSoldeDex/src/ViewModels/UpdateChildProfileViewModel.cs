@@ -344,11 +344,6 @@ namespace Parents.SoldeDex.ViewModels
             IsBusy = false;
         }
 
-        public void ClearListeners()
-        {
-            SignalDispatcher.ClearListeners(this);
-        }
-
         private async void OnPhoto(object obj)
         {
             var path = await ServiceContainerManager.Default.Resolve<MediaManager>().ChoosePhoto();

@@ -201,13 +201,7 @@ namespace Parents.SoldeDex.ViewModels.ContactPersons
 
         private async void OnPhoto(object obj)
         {
-            var action = await ViewManager.ShowAlertDisplayActionSheet(null, AppResourcesService.Instance.GetValue("Cancel"), null, MediaManager.MediaTakePhoto, MediaManager.MediaChooseFromGallery);
-            if (action == null || string.Equals(action, AppResourcesService.Instance.GetValue("Cancel")))
-            {
-                return;
-            }
-
-            var result = await ServiceContainerManager.Default.Resolve<MediaManager>().SelectPhoto(action);
+            var result = await ServiceContainerManager.Default.Resolve<MediaManager>().ChoosePhoto();
             if (!string.IsNullOrEmpty(result))
             {
                 this.Photo = result;
