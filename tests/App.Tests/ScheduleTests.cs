@@ -233,5 +233,36 @@ namespace App.Tests
             }
             Assert.Equal(SheduleStatus.Holidays, record.Status);
         }
+
+        [Fact]
+        public void EditPlacement_RemovingARequest_RemovesItOnTheServerAtTheGroupsNextStep()
+        {
+            using var app = OpenSchedule();
+
+            LongPress(DateTime.Today.AddDays(1));
+            LongPress(DateTime.Today.AddDays(2));
+            app.WaitFor("Button: Manage events");
+            app.Tap("Button: Manage events");
+            app.WaitFor("Button: Next step");
+            var manage = (ManageEventsViewModel)Shell.Current.CurrentPage.BindingContext;
+            // The swipe that shows the event's menu.
+            Device.BeginInvokeOnMainThread(() => manage.SelectedEvents.Single(e => e.Id == 4).SideMenuState = Xamarin.CommunityToolkit.UI.Views.SideMenuState.LeftMenuShown);
+            app.WaitFor("Button: \uf044");
+            app.Tap("Button: \uf044");
+            app.WaitFor("Maantjes");
+            app.Tap("Toolbar"); // Remove
+            app.WaitFor("== Popup: ActionRequestConfirmationPopup");
+            app.Tap("Button: OK");
+
+            var screen = app.WaitFor("== ManageEventsView");
+            var requests = manage.EventsGroups.IndexOf(manage.EventsGroups.Single(g => g.Type == EventType.PlacementRequest));
+            RunningApp.Screen.Tap(int.Parse(System.Text.RegularExpressions.Regex.Matches(screen, @"\[(\d+)\] Button: Next step")[requests].Groups[1].Value));
+            var deadline = DateTime.Now.AddSeconds(15);
+            while (app.Store.Events.Any(e => e.Id == 4) && DateTime.Now < deadline)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.DoesNotContain(app.Store.Events, e => e.Id == 4);
+        }
     }
 }

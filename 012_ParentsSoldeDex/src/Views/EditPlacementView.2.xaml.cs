@@ -14,13 +14,17 @@ using Expander = Xamarin.CommunityToolkit.UI.Views.Expander;
 
 namespace Parents.SoldeDex.Views
 {
+#if OTHER_APP
     [XamlFilePath("Views/EditPlacementView.xaml")]
+#endif
     public partial class EditPlacementView : ContentPage, IEditPlacementPage, IRefreshablePage
 	{
+#if OTHER_APP
 		public EditPlacementView ()
 		{
 			InitializeComponent ();
 		}
+#endif
 
         /// <summary>
         /// Builds the whole page in code. The view model is set as BindingContext before any
@@ -352,9 +356,42 @@ namespace Parents.SoldeDex.Views
         /// Calls the markup extension directly with a null service provider to get the translated
         /// text for key.
         /// </summary>
+#if OTHER_APP
         private static string Translate(string key)
         {
             return (string)new TranslateExtension { Text = key }.ProvideValue(null);
+        }
+#endif
+
+        private Expander FinanceExpander;
+        private Expander TimeExpander;
+
+        /// <summary>
+        /// Loads the finance expander's content, the budgets of the event.
+        /// </summary>
+        private class FinanceContentTemplate
+        {
+            internal object[] parentValues;
+            internal EditPlacementView root;
+
+            internal object LoadDataTemplate()
+            {
+                return LoadBudgetTemplate();
+            }
+        }
+
+        /// <summary>
+        /// Loads the time expander's content, the event's morning and afternoon times.
+        /// </summary>
+        private class TimeContentTemplate
+        {
+            internal object[] parentValues;
+            internal EditPlacementView root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateDayPartTimesTemplate();
+            }
         }
 
         /// <summary>

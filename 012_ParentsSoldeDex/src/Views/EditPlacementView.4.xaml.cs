@@ -1,9 +1,13 @@
 using System;
 using System.Threading.Tasks;
 using SelviLia.Framework.Mobile.Native.Resources;
+#if OTHER_APP
 using SelviLia.Framework.Mobile.UI.Abstractions.Navigation;
+#endif
 using Parents.SoldeDex.Helpers;
+#if OTHER_APP
 using Parents.SoldeDex.Helpers.Constants;
+#endif
 using Parents.SoldeDex.Interfaces;
 using Parents.SoldeDex.ViewModels;
 using Xamarin.Forms;
@@ -14,17 +18,20 @@ namespace Parents.SoldeDex.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EditPlacementView : ContentPage, IEditPlacementPage, IRefreshablePage
     {
+#if OTHER_APP
         public EditPlacementView()
         {
             InitializeComponent();
             BindingContext = DependencyService.Get<EditPlacementViewModel>();
         }
+#endif
 
 
         public void Refresh()
         {
         }
 
+#if OTHER_APP
         protected override void OnAppearing()
         {
             base.OnAppearing();
@@ -39,6 +46,7 @@ namespace Parents.SoldeDex.Views
                 }
             });
         }
+#endif
 
         /// <summary>
         /// Builds the budget grid, with titles in the left column and bound hour values in the

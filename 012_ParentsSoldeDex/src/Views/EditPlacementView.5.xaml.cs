@@ -1,4 +1,6 @@
+#if OTHER_APP
 using Parents.SoldeDex.Common.Helpers;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -21,6 +23,7 @@ namespace Parents.SoldeDex.Views
 {
 	public partial class EditPlacementView : ContentPage, IEditPlacementPage, IRefreshablePage
 	{
+#if OTHER_APP
 		#region Lifecycle Methods
 		/// <summary>
 		/// Called when the page appears.
@@ -39,6 +42,7 @@ namespace Parents.SoldeDex.Views
 			base.OnDisappearing();
 		}
 		#endregion
+#endif
 
 		#region Templates
 		/// <summary>
