@@ -264,5 +264,42 @@ namespace App.Tests
             }
             Assert.DoesNotContain(app.Store.Events, e => e.Id == 4);
         }
+
+        [Fact]
+        public void EditPlacement_ChangedTime_IsSetOnTheServerAtTheGroupsNextStep()
+        {
+            using var app = OpenSchedule();
+
+            LongPress(DateTime.Today.AddDays(1));
+            LongPress(DateTime.Today.AddDays(2));
+            app.WaitFor("Button: Manage events");
+            app.Tap("Button: Manage events");
+            app.WaitFor("Button: Next step");
+            var manage = (ManageEventsViewModel)Shell.Current.CurrentPage.BindingContext;
+            Device.BeginInvokeOnMainThread(() => manage.SelectedEvents.Single(e => e.Id == 1).SideMenuState = Xamarin.CommunityToolkit.UI.Views.SideMenuState.LeftMenuShown);
+            app.WaitFor("Button: \uf044");
+            app.Tap("Button: \uf044");
+            app.WaitFor("Zonnetjes");
+            app.Tap("Grid: Afternoon");
+            app.WaitFor("== Popup: TimeRangeSelectionPopup");
+            // The time picker's dialog.
+            var picker = Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Last().FindByName<TimePicker>("StartTimeSelector");
+            Device.BeginInvokeOnMainThread(() => picker.Time = new TimeSpan(14, 0, 0));
+            app.WaitFor("14:00");
+            app.Tap("Button: OK");
+            var toolbar = System.Text.RegularExpressions.Regex.Matches(app.WaitFor("== EditPlacementView"), @"\[(\d+)\] Toolbar");
+            RunningApp.Screen.Tap(int.Parse(toolbar[1].Groups[1].Value)); // Save
+
+            var screen = app.WaitFor("== ManageEventsView");
+            var care = manage.EventsGroups.IndexOf(manage.EventsGroups.Single(g => g.Type == EventType.CareMoments));
+            RunningApp.Screen.Tap(int.Parse(System.Text.RegularExpressions.Regex.Matches(screen, @"\[(\d+)\] Button: Next step")[care].Groups[1].Value));
+            var record = app.Store.Events.Single(e => e.Id == 1);
+            var deadline = DateTime.Now.AddSeconds(15);
+            while (record.TimeStart != "14:00" && DateTime.Now < deadline)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.Equal(("14:00", "18:00"), (record.TimeStart, record.TimeEnd));
+        }
     }
 }

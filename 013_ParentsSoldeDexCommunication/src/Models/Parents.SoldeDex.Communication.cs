@@ -243,8 +243,8 @@ namespace Parents.SoldeDex.Communication.Models
         }
 
         /// <summary>
-        /// Only the JsonProperty members are serialized. StartTime and EndTime are derived on the
-        /// client and are not sent.
+        /// Only the JsonProperty members are serialized; setting StartTime or EndTime sets their
+        /// text too.
         /// </summary>
         [JsonObject(MemberSerialization.OptIn)]
         public class DayPartTime
@@ -265,6 +265,7 @@ namespace Parents.SoldeDex.Communication.Models
                 set
                 {
                     _startTime = value;
+                    StartTimeString = value.ToString(@"hh\:mm");
                     OnPropertyChanged();
                 }
             }
@@ -278,6 +279,7 @@ namespace Parents.SoldeDex.Communication.Models
                 set
                 {
                     _endTime = value;
+                    EndTimeString = value.ToString(@"hh\:mm");
                     OnPropertyChanged();
                 }
             }

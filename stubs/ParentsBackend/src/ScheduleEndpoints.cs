@@ -502,8 +502,10 @@ namespace ParentsBackend
             var group = store.Groups.FirstOrDefault(g => g.Id == change.GroupId);
             if (group != null && group.OrganizationId == Child(store, record).OrganizationId)
                 record.GroupId = group.Id;
-            record.TimeStart = Time(change.TimeStart, record.TimeStart);
-            record.TimeEnd = Time(change.TimeEnd, record.TimeEnd);
+            // The day part's time the parent edited, else the start/end text.
+            var times = record.DayPart == "morning" ? change.MorningTime : change.AfternoonTime;
+            record.TimeStart = Time(times?.StartTimeString ?? change.TimeStart, record.TimeStart);
+            record.TimeEnd = Time(times?.EndTimeString ?? change.TimeEnd, record.TimeEnd);
             if (change.SelectedStatus != SheduleStatus.None)
                 record.Status = change.SelectedStatus;
             if (change.Comment != null)
