@@ -301,5 +301,32 @@ namespace App.Tests
             }
             Assert.Equal(("14:00", "18:00"), (record.TimeStart, record.TimeEnd));
         }
+
+        [Fact]
+        public void ManageChildren_RemovingTheCareOfBothSiblings_RemovesEachSiblingsOwnCare()
+        {
+            using var app = new RunningApp(ScheduleData.Json);
+            app.LogIn("anna@example.org", "secret1");
+            app.WaitFor("Hello, Anna");
+            app.Tap("Toolbar: Manage children");
+            app.WaitFor("== ManageChildrenView");
+            var page = (Parents.SoldeDex.Views.ManageChildrenView)Shell.Current.CurrentPage;
+            // The date pickers' dialogs.
+            Device.BeginInvokeOnMainThread(() => page.FindByName<DatePicker>("LastDateSelector").Date = DateTime.Today.AddDays(2));
+            app.WaitFor("Grid: Daan | 13:00-18:00");
+            var care = ((ManageChildrenViewModel)page.BindingContext).StatusEvents.Single(s => s.Type == EventType.CareMoments).Events.First();
+            // What EditSiblingsPlacementView sends back when the parent removes the care.
+            page.RefreshAsync(Actions.Remove, care).Wait();
+            app.Tap("Grid: Lotte | 13:00-18:00");
+            app.Tap("Grid: Daan | 13:00-18:00");
+            app.Tap("Button: Next step"); // Care moments
+
+            var deadline = DateTime.Now.AddSeconds(15);
+            while (app.Store.Events.Where(e => e.Id == 1 || e.Id == 2).Any(e => e.Status != SheduleStatus.Absent) && DateTime.Now < deadline)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.All(app.Store.Events.Where(e => e.Id == 1 || e.Id == 2), e => Assert.Equal(SheduleStatus.Absent, e.Status));
+        }
     }
 }

@@ -235,6 +235,12 @@ namespace Parents.SoldeDex.Managers
         }
 
         [SignalListener]
+        private void GetParentsScheduleSignalOn(GetParentsScheduleSignal signal)
+        {
+            signal.PeriodData = NannyService.GetParentsPeriodSchedule(signal.ParentId, signal.Period);
+        }
+
+        [SignalListener]
         private void UpdateSсheduleStatusSignalOn(UpdateScheduleStatusSignal signal)
         {
             // A date that fails to parse is not rejected: TryParse leaves DateTime.MinValue, and

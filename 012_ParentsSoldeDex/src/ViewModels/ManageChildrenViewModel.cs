@@ -3,7 +3,9 @@ using Common.SoldeDex.Interfaces;
 using SelviLia.Framework.Extensibility;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
 using SelviLia.Framework.Ui.Commands;
+#if OTHER_APP
 using Parents.SoldeDex.Abstractions;
+#endif
 using Parents.SoldeDex.Communication.Enums;
 using Parents.SoldeDex.Communication.Models;
 using Parents.SoldeDex.Interfaces;
@@ -227,7 +229,7 @@ namespace Parents.SoldeDex.ViewModels
 
 		#region Constructors
 
-		public ManageChildrenViewModel() : base()
+		public ManageChildrenViewModel() : base(string.Empty)
 		{
 			// Each setter calls GetParentsPeriodSchedule. With both dates equal to Today, that
 			// call only clears the lists and sends no request.
@@ -463,12 +465,9 @@ namespace Parents.SoldeDex.ViewModels
 				{
 					foreach (var siblingModel in scheduleEvent.Siblings.Where(s => s.DayPart.IsSelected))
 					{
-						var selectedScheduleEvent = scheduleEvent;
+						// A copy per sibling, so each list entry keeps its own sibling's Id, times and SiblingsIds.
+						var selectedScheduleEvent = Newtonsoft.Json.JsonConvert.DeserializeObject<ScheduleEventWithSiblings>(Newtonsoft.Json.JsonConvert.SerializeObject(scheduleEvent));
 
-						// selectedScheduleEvent refers to the same object as scheduleEvent, so
-						// every selected sibling changes the shared event. Each list entry is the
-						// same instance, and after the loop it holds the Id, times and SiblingsIds
-						// of the last selected sibling.
 						selectedScheduleEvent.Id = siblingModel.DayPart.Id;
 
 						switch (selectedScheduleEvent.PartDay)

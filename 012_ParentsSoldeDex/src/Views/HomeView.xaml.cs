@@ -49,6 +49,11 @@ namespace Parents.SoldeDex.Views
             NavigationService.GetInstance().GoToAsync("/AboutView");
         }
 
+        private void OnManageChildrenClicked(object sender, EventArgs e)
+        {
+            NavigationService.GetInstance().GoToAsync("/ManageChildrenView");
+        }
+
         private void OnReportClicked(object sender, EventArgs e)
         {
             NavigationService.GetInstance().GoToAsync("/ReportView");

@@ -8,9 +8,12 @@ using Xamarin.Forms.Xaml;
 
 namespace Parents.SoldeDex.Views
 {
+#if OTHER_APP
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class ManageChildrenView : ContentPage, IEventsSiblingsRefreshablePage, IRefreshablePage
     {
+#if OTHER_APP
         protected override void OnAppearing()
         {
             if (StaticRepository.maintablevievrefresch == true)
@@ -40,5 +43,6 @@ namespace Parents.SoldeDex.Views
                 StaticRepository.maintablevievrefresch = false;
             }
         }
+#endif
     }
 }

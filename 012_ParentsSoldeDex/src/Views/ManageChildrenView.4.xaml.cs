@@ -12,6 +12,8 @@ namespace Parents.SoldeDex.Views
 	{
 		private sealed partial class ScheduleEventsStatusTemplate
 		{
+			internal ManageChildrenView root;
+
 			internal object LoadDataTemplate()
 			{
 				var statusIndicator = new BoxView

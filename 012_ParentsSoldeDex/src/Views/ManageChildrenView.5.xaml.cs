@@ -9,6 +9,19 @@ namespace Parents.SoldeDex.Views
     public partial class ManageChildrenView : ContentPage, IRefreshablePage,IEventsSiblingsRefreshablePage
     {
         /// <summary>
+        /// Loads one event of a status group (the template the status group's events take).
+        /// </summary>
+        private sealed class ScheduleEventTemplate
+        {
+            internal ManageChildrenView root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateEventWithSiblingsTemplate().CreateContent();
+            }
+        }
+
+        /// <summary>
         /// Builds the item template for one event: the event cell in the top row, its participating
         /// siblings listed in the row beneath it.
         /// </summary>
@@ -45,7 +58,7 @@ namespace Parents.SoldeDex.Views
                 };
                 Grid.SetRow(siblingsLayout, 1);
                 siblingsLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("Siblings"));
-                BindableLayout.SetItemTemplate(siblingsLayout, CreateSiblingTemplate());
+                BindableLayout.SetItemTemplate(siblingsLayout, CreateSiblingDayPartTemplate());
                 grid.Children.Add(siblingsLayout);
 
                 return grid;

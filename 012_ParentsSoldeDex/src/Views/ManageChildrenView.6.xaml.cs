@@ -1,24 +1,32 @@
 namespace Parents.SoldeDex.Views
 {
+#if OTHER_APP
     using Common.SoldeDex.Abstractions.Notifications;
+#endif
     using Common.SoldeDex.Helpers;
+#if OTHER_APP
     using Common.SoldeDex.I18n.Forms;
+#endif
 
     using Parents.SoldeDex.Communication.Enums;
     using Parents.SoldeDex.Interfaces;
     using Parents.SoldeDex.ViewModels;
 
+#if OTHER_APP
     using Toasts.Forms.Plugin.Abstractions;
+#endif
 
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
     public partial class ManageChildrenView : ContentPage, IEventsSiblingsRefreshablePage, IRefreshablePage
     {
+#if OTHER_APP
         public ManageChildrenView()
         {
             InitializeComponent();
         }
+#endif
 
         /// <summary>
         /// Chaining to this() runs InitializeComponent before the BindingContext is set, so XAML

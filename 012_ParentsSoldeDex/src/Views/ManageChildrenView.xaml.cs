@@ -1,11 +1,15 @@
 using Parents.SoldeDex.Communication.Models;
 using Parents.SoldeDex.Interfaces;
+#if OTHER_APP
 using Parents.SoldeDex.Models.Bookings;
+#endif
 using Parents.SoldeDex.ViewModels;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+#if OTHER_APP
 using Xamarin.Forms.Extended;
+#endif
 using Xamarin.Forms.Xaml;
 
 namespace Parents.SoldeDex.Views
@@ -16,6 +20,8 @@ namespace Parents.SoldeDex.Views
         public ManageChildrenView()
         {
             this.InitializeComponent();
+            // Each status group: its kind, next step and events.
+            BindableLayout.SetItemTemplate(StatusEventsLayout, new DataTemplate(new ScheduleEventsStatusTemplate { root = this }.LoadDataTemplate));
         }
 
         protected override void OnAppearing()
@@ -97,7 +103,9 @@ namespace Parents.SoldeDex.Views
             Device.BeginInvokeOnMainThread(async () =>
             {
                 scrollView.ScrollToAsync(0, 0, false);
+#if OTHER_APP
                 await scrollView.ResourcesMeasureInvalidatedAsync();
+#endif
             });
         }
     }

@@ -2,13 +2,16 @@ using System;
 using System.Collections.ObjectModel;
 using Common.SoldeDex.Abstractions;
 using Common.SoldeDex.Enums;
+#if OTHER_APP
 using Common.SoldeDex.Resx;
+#endif
 using Parents.SoldeDex.Communication.Models;
 using Parents.SoldeDex.Models;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using VisualElement = Xamarin.Forms.VisualElement;
 
 namespace Parents.SoldeDex.Views.Popups
 {
