@@ -303,7 +303,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void ManageChildren_RemovingTheCareOfBothSiblings_RemovesEachSiblingsOwnCare()
+        public void ManageChildren_CareRemovedInEditSiblingsPlacement_IsRemovedForEachChosenSibling()
         {
             using var app = new RunningApp(ScheduleData.Json);
             app.LogIn("anna@example.org", "secret1");
@@ -315,8 +315,14 @@ namespace App.Tests
             Device.BeginInvokeOnMainThread(() => page.FindByName<DatePicker>("LastDateSelector").Date = DateTime.Today.AddDays(2));
             app.WaitFor("Grid: Daan | 13:00-18:00");
             var care = ((ManageChildrenViewModel)page.BindingContext).StatusEvents.Single(s => s.Type == EventType.CareMoments).Events.First();
-            // What EditSiblingsPlacementView sends back when the parent removes the care.
-            page.RefreshAsync(Actions.Remove, care).Wait();
+            // The swipe that shows the event's menu.
+            Device.BeginInvokeOnMainThread(() => care.SideMenuState = Xamarin.CommunityToolkit.UI.Views.SideMenuState.LeftMenuShown);
+            app.Tap("Button: \uf044");
+            app.WaitFor("10:00 hrs"); // the event is loaded
+            app.Tap("Toolbar"); // Remove
+            app.WaitFor("== Popup: ActionRequestConfirmationPopup");
+            app.Tap("Button: OK");
+            app.WaitFor("== ManageChildrenView");
             app.Tap("Grid: Lotte | 13:00-18:00");
             app.Tap("Grid: Daan | 13:00-18:00");
             app.Tap("Button: Next step"); // Care moments

@@ -1,11 +1,13 @@
 using SelviLia.Framework.Mobile.Signaling;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
+#if OTHER_APP
 using SelviLia.Framework.Mobile.Tooling.Logging;
+#endif
 using SelviLia.Framework.Ui.Commands;
 using SelviLia.Framework.Ui.ViewModel;
 using Parents.SoldeDex.Communication.Enums;
 using Parents.SoldeDex.Communication.Models;
-using Parents.SoldeDex.Communication.Models.NewPlacementGroupModel;
+using static Parents.SoldeDex.Communication.Models.NewPlacementGroupModel;
 using Parents.SoldeDex.Extensions;
 using Parents.SoldeDex.Interfaces;
 using Parents.SoldeDex.Models;
@@ -112,7 +114,7 @@ namespace Parents.SoldeDex.ViewModels
             get { return new DelegateCommand(async (o) => await RemoveEventAsync(o)); }
         }
 
-        public EditSiblingsPlacementViewModel() : base()
+        public EditSiblingsPlacementViewModel() : base(string.Empty)
         {
         }
 

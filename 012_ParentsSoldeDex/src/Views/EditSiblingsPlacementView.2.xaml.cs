@@ -101,7 +101,7 @@ namespace Parents.SoldeDex.Views
 
             rootGrid.SetValue(Grid.RowDefinitionsProperty, new RowDefinitionCollectionTypeConverter().ConvertFromInvariantString("Auto, *"));
             rootGrid.SetValue(Grid.RowSpacingProperty, 13d);
-            rootGrid.SetValue(Layout.PaddingProperty, new Thickness(20d, 40d, 20d, 40d));
+            rootGrid.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(20d, 40d, 20d, 40d));
 
             groupHeader.SetValue(Grid.RowProperty, 0);
             groupHeader.SetValue(Grid.RowDefinitionsProperty, new RowDefinitionCollectionTypeConverter().ConvertFromInvariantString("Auto, Auto, 13"));
@@ -372,6 +372,37 @@ namespace Parents.SoldeDex.Views
             rootGrid.Children.Add(scrollView);
 
             this.SetValue(ContentPage.ContentProperty, rootGrid);
+        }
+
+        private Xamarin.CommunityToolkit.UI.Views.Expander FinanceExpander;
+        private Xamarin.CommunityToolkit.UI.Views.Expander TimeExpander;
+
+        /// <summary>
+        /// Loads the finance expander's content, the budgets of the event.
+        /// </summary>
+        private class FinanceContentTemplate
+        {
+            internal object[] parentValues;
+            internal EditSiblingsPlacementView root;
+
+            internal object LoadDataTemplate()
+            {
+                return CreateBudgetsView();
+            }
+        }
+
+        /// <summary>
+        /// Loads the time expander's content, the event's morning and afternoon times.
+        /// </summary>
+        private class TimeContentTemplate
+        {
+            internal object[] parentValues;
+            internal EditSiblingsPlacementView root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.LoadDataTemplate();
+            }
         }
     }
 }

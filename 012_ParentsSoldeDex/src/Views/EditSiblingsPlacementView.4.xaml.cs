@@ -10,9 +10,12 @@ using Xamarin.Forms.Xaml;
 
 namespace Parents.SoldeDex.Views
 {
+#if OTHER_APP
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class EditSiblingsPlacementView : ContentPage, IEditSiblingsPlacementPage, IRefreshablePage
     {
+#if OTHER_APP
         public EditSiblingsPlacementView()
         {
             InitializeComponent();
@@ -38,6 +41,7 @@ namespace Parents.SoldeDex.Views
                 (BindingContext as IRefreshablePage).Refresh();
             }
         }
+#endif
 
         /// <summary>
         /// Every read builds a new DataTemplate, and every view it inflates is a separate grid with
