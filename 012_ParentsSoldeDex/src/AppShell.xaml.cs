@@ -34,75 +34,37 @@ namespace Parents.SoldeDex
             // Each of these routes is pushed on top of a tab and is not one of the TabBar's
             // ShellContent items. The route string must match the name used in GoToAsync, and
             // registering a name that is already taken throws.
-#if !LEFT_OUT_ForgotView
             Routing.RegisterRoute($"ForgotView", typeof(ForgotView));
-#endif
-#if !LEFT_OUT_AboutView
             Routing.RegisterRoute($"AboutView", typeof(AboutView));
-#endif
-#if !LEFT_OUT_RegisterView
             Routing.RegisterRoute($"RegisterView", typeof(RegisterView));
-#endif
             Routing.RegisterRoute($"OrganizationView", typeof(OrganizationView));
             Routing.RegisterRoute($"DisclaimerView", typeof(DisclaimerView));
-#if !LEFT_OUT_SetPasswordView
             Routing.RegisterRoute($"SetPasswordView", typeof(SetPasswordView));
-#endif
-#if !LEFT_OUT_ChildProfileView
             Routing.RegisterRoute($"ChildProfileView", typeof(ChildProfileView));
-#endif
             Routing.RegisterRoute($"ParentProfileView", typeof(ParentProfileView));
             Routing.RegisterRoute($"UpdateParentProfileView", typeof(UpdateParentProfileView));
             Routing.RegisterRoute($"ChangePasswordView", typeof(ChangePasswordView));
             Routing.RegisterRoute($"ContactPersonsView", typeof(ContactPersonsView));
             Routing.RegisterRoute($"ContactPersonDetailView", typeof(ContactPersonDetailView));
             Routing.RegisterRoute($"ContactPersonCreateView", typeof(ContactPersonCreateView));
-#if !LEFT_OUT_AdministrationMessageDetailsView
             Routing.RegisterRoute($"AdministrationMessageDetailsView", typeof(AdministrationMessageDetailsView));
-#endif
-#if !LEFT_OUT_MessageDetailsView
             Routing.RegisterRoute($"MessageDetailsView", typeof(MessageDetailsView));
-#endif
-#if !LEFT_OUT_CreateMessageView
             Routing.RegisterRoute($"CreateMessageView", typeof(CreateMessageView));
-#endif
-#if !LEFT_OUT_CommentsView
             Routing.RegisterRoute($"CommentsView", typeof(CommentsView));
-#endif
-#if !LEFT_OUT_PhotosListView
             Routing.RegisterRoute($"PhotosListView", typeof(PhotosListView));
-#endif
-#if !LEFT_OUT_ReportView
             Routing.RegisterRoute($"ReportView", typeof(ReportView));
-#endif
-#if !LEFT_OUT_AddChildView
             Routing.RegisterRoute($"AddChildView", typeof(AddChildView));
-#endif
-#if !LEFT_OUT_PhotoDetailsView
             Routing.RegisterRoute($"PhotoDetailsView", typeof(PhotoDetailsView));
-#endif
-#if !LEFT_OUT_NewPlacementView
             Routing.RegisterRoute($"NewPlacementView", typeof(NewPlacementView));
-#endif
-#if !LEFT_OUT_UpdateChildProfileView
             Routing.RegisterRoute($"UpdateChildProfileView", typeof(UpdateChildProfileView));
-#endif
             Routing.RegisterRoute($"FinanceInvoicesView", typeof(FinanceInvoicesView));
             Routing.RegisterRoute($"FinanceYearlyReportsView", typeof(FinanceYearlyReportsView));
             Routing.RegisterRoute($"DocumentsView", typeof(DocumentsView));
             Routing.RegisterRoute($"BookshelfView", typeof(BookshelfView));
-#if !LEFT_OUT_ManageChildrenView
             Routing.RegisterRoute($"ManageChildrenView", typeof(ManageChildrenView));
-#endif
-#if !LEFT_OUT_ManageEventsView
             Routing.RegisterRoute($"ManageEventsView", typeof(ManageEventsView));
-#endif
-#if !LEFT_OUT_EditPlacementView
             Routing.RegisterRoute($"EditPlacementView", typeof(EditPlacementView));
-#endif
-#if !LEFT_OUT_EditSiblingsPlacementView
             Routing.RegisterRoute($"EditSiblingsPlacementView", typeof(EditSiblingsPlacementView));
-#endif
         }
 
         protected override void OnNavigated(ShellNavigatedEventArgs args)

@@ -287,9 +287,7 @@ namespace Parents.SoldeDex.ViewModels
 
             // Navigates only if the view is not already initialized; the refresh after it then
             // updates an existing profile page.
-#if !LEFT_OUT_ChildProfileView
             NavigationService.GetInstance().GoToIfNotInitAsync(typeof(ChildProfileView), "/ChildProfileView");
-#endif
 
             RefreshDataService.Instance.Refresh<IChildProfilePage>(null, signal);
         }
@@ -316,9 +314,7 @@ namespace Parents.SoldeDex.ViewModels
         [SignalListener(ExecutionStage.Success)]
         private void GetAddChildDataSignalSuccess(GetAddChildDataSignal signal)
         {
-#if !LEFT_OUT_AddChildView
             NavigationService.GetInstance().GoToIfNotInitAsync(typeof(AddChildView), "/AddChildView");
-#endif
 
             // The add-child page receives the types of care and locations loaded by the signal.
             RefreshDataService.Instance.Refresh<IAddChildPage>(null, signal.TypesOfCareAndLocations);

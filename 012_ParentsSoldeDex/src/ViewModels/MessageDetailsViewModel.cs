@@ -12,9 +12,7 @@ using Parents.SoldeDex.Managers;
 using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;
 using Parents.SoldeDex.ViewModels.Entities;
-#if !LEFT_OUT_ChildProfileView
 using Parents.SoldeDex.Views;
-#endif
 
 namespace Parents.SoldeDex.ViewModels
 {
@@ -140,9 +138,7 @@ namespace Parents.SoldeDex.ViewModels
                 return;
             }
             ServiceContainerManager.Default.Resolve<ChilldManager>().CurrentChild = signal.Child;
-#if !LEFT_OUT_ChildProfileView
             NavigationService.GetInstance().GoToIfNotInitAsync(typeof(ChildProfileView), "/ChildProfileView");
-#endif
             RefreshDataService.Instance.Refresh<IChildProfilePage>(null, signal.Child);
         }
 
