@@ -216,6 +216,10 @@ namespace Parents.SoldeDex.ViewModels
 		{
 			get => new DelegateCommand(async o => await SelectChildAsync(o), false);
 		}
+		public ICommand GoBackCommand
+		{
+			get => new DelegateCommand(async o => await GoBackAsync(o));
+		}
 		public ICommand ReloadCommand
 		{
 			get => new DelegateCommand(async o => await ReloadAsync(o), false);
@@ -263,6 +267,15 @@ namespace Parents.SoldeDex.ViewModels
 					se.SideMenuState = Xamarin.CommunityToolkit.UI.Views.SideMenuState.MenuHidden;
 				});
 			});
+		}
+
+		/// <summary>
+		/// Back to the previous page; the view model lets its listeners go first.
+		/// </summary>
+		private async Task GoBackAsync(object obj)
+		{
+			Dispose();
+			await NavigationService.GetInstance().PopAsync();
 		}
 
 		public override void Dispose()
