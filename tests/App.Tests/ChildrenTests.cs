@@ -290,10 +290,7 @@ namespace App.Tests
 
         private static T WaitUntil<T>(Func<T> value)
         {
-            for (var i = 0; i < 150 && value() == null; i++)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            RunningApp.WaitWhile(() => value() == null);
             return value();
         }
     }

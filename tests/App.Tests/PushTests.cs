@@ -27,10 +27,7 @@ namespace App.Tests
 
         private static void Eventually(Func<bool> condition)
         {
-            for (var i = 0; i < 150 && !condition(); i++)
-            {
-                Thread.Sleep(100);
-            }
+            RunningApp.WaitWhile(() => !condition());
             Assert.True(condition());
         }
 

@@ -75,6 +75,16 @@ namespace App.Tests
 
         public string WaitFor(string text) => Screen.WaitFor(text, Timeout);
 
+        /// <summary>The app answers on other threads: waits while <paramref name="pending"/> holds, at most the timeout.</summary>
+        public static void WaitWhile(Func<bool> pending)
+        {
+            var deadline = DateTime.Now + Timeout;
+            while (pending() && DateTime.Now < deadline)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+        }
+
         public void Type(string element, string text)
         {
             Screen.Render();

@@ -25,11 +25,7 @@ namespace App.Tests
             app.Tap("Lotte");
             app.WaitFor(DateTime.Today.ToString("MMMM yyyy"));
             // The profile fills itself after it shows; the month's events come last.
-            var deadline = DateTime.Now.AddSeconds(15);
-            while (Schedule.Events.Count == 0 && DateTime.Now < deadline)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            RunningApp.WaitWhile(() => Schedule.Events.Count == 0);
             return app;
         }
 
@@ -99,12 +95,8 @@ namespace App.Tests
             RunningApp.Screen.Tap(4); // Daan, on the same group then
             app.Tap("Button: OK");
 
-            var deadline = DateTime.Now.AddSeconds(15);
-            while ((Schedule.Events[tomorrow].Cast<Group>().Where(e => e.DayPart == "afternoon").Any(e => e.Status != SheduleStatus.Sick)
-                    || app.Store.Events.Any(e => e.Day == tomorrow && e.DayPart == "afternoon" && e.Status != SheduleStatus.Sick)) && DateTime.Now < deadline)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            RunningApp.WaitWhile(() => (Schedule.Events[tomorrow].Cast<Group>().Where(e => e.DayPart == "afternoon").Any(e => e.Status != SheduleStatus.Sick)
+                    || app.Store.Events.Any(e => e.Day == tomorrow && e.DayPart == "afternoon" && e.Status != SheduleStatus.Sick)));
             Assert.All(Schedule.Events[tomorrow].Cast<Group>().Where(e => e.DayPart == "afternoon"), e => Assert.Equal(SheduleStatus.Sick, e.Status));
             Assert.All(app.Store.Events.Where(e => e.Day == tomorrow && e.DayPart == "afternoon"), e => Assert.Equal(SheduleStatus.Sick, e.Status));
         }
@@ -127,11 +119,7 @@ namespace App.Tests
             app.Tap("Button: OK");
 
             var request = app.Store.Events.Single(e => e.ChildId == 101 && e.Day == day);
-            var deadline = DateTime.Now.AddSeconds(15);
-            while (request.Comment != "Grandma brings her" && DateTime.Now < deadline)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            RunningApp.WaitWhile(() => request.Comment != "Grandma brings her");
             Assert.Equal("Grandma brings her", request.Comment);
 
             app.Tap("\uf142");
@@ -139,11 +127,7 @@ namespace App.Tests
             app.Tap("Button: Remove");
             app.WaitFor("== Popup: RemoveRequestConfirmationPopup");
             app.Tap("Button: OK");
-            deadline = DateTime.Now.AddSeconds(15);
-            while (app.Store.Events.Contains(request) && DateTime.Now < deadline)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            RunningApp.WaitWhile(() => app.Store.Events.Contains(request));
             Assert.DoesNotContain(request, app.Store.Events);
             app.WaitFor("== Lotte Jansen");
         }
@@ -167,11 +151,7 @@ namespace App.Tests
             app.WaitFor("== New placement");
             app.Tap("Button: Save");
 
-            var deadline = DateTime.Now.AddSeconds(15);
-            while (!app.Store.Events.Any(e => e.ChildId == 101 && e.Day == day) && DateTime.Now < deadline)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            RunningApp.WaitWhile(() => !app.Store.Events.Any(e => e.ChildId == 101 && e.Day == day));
             var request = app.Store.Events.Single(e => e.ChildId == 101 && e.Day == day);
             Assert.Equal((1, "morning", "08:00", "13:00", SheduleStatus.Request), (request.GroupId, request.DayPart, request.TimeStart, request.TimeEnd, request.Status));
         }
@@ -226,11 +206,7 @@ namespace App.Tests
             app.Tap("Button: OK");
 
             var record = app.Store.Events.Single(e => e.Id == 5);
-            var deadline = DateTime.Now.AddSeconds(15);
-            while (record.Status != SheduleStatus.Holidays && DateTime.Now < deadline)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            RunningApp.WaitWhile(() => record.Status != SheduleStatus.Holidays);
             Assert.Equal(SheduleStatus.Holidays, record.Status);
         }
 
@@ -257,11 +233,7 @@ namespace App.Tests
             var screen = app.WaitFor("== ManageEventsView");
             var requests = manage.EventsGroups.IndexOf(manage.EventsGroups.Single(g => g.Type == EventType.PlacementRequest));
             RunningApp.Screen.Tap(int.Parse(System.Text.RegularExpressions.Regex.Matches(screen, @"\[(\d+)\] Button: Next step")[requests].Groups[1].Value));
-            var deadline = DateTime.Now.AddSeconds(15);
-            while (app.Store.Events.Any(e => e.Id == 4) && DateTime.Now < deadline)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            RunningApp.WaitWhile(() => app.Store.Events.Any(e => e.Id == 4));
             Assert.DoesNotContain(app.Store.Events, e => e.Id == 4);
         }
 
@@ -294,11 +266,7 @@ namespace App.Tests
             var care = manage.EventsGroups.IndexOf(manage.EventsGroups.Single(g => g.Type == EventType.CareMoments));
             RunningApp.Screen.Tap(int.Parse(System.Text.RegularExpressions.Regex.Matches(screen, @"\[(\d+)\] Button: Next step")[care].Groups[1].Value));
             var record = app.Store.Events.Single(e => e.Id == 1);
-            var deadline = DateTime.Now.AddSeconds(15);
-            while (record.TimeStart != "14:00" && DateTime.Now < deadline)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            RunningApp.WaitWhile(() => record.TimeStart != "14:00");
             Assert.Equal(("14:00", "18:00"), (record.TimeStart, record.TimeEnd));
         }
 
@@ -327,11 +295,7 @@ namespace App.Tests
             app.Tap("Grid: Daan | 13:00-18:00");
             app.Tap("Button: Next step"); // Care moments
 
-            var deadline = DateTime.Now.AddSeconds(15);
-            while (app.Store.Events.Where(e => e.Id == 1 || e.Id == 2).Any(e => e.Status != SheduleStatus.Absent) && DateTime.Now < deadline)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            RunningApp.WaitWhile(() => app.Store.Events.Where(e => e.Id == 1 || e.Id == 2).Any(e => e.Status != SheduleStatus.Absent));
             Assert.All(app.Store.Events.Where(e => e.Id == 1 || e.Id == 2), e => Assert.Equal(SheduleStatus.Absent, e.Status));
         }
     }
