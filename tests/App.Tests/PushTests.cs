@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using Android.Content;
 using Firebase.Iid;
 using Firebase.Messaging;
