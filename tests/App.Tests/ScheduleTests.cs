@@ -76,6 +76,14 @@ namespace App.Tests
             app.Tap("\uf783");
             app.WaitFor(DateTime.Today.ToString("MMMM yyyy"));
 
+            // The strip under the weeks hides them and shows them again.
+            void TapStrip() => RunningApp.Screen.Tap(int.Parse(System.Text.RegularExpressions.Regex.Match(RunningApp.Screen.Render(), @"\[(\d+)\] Grid: $", System.Text.RegularExpressions.RegexOptions.Multiline).Groups[1].Value));
+            TapStrip();
+            RunningApp.WaitWhile(() => RunningApp.Screen.Render().Contains("Grid: 1"));
+            Assert.DoesNotContain("Grid: 1", RunningApp.Screen.Render());
+            TapStrip();
+            app.WaitFor("Grid: 1");
+
             app.Tap("\uf05a");
             Assert.Contains("A day with this outline", app.WaitFor("== Popup"));
             app.Tap("AbsoluteLayout");

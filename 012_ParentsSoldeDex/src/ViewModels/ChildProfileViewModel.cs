@@ -66,6 +66,7 @@ namespace Parents.SoldeDex.ViewModels
         private int _allItemsCount;
         private bool _isLoadingInfinite;
         private bool _isRemoveButtonShown;
+        private bool _isCalendarShown = true;
         private string _currentGroupName;
         private string _currentDateTime;
         private string _currentDaypart;
@@ -1006,6 +1007,24 @@ namespace Parents.SoldeDex.ViewModels
         }
 
         /// <summary>
+        /// Whether the calendar shows its weeks
+        /// </summary>
+        public bool IsCalendarShown
+        {
+            get => _isCalendarShown;
+            set
+            {
+                if (_isCalendarShown == value)
+                {
+                    return;
+                }
+
+                _isCalendarShown = value;
+                OnPropertyChanged(nameof(IsCalendarShown));
+            }
+        }
+
+        /// <summary>
         /// Бюджет отсутсвия
         /// </summary>
         public string AbsenceBudget
@@ -1129,6 +1148,11 @@ namespace Parents.SoldeDex.ViewModels
         /// Команда открытия поповера с кнопками раскрытия меню редактирования\удаления заявки
         /// </summary>
         public ICommand EventMenuCommand => new DelegateCommand(async (o) => await OpenEventMenuAsync(o));
+
+        /// <summary>
+        /// Shows or hides the calendar (a vertical swipe or a tap on the strip under it)
+        /// </summary>
+        public ICommand ShowHideCalendarCommand => new DelegateCommand(o => IsCalendarShown = !IsCalendarShown);
 
         #endregion
 

@@ -47,6 +47,7 @@ namespace Parents.SoldeDex.Views
             Calendar.SetBinding(CalendarControl.EventsProperty, new Binding("Events", source: this));
             Calendar.SetBinding(CalendarControl.SwipeUpCommandProperty, "ShowHideCalendarCommand");
             Calendar.SetBinding(CalendarControl.SwipeDownCommandProperty, "ShowHideCalendarCommand");
+            Calendar.SetBinding(CalendarControl.CalendarSectionShownProperty, "IsCalendarShown");
             Calendar.SetBinding(CalendarControl.SwipeLeftCommandProperty, new Binding("NextMonthSwipeCommand", source: this));
             Calendar.SetBinding(CalendarControl.SwipeRightCommandProperty, new Binding("PreviousMonthSwipeCommand", source: this));
             Calendar.SetBinding(CalendarControl.DisabledDatesProperty, new Binding("DisabledDates", source: this));

@@ -16,7 +16,8 @@ namespace Common.SoldeDex.Controls.Calendar.Controls
     /// A month calendar: the header template, a row of week day titles (with the description
     /// template over the week numbers), six weeks of DayViews for the shown month, the footer
     /// template and, under them, the events of the selected day drawn with EventTemplate.
-    /// Swiping left or right shows the next or previous month.
+    /// Swiping left or right shows the next or previous month; CalendarSectionShown shows or
+    /// hides the weeks.
     /// </summary>
     public class Calendar : ContentView
     {
@@ -32,6 +33,7 @@ namespace Common.SoldeDex.Controls.Calendar.Controls
         #region Bindable properties
 
         public static readonly BindableProperty ShownDateProperty = Create(nameof(ShownDate), typeof(DateTime), DateTime.Today, BindingMode.TwoWay);
+        public static readonly BindableProperty CalendarSectionShownProperty = Create(nameof(CalendarSectionShown), typeof(bool), true);
         public static readonly BindableProperty AnimateCalendarProperty = Create(nameof(AnimateCalendar), typeof(bool), false);
         public static readonly BindableProperty CultureProperty = Create(nameof(Culture), typeof(CultureInfo), CultureInfo.CurrentCulture);
         public static readonly BindableProperty PrimaryColorProperty = Create(nameof(PrimaryColor), typeof(Color), Color.FromRgb(90, 50, 121));
@@ -71,6 +73,7 @@ namespace Common.SoldeDex.Controls.Calendar.Controls
         }
 
         public DateTime ShownDate { get => (DateTime)GetValue(ShownDateProperty); set => SetValue(ShownDateProperty, value); }
+        public bool CalendarSectionShown { get => (bool)GetValue(CalendarSectionShownProperty); set => SetValue(CalendarSectionShownProperty, value); }
         public bool AnimateCalendar { get => (bool)GetValue(AnimateCalendarProperty); set => SetValue(AnimateCalendarProperty, value); }
         public CultureInfo Culture { get => (CultureInfo)GetValue(CultureProperty); set => SetValue(CultureProperty, value); }
         public Color PrimaryColor { get => (Color)GetValue(PrimaryColorProperty); set => SetValue(PrimaryColorProperty, value); }
@@ -125,7 +128,8 @@ namespace Common.SoldeDex.Controls.Calendar.Controls
         {
             _dayTappedCommand = new Command(parameter => OnDayTapped((DateTime)parameter));
             _header = new DataTemplateView { BindingContext = this };
-            _footer = new DataTemplateView { BindingContext = this };
+            // The footer inherits the calendar's binding context, so its template reaches the page's commands.
+            _footer = new DataTemplateView();
             _description = new DataTemplateView { BindingContext = this, VerticalOptions = LayoutOptions.End };
             _selectedDayEvents = new StackLayout { Spacing = 5, Padding = new Thickness(15, 0) };
 
@@ -202,6 +206,9 @@ namespace Common.SoldeDex.Controls.Calendar.Controls
                     return;
                 case nameof(DescriptionSectionTemplate):
                     _description.ItemTemplate = DescriptionSectionTemplate;
+                    return;
+                case nameof(CalendarSectionShown):
+                    _monthGrid.IsVisible = CalendarSectionShown;
                     return;
                 case nameof(EventTemplate):
                     BindableLayout.SetItemTemplate(_selectedDayEvents, EventTemplate);
