@@ -6,6 +6,7 @@ using SelviLia.Framework.Extensibility;
 using SelviLia.Framework.Mobile.Signaling;
 using SelviLia.Framework.Ui.Commands;
 using Parents.SoldeDex.Communication.Models;
+using SheduleDayModel = Parents.SoldeDex.Communication.Models.Group;
 using Parents.SoldeDex.Signals;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
