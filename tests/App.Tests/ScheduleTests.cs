@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Regex = System.Text.RegularExpressions.Regex;
 using Parents.SoldeDex.Communication.Enums;
 using Parents.SoldeDex.Communication.Models;
 using Parents.SoldeDex.ViewModels;
@@ -35,7 +36,7 @@ namespace App.Tests
         private static void TapEvent(RunningApp app, string text)
         {
             var screen = app.WaitFor(text);
-            var card = System.Text.RegularExpressions.Regex.Match(screen.Substring(screen.IndexOf(text, StringComparison.Ordinal)), @"\[(\d+)\] BoxView");
+            var card = Regex.Match(screen.Substring(screen.IndexOf(text, StringComparison.Ordinal)), @"\[(\d+)\] BoxView");
             RunningApp.Screen.Tap(int.Parse(card.Groups[1].Value));
         }
 
@@ -49,6 +50,41 @@ namespace App.Tests
                 .First(v => v.BindingContext is Common.SoldeDex.Controls.Calendar.Models.DayModel d && d.Date == day && Xamarin.CommunityToolkit.Effects.TouchEffect.GetLongPressCommand(v) != null);
             Device.BeginInvokeOnMainThread(() => Xamarin.CommunityToolkit.Effects.TouchEffect.GetLongPressCommand(dayView)
                 .Execute(Xamarin.CommunityToolkit.Effects.TouchEffect.GetLongPressCommandParameter(dayView)));
+        }
+
+        /// <summary>
+        /// Selects the events of the next two days and opens Manage events.
+        /// </summary>
+        private static void OpenManageEvents(RunningApp app)
+        {
+            LongPress(DateTime.Today.AddDays(1));
+            LongPress(DateTime.Today.AddDays(2));
+            app.WaitFor("Button: Manage events");
+            app.Tap("Button: Manage events");
+        }
+
+        /// <summary>
+        /// Opens EditPlacementView for the selected event from Manage events.
+        /// </summary>
+        private static void EditEvent(RunningApp app, int id)
+        {
+            OpenManageEvents(app);
+            app.WaitFor("Button: Next step");
+            var manage = (ManageEventsViewModel)Shell.Current.CurrentPage.BindingContext;
+            // The swipe that shows the event's menu.
+            Device.BeginInvokeOnMainThread(() => manage.SelectedEvents.Single(e => e.Id == id).SideMenuState = Xamarin.CommunityToolkit.UI.Views.SideMenuState.LeftMenuShown);
+            app.WaitFor("Button: \uf044");
+            app.Tap("Button: \uf044");
+        }
+
+        /// <summary>
+        /// Taps Next step of the Manage events group of the type.
+        /// </summary>
+        private static void TapNextStep(string screen, EventType type)
+        {
+            var manage = (ManageEventsViewModel)Shell.Current.CurrentPage.BindingContext;
+            var group = manage.EventsGroups.IndexOf(manage.EventsGroups.Single(g => g.Type == type));
+            RunningApp.Screen.Tap(int.Parse(Regex.Matches(screen, @"\[(\d+)\] Button: Next step")[group].Groups[1].Value));
         }
 
         private static int FirstMonday(DateTime month)
@@ -77,7 +113,7 @@ namespace App.Tests
             app.WaitFor(DateTime.Today.ToString("MMMM yyyy"));
 
             // The strip under the weeks hides them and shows them again.
-            void TapStrip() => RunningApp.Screen.Tap(int.Parse(System.Text.RegularExpressions.Regex.Match(RunningApp.Screen.Render(), @"\[(\d+)\] Grid: $", System.Text.RegularExpressions.RegexOptions.Multiline).Groups[1].Value));
+            void TapStrip() => RunningApp.Screen.Tap(int.Parse(Regex.Match(RunningApp.Screen.Render(), @"\[(\d+)\] Grid: $", System.Text.RegularExpressions.RegexOptions.Multiline).Groups[1].Value));
             TapStrip();
             RunningApp.WaitWhile(() => RunningApp.Screen.Render().Contains("Grid: 1"));
             Assert.DoesNotContain("Grid: 1", RunningApp.Screen.Render());
@@ -186,10 +222,7 @@ namespace App.Tests
         {
             using var app = OpenSchedule();
 
-            LongPress(DateTime.Today.AddDays(1));
-            LongPress(DateTime.Today.AddDays(2));
-            app.WaitFor("Button: Manage events");
-            app.Tap("Button: Manage events");
+            OpenManageEvents(app);
 
             var screen = app.WaitFor("Item: " + DateTime.Today.AddDays(2).ToString("dd-MM-yyyy") + " | Maantjes");
             Assert.Contains("Item: " + DateTime.Today.AddDays(1).ToString("dd-MM-yyyy") + " | Zonnetjes", screen);
@@ -200,15 +233,8 @@ namespace App.Tests
         {
             using var app = OpenSchedule();
 
-            LongPress(DateTime.Today.AddDays(1));
-            LongPress(DateTime.Today.AddDays(2));
-            app.WaitFor("Button: Manage events");
-            app.Tap("Button: Manage events");
-            var screen = app.WaitFor("Button: Next step");
-            var events = (ManageEventsViewModel)Shell.Current.CurrentPage.BindingContext;
-            var sick = events.EventsGroups.IndexOf(events.EventsGroups.Single(g => g.Type == EventType.Sickness));
-            var nextStep = System.Text.RegularExpressions.Regex.Matches(screen, @"\[(\d+)\] Button: Next step")[sick];
-            RunningApp.Screen.Tap(int.Parse(nextStep.Groups[1].Value));
+            OpenManageEvents(app);
+            TapNextStep(app.WaitFor("Button: Next step"), EventType.Sickness);
             app.WaitFor("== Popup: SetEventsUnavailabilityPopup");
             RunningApp.Screen.Tap(3); // Holidays
             app.Tap("Button: OK");
@@ -223,24 +249,13 @@ namespace App.Tests
         {
             using var app = OpenSchedule();
 
-            LongPress(DateTime.Today.AddDays(1));
-            LongPress(DateTime.Today.AddDays(2));
-            app.WaitFor("Button: Manage events");
-            app.Tap("Button: Manage events");
-            app.WaitFor("Button: Next step");
-            var manage = (ManageEventsViewModel)Shell.Current.CurrentPage.BindingContext;
-            // The swipe that shows the event's menu.
-            Device.BeginInvokeOnMainThread(() => manage.SelectedEvents.Single(e => e.Id == 4).SideMenuState = Xamarin.CommunityToolkit.UI.Views.SideMenuState.LeftMenuShown);
-            app.WaitFor("Button: \uf044");
-            app.Tap("Button: \uf044");
+            EditEvent(app, 4);
             app.WaitFor("Maantjes");
             app.Tap("Toolbar"); // Remove
             app.WaitFor("== Popup: ActionRequestConfirmationPopup");
             app.Tap("Button: OK");
 
-            var screen = app.WaitFor("== ManageEventsView");
-            var requests = manage.EventsGroups.IndexOf(manage.EventsGroups.Single(g => g.Type == EventType.PlacementRequest));
-            RunningApp.Screen.Tap(int.Parse(System.Text.RegularExpressions.Regex.Matches(screen, @"\[(\d+)\] Button: Next step")[requests].Groups[1].Value));
+            TapNextStep(app.WaitFor("== ManageEventsView"), EventType.PlacementRequest);
             RunningApp.WaitWhile(() => app.Store.Events.Any(e => e.Id == 4));
             Assert.DoesNotContain(app.Store.Events, e => e.Id == 4);
         }
@@ -250,15 +265,7 @@ namespace App.Tests
         {
             using var app = OpenSchedule();
 
-            LongPress(DateTime.Today.AddDays(1));
-            LongPress(DateTime.Today.AddDays(2));
-            app.WaitFor("Button: Manage events");
-            app.Tap("Button: Manage events");
-            app.WaitFor("Button: Next step");
-            var manage = (ManageEventsViewModel)Shell.Current.CurrentPage.BindingContext;
-            Device.BeginInvokeOnMainThread(() => manage.SelectedEvents.Single(e => e.Id == 1).SideMenuState = Xamarin.CommunityToolkit.UI.Views.SideMenuState.LeftMenuShown);
-            app.WaitFor("Button: \uf044");
-            app.Tap("Button: \uf044");
+            EditEvent(app, 1);
             app.WaitFor("Zonnetjes");
             app.Tap("Grid: Afternoon");
             app.WaitFor("== Popup: TimeRangeSelectionPopup");
@@ -267,12 +274,10 @@ namespace App.Tests
             Device.BeginInvokeOnMainThread(() => picker.Time = new TimeSpan(14, 0, 0));
             app.WaitFor("14:00");
             app.Tap("Button: OK");
-            var toolbar = System.Text.RegularExpressions.Regex.Matches(app.WaitFor("== EditPlacementView"), @"\[(\d+)\] Toolbar");
+            var toolbar = Regex.Matches(app.WaitFor("== EditPlacementView"), @"\[(\d+)\] Toolbar");
             RunningApp.Screen.Tap(int.Parse(toolbar[1].Groups[1].Value)); // Save
 
-            var screen = app.WaitFor("== ManageEventsView");
-            var care = manage.EventsGroups.IndexOf(manage.EventsGroups.Single(g => g.Type == EventType.CareMoments));
-            RunningApp.Screen.Tap(int.Parse(System.Text.RegularExpressions.Regex.Matches(screen, @"\[(\d+)\] Button: Next step")[care].Groups[1].Value));
+            TapNextStep(app.WaitFor("== ManageEventsView"), EventType.CareMoments);
             var record = app.Store.Events.Single(e => e.Id == 1);
             RunningApp.WaitWhile(() => record.TimeStart != "14:00");
             Assert.Equal(("14:00", "18:00"), (record.TimeStart, record.TimeEnd));
