@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Diagnostics.Metrics;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -22,9 +23,30 @@ namespace App.Tests
     public sealed class RunningApp : IDisposable
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(15);
+        private static readonly MeterListener ServerRequests = new MeterListener();
+        private static int _requestsInFlight;
+        private static DateTime _lastRequestChange;
 
         private readonly WebApplication _backend;
         private Activity _activity;
+
+        /// <summary>
+        /// Counts the server's requests in flight from its own metrics.
+        /// </summary>
+        static RunningApp()
+        {
+            ServerRequests.InstrumentPublished = (instrument, listener) =>
+            {
+                if (instrument.Meter.Name == "Microsoft.AspNetCore.Hosting" && instrument.Name == "http.server.active_requests")
+                    listener.EnableMeasurementEvents(instrument);
+            };
+            ServerRequests.SetMeasurementEventCallback<long>((instrument, change, tags, state) =>
+            {
+                System.Threading.Interlocked.Add(ref _requestsInFlight, (int)change);
+                _lastRequestChange = DateTime.Now;
+            });
+            ServerRequests.Start();
+        }
 
         /// <param name="link">A link the app is opened with instead of from the launcher.</param>
         public RunningApp(string data, string link = null)
@@ -108,6 +130,9 @@ namespace App.Tests
         public void Dispose()
         {
             _activity.Finish();
+            // The calls that the app's last answers start still reach the server: once it has
+            // had none for half a second, nothing of this app is left to fail on the next one.
+            WaitWhile(() => _requestsInFlight > 0 || DateTime.Now - _lastRequestChange < TimeSpan.FromMilliseconds(500));
             _backend.StopAsync().GetAwaiter().GetResult();
             // Calls the app still had on their way fail once the server is gone, and say so.
             System.Threading.Thread.Sleep(300);
