@@ -107,6 +107,12 @@ namespace App.Tests
             }
         }
 
+        /// <summary>Waits until the server has had no request for half a second: the app's calls of the moment are answered.</summary>
+        public static void WaitWhileTheServerIsBusy()
+        {
+            WaitWhile(() => _requestsInFlight > 0 || DateTime.Now - _lastRequestChange < TimeSpan.FromMilliseconds(500));
+        }
+
         public void Type(string element, string text)
         {
             Screen.Render();
@@ -130,9 +136,9 @@ namespace App.Tests
         public void Dispose()
         {
             _activity.Finish();
-            // The calls that the app's last answers start still reach the server: once it has
-            // had none for half a second, nothing of this app is left to fail on the next one.
-            WaitWhile(() => _requestsInFlight > 0 || DateTime.Now - _lastRequestChange < TimeSpan.FromMilliseconds(500));
+            // The calls that the app's last answers start still reach the server, so that nothing
+            // of this app is left to fail on the next one.
+            WaitWhileTheServerIsBusy();
             _backend.StopAsync().GetAwaiter().GetResult();
             // Calls the app still had on their way fail once the server is gone, and say so.
             System.Threading.Thread.Sleep(300);

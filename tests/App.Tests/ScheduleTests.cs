@@ -25,8 +25,10 @@ namespace App.Tests
             app.WaitFor("Hello, Anna");
             app.Tap("Lotte");
             app.WaitFor(DateTime.Today.ToString("MMMM yyyy"));
-            // The profile fills itself after it shows; the month's events come last.
+            // The profile fills itself after it shows; the month's events come last, and more
+            // than once.
             RunningApp.WaitWhile(() => Schedule.Events.Count == 0);
+            RunningApp.WaitWhileTheServerIsBusy();
             return app;
         }
 
