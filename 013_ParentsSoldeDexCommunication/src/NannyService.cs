@@ -472,7 +472,7 @@ namespace Parents.SoldeDex.Communication
         {
             // sendingDate is written with DateTime's default ToString, which follows the current
             // culture.
-            var content = $"message_id={messageId}&sender_id={parentId}&text={text}&sending_date={sendingDate}";
+            var content = $"message_id={messageId}&sender_id={parentId}&text={text.ToContent()}&sending_date={sendingDate}";
             return _restService.Post<SendRequestResponse>(_urlSendComment, content);
         }
 
@@ -495,7 +495,7 @@ namespace Parents.SoldeDex.Communication
 
         public SendRequestResponse SendMessage(int parentId, string recipients, int childId, string text)
         {
-            var content = $"parent_id={parentId}&recipients={recipients}&text={text}&child_id={childId}";
+            var content = $"parent_id={parentId}&recipients={recipients}&text={text.ToContent()}&child_id={childId}";
             return _restService.Post<SendRequestResponse>(_urlSendMessage, content);
         }
 

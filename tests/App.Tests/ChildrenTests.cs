@@ -80,7 +80,7 @@ namespace App.Tests
             app.Tap("Button: " + Parents.SoldeDex.Managers.MediaManager.MediaChooseFromGallery);
             app.Type("<First name>", "Sara");
             app.Type("<Last name>", "Jansen");
-            app.Type("Picker Add child gender", "Girl");
+            app.Type("Picker Gender", "Girl");
             app.Type("Date:", "2021-03-04");
             app.Type("Picker Type of care", "Day care");
             app.Type("Picker Location:", "Klavertje");
@@ -178,7 +178,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void UpdateChild_LoadsSchoolsLevelsAndClassesAsEachIsChosenAndSavesOnTheServer()
+        public void UpdateChild_LoadsSchoolsLevelsAndClassesAsEachIsChosenSavesThemAndTheProfileShowsThem()
         {
             using var app = LotteProfile();
             app.Tap("Toolbar:");
@@ -194,11 +194,12 @@ namespace App.Tests
             app.Type("Picker Level", "Group 3");
             app.WaitFor("choose: 3B | 3C)");
             app.Type("Picker Class", "3C");
-            app.Tap("Button: Update save");
+            app.Tap("Button: Save");
 
             app.WaitFor("== Charlotte");
             var lotte = app.Store.Children.Single(c => c.Profile.Id == 101).Profile;
             Assert.Equal(("Charlotte", "L.", 2, 2, 3, "2020-03-04"), (lotte.FirstName, lotte.Initials, lotte.SchoolId, lotte.LevelId, lotte.ClassId, lotte.Birthdate));
+            Assert.Contains("Eemschool", app.WaitFor("3C"));
         }
 
         [Fact]
@@ -245,7 +246,9 @@ namespace App.Tests
             var gallery = (FlowListView)((ContentPage)Shell.Current.CurrentPage).FindByName("GalleryListView");
             Assert.Equal(50, WaitUntil(() => gallery.FlowItemsSource?.Count == 50 ? RunningApp.Screen.Render() : null).Split("GalleryItemView").Length - 1);
 
-            // The last row has appeared.
+            // The last row has appeared: the list shows the loading row and asks for more.
+            gallery.FlowIsLoadingInfinite = true;
+            app.WaitFor("Loading...");
             gallery.FlowLoadingCommand.Execute(null);
             Assert.NotNull(WaitUntil(() => gallery.FlowItemsSource.Count == 55 ? "more" : null));
 

@@ -26,7 +26,7 @@ namespace App.Tests
             data["children"][0]["placements"] = JArray.Parse(@"[ { ""group_id"": 1, ""weekday"": ""monday"", ""day_part"": ""morning"" } ]");
             var messages = JArray.Parse(@"[
   { ""id"": 1, ""organization_id"": 1, ""parent_ids"": [ 11 ], ""type"": 0, ""text"": ""We painted today."", ""sending_date"": ""2026-12-12T09:30:00"",
-    ""group_id"": 1, ""group"": ""Zonnetjes"", ""child_ids"": [ 101 ], ""employee_fullname"": ""Sanne de Boer"",
+    ""group_id"": 1, ""group"": ""Zonnetjes"", ""child_ids"": [ 101 ], ""employee_fullname"": ""Sanne de Boer"", ""document_ids"": [ 2 ],
     ""comments"": [ { ""id"": 1, ""author_name"": ""Sanne de Boer"", ""text"": ""She loved it!"", ""sending_date"": ""2026-12-12T10:00:00"" } ] },
   { ""id"": 2, ""organization_id"": 1, ""parent_ids"": [ 11 ], ""type"": 2, ""text"": ""Your request has been received."", ""sending_date"": ""2026-12-11T14:00:00"",
     ""child_ids"": [ 101 ], ""date_placement"": ""2026-12-16"" },
@@ -39,6 +39,7 @@ namespace App.Tests
                     ""sending_date"": ""2026-11-{30 - id}T08:00:00"", ""group_id"": 1, ""group"": ""Zonnetjes"", ""viewed_by"": [ 11 ] }}"));
             }
             data["messages"] = messages;
+            data["documents"] = JArray.Parse(@"[ { ""id"": 1, ""parent_ids"": [ 11 ], ""name"": ""Price list.pdf"" }, { ""id"": 2, ""name"": ""Paint recipe.pdf"" } ]");
             return data.ToString();
         }
 
@@ -134,11 +135,11 @@ namespace App.Tests
             app.Type("Picker Child", "1");
             app.WaitFor("choose: Zonnetjes");
             app.Type("Picker Select group", "Zonnetjes");
-            app.Type("Editor", "Lotte has a cold.");
+            app.Type("Editor", "Lotte has a cold & a cough.");
             app.Tap("Button: Send");
 
-            app.WaitFor("| Lotte has a cold.");
-            var sent = app.Store.Messages.Single(m => m.Text == "Lotte has a cold.");
+            app.WaitFor("| Lotte has a cold & a cough.");
+            var sent = app.Store.Messages.Single(m => m.Text == "Lotte has a cold & a cough.");
             Assert.Equal(new[] { 101 }, sent.ChildIds);
             Assert.Equal("Zonnetjes", sent.Group);
         }
@@ -152,13 +153,25 @@ namespace App.Tests
 
             app.WaitFor("She loved it!");
             app.WaitFor("Tab: Messages (2)");
-            app.Type("Editor", "Thank you!");
+            app.Type("Editor", "Thank you & see you!");
             app.Tap("Button: Send comment");
 
-            app.WaitFor("| Thank you!");
+            app.WaitFor("| Thank you & see you!");
             var comments = app.Store.Messages.Single(m => m.Id == 1).Comments;
-            Assert.Equal("Thank you!", comments.Last().Text);
+            Assert.Equal("Thank you & see you!", comments.Last().Text);
             Assert.Contains(11, comments.First().ViewedBy);
+        }
+
+        [Fact]
+        public void MessageDocuments_ShowTheMessagesOwnOnly()
+        {
+            using var app = OpenMessages();
+            OpenDetails(app, "We painted today.");
+            app.Tap("1 Documents");
+
+            app.WaitFor("Paint recipe.pdf");
+            RunningApp.WaitWhileTheServerIsBusy();
+            Assert.DoesNotContain("Price list.pdf", app.WaitFor("Paint recipe.pdf"));
         }
 
         [Fact]

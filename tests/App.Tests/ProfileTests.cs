@@ -64,7 +64,7 @@ namespace App.Tests
             try
             {
                 app.Type("Entry", "secret1");
-                app.Tap("Button: Update save");
+                app.Tap("Button: Save");
                 app.WaitFor("Switch: on");
             }
             finally
@@ -91,7 +91,7 @@ namespace App.Tests
             PictureOnTheDevice();
             using var app = OpenProfile();
             app.Tap("Button: Update");
-            app.WaitFor("Button: Update save");
+            app.WaitFor("Button: Save");
 
             app.Tap("CachedImage");
             app.Tap("Button: " + MediaManager.MediaChooseFromGallery);
@@ -99,8 +99,8 @@ namespace App.Tests
             app.Type("Oudegracht", "Nieuwegracht");
             app.Type("Date:", "1985-03-04");
             app.Tap("ContentView: Utrecht");
-            app.Tap("Button: Update save");
-            app.WaitFor("Update success");
+            app.Tap("Button: Save");
+            app.WaitFor("Your profile has been saved.");
             app.Tap("Button: OK");
 
             app.WaitFor("Nieuwegracht 12 3511 AB  UTRECHT");
@@ -117,11 +117,11 @@ namespace App.Tests
         {
             using var app = OpenProfile();
             app.Tap("Button: Update");
-            app.WaitFor("Button: Update save");
+            app.WaitFor("Button: Save");
 
             app.Type("0612345678", "call me");
             app.Tap("ContentView: Utrecht");
-            app.Tap("Button: Update save");
+            app.Tap("Button: Save");
 
             app.WaitFor("Enter a valid phone number.");
             Assert.Equal("0612345678", app.Store.Parents.Single().Profile.MobilePhone);
@@ -159,7 +159,7 @@ namespace App.Tests
 
             app.Type("<Repeat>", "secret9");
             app.Tap("Button: Change password");
-            app.WaitFor("Change password success");
+            app.WaitFor("Your password has been changed.");
             Assert.Equal("secret9", app.Store.Parents.Single().Password);
         }
 
@@ -211,9 +211,8 @@ namespace App.Tests
             app.WaitFor("Button: Remove");
             app.Tap("Button: Update");
             app.Type("0301234567", "0307654321");
-            app.Tap("ContentView: Utrecht");
             app.Tap("Button: Save");
-            app.WaitFor("Contact person update success");
+            app.WaitFor("The contact person has been saved.");
             app.Tap("Button: OK");
             Assert.Contains("0307654321", app.WaitFor("Button: Remove"));
             Assert.Equal("0307654321", app.Store.ContactPersons.Single(p => p.Id == 1).Phone);

@@ -72,7 +72,8 @@ namespace Parents.SoldeDex.ViewModels
         [SignalListener(ExecutionStage.OnSuccess)]
         private void GetDocumentsSuccess(GetDocumentsSignal signal)
         {
-            Documents = new ObservableCollection<DocumentViewModel>(signal.Documents);
+            // A message's documents handed in meanwhile stay.
+            Documents ??= new ObservableCollection<DocumentViewModel>(signal.Documents);
         }
 
         [SignalListener(ExecutionStage.OnFail)]

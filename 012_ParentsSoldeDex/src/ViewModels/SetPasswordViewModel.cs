@@ -93,7 +93,6 @@ namespace Parents.SoldeDex.ViewModels
 
             if (!ValidationManager.ValidateOtherValidators())
             {
-                ViewManager.ShowAlert(string.Empty, _repeatedPasswordValidator.Error, AppResourcesService.Instance.GetValue("Ok"));
                 return;
             }
 

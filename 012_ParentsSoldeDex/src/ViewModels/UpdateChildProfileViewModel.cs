@@ -9,6 +9,7 @@ using SelviLia.Framework.Ui.Commands;
 using Parents.SoldeDex.Communication.Models;
 using Parents.SoldeDex.Interfaces;
 using Parents.SoldeDex.Managers;
+using Parents.SoldeDex.Models.Payloads;
 using Parents.SoldeDex.Services;
 using Parents.SoldeDex.Signals;
 using Parents.SoldeDex.ViewModels.Entities;
@@ -407,7 +408,7 @@ namespace Parents.SoldeDex.ViewModels
         private void ChildProfileUpdateSignalSuccess(ChildProfileUpdateSignal signal)
         {
             // The profile page shows the child as the server now has it.
-            RefreshDataService.Instance.Refresh<IChildProfilePage>(null, signal.Child);
+            RefreshDataService.Instance.Refresh<IChildProfilePage>(null, new UpdateChildProfilePayload { Child = signal.Child, Schools = Schools, Levels = Levels, Classes = Classes });
             NavigationService.GetInstance().PopAsync();
         }
 

@@ -7,6 +7,7 @@ using SelviLia.Framework.Mobile.Signaling;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
 using Parents.SoldeDex.Communication.Models;
 using Parents.SoldeDex.Interfaces;
+using Parents.SoldeDex.Models.Payloads;
 using Parents.SoldeDex.Signals;
 using Parents.SoldeDex.ViewModels;
 using Parents.SoldeDex.ViewModels.Entities;
@@ -173,6 +174,15 @@ namespace Parents.SoldeDex.Views
                     _context.AdditionalInfo = getAnotherChildContext.AdditionalInformation;
 
                     _context.OnInitialize();
+                }
+                // after an update: the saved child, named from the lists it was chosen from
+                else if (payload is UpdateChildProfilePayload updated)
+                {
+                    _context.Schools = updated.Schools;
+                    _context.Levels = updated.Levels;
+                    _context.Classes = updated.Classes;
+                    _context.Child = updated.Child;
+                    _context.RefreshProfile();
                 }
                 else if (payload is ChildEntityViewModel chilModel)
                 {

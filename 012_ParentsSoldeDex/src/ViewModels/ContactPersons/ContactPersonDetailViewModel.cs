@@ -35,6 +35,8 @@ namespace Parents.SoldeDex.ViewModels.ContactPersons
 
         private string _city;
 
+        private string _selectedCity;
+
         private string _zipcode;
 
         private string _houseNumberAddition;
@@ -435,6 +437,20 @@ namespace Parents.SoldeDex.ViewModels.ContactPersons
             }
         }
 
+        /// <summary>
+        /// The city chosen from the suggestions; the saved city counts as chosen.
+        /// </summary>
+        public string SelectedCity
+        {
+            get => this._selectedCity;
+
+            set
+            {
+                this._selectedCity = value;
+                this.OnPropertyChanged();
+            }
+        }
+
         public string FullAddress
         {
             get => this._fullAddress;
@@ -809,6 +825,7 @@ namespace Parents.SoldeDex.ViewModels.ContactPersons
             this.HouseNumberAddition = this.ContactPerson.HouseNumberAddition;
             this.Zipcode = this.ContactPerson.Zipcode;
             this.City = this.ContactPerson.City;
+            this.SelectedCity = this.City;
             this.Email = this.ContactPerson.Email;
             this.Phone = this.ContactPerson.Phone;
             this.FullName = this.ContactPerson.FullName;
