@@ -98,7 +98,6 @@ namespace App.Tests
             app.WaitFor("me.png");
             app.Type("Oudegracht", "Nieuwegracht");
             app.Type("Date:", "1985-03-04");
-            app.Tap("ContentView: Utrecht");
             app.Tap("Button: Save");
             app.WaitFor("Your profile has been saved.");
             app.Tap("Button: OK");
@@ -120,7 +119,6 @@ namespace App.Tests
             app.WaitFor("Button: Save");
 
             app.Type("0612345678", "call me");
-            app.Tap("ContentView: Utrecht");
             app.Tap("Button: Save");
 
             app.WaitFor("Enter a valid phone number.");

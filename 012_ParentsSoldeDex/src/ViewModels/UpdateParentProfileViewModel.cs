@@ -32,6 +32,7 @@ namespace Parents.SoldeDex.ViewModels
         private string _phone;
         private string _mobilePhone;
         private string _city;
+        private string _selectedCity;
         private string _zipcode;
         private string _houseNumberAddition;
         private string _houseNumber;
@@ -346,6 +347,22 @@ namespace Parents.SoldeDex.ViewModels
                 }
                 _city = value;
                 OnPropertyChanged(nameof(SaveCommand));
+                OnPropertyChanged();
+            }
+        }
+
+        /// <summary>
+        /// The city chosen from the suggestions; the saved city counts as chosen.
+        /// </summary>
+        public string SelectedCity
+        {
+            get
+            {
+                return _selectedCity;
+            }
+            set
+            {
+                _selectedCity = value;
                 OnPropertyChanged();
             }
         }
@@ -706,6 +723,7 @@ namespace Parents.SoldeDex.ViewModels
             HouseNumberAddition = ParentProfile.HouseNumberAddition;
             Zipcode = ParentProfile.Zipcode;
             City = ParentProfile.City;
+            SelectedCity = City;
             MobilePhone = ParentProfile.MobilePhone;
             Phone = ParentProfile.Phone;
             EmergencyPhone = ParentProfile.EmergencyPhone;
