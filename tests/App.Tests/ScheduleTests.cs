@@ -136,7 +136,7 @@ namespace App.Tests
 
             app.Tap("Grid: " + tomorrow.Day);
             TapEvent(app, "13:00-18:00");
-            Assert.Contains("Sanne de Boer", app.WaitFor("CheckBox"));
+            Assert.Contains("Sanne de Boer", app.WaitFor("Daan"));
             RunningApp.Screen.Tap(2); // Sick
             RunningApp.Screen.Tap(4); // Daan, on the same group then
             app.Tap("Button: OK");
@@ -145,6 +145,9 @@ namespace App.Tests
                     || app.Store.Events.Any(e => e.Day == tomorrow && e.DayPart == "afternoon" && e.Status != SheduleStatus.Sick)));
             Assert.All(Schedule.Events[tomorrow].Cast<Group>().Where(e => e.DayPart == "afternoon"), e => Assert.Equal(SheduleStatus.Sick, e.Status));
             Assert.All(app.Store.Events.Where(e => e.Day == tomorrow && e.DayPart == "afternoon"), e => Assert.Equal(SheduleStatus.Sick, e.Status));
+            app.WaitFor("Change success");
+            app.Tap("Button: OK");
+            Assert.Contains("08:00-13:00", app.WaitFor("13:00-18:00"));
         }
 
         [Fact]
@@ -182,13 +185,18 @@ namespace App.Tests
         public void NewPlacement_ForTheChosenDay_SendsTheRequestOfTheChosenGroupAndTime()
         {
             using var app = OpenSchedule();
-            var day = DateTime.Today.AddDays(3);
+            var day = DateTime.Today.AddDays(4);
 
-            app.Tap("Grid: " + day.Day);
+            app.Tap("Grid: " + DateTime.Today.AddDays(3).Day);
             app.Tap("Button: New placement");
             app.WaitFor("== New placement");
             app.Tap("Link: Group");
             app.WaitFor("Maantjes");
+            var placement = (NewPlacementViewModel)Shell.Current.CurrentPage.BindingContext;
+            var groups = placement.Groups;
+            // The date picker's dialog.
+            Device.BeginInvokeOnMainThread(() => Shell.Current.CurrentPage.FindByName<DatePicker>("DateSelector").Date = day);
+            RunningApp.WaitWhile(() => placement.Groups == groups);
             app.Tap("Radio: ( ) Zonnetjes");
             app.Tap("Link: Time");
             app.Tap("\uf00d");
@@ -268,7 +276,7 @@ namespace App.Tests
             using var app = OpenSchedule();
 
             EditEvent(app, 1);
-            app.WaitFor("Zonnetjes");
+            Assert.Contains("40:00 hrs", app.WaitFor("13:00-18:00"));
             app.Tap("Grid: Afternoon");
             app.WaitFor("== Popup: TimeRangeSelectionPopup");
             // The time picker's dialog.
@@ -276,7 +284,7 @@ namespace App.Tests
             Device.BeginInvokeOnMainThread(() => picker.Time = new TimeSpan(14, 0, 0));
             app.WaitFor("14:00");
             app.Tap("Button: OK");
-            var toolbar = Regex.Matches(app.WaitFor("== EditPlacementView"), @"\[(\d+)\] Toolbar");
+            var toolbar = Regex.Matches(app.WaitFor("14:00-18:00"), @"\[(\d+)\] Toolbar");
             RunningApp.Screen.Tap(int.Parse(toolbar[1].Groups[1].Value)); // Save
 
             TapNextStep(app.WaitFor("== ManageEventsView"), EventType.CareMoments);

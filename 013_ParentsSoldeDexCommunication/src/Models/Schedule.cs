@@ -73,16 +73,47 @@ namespace Parents.SoldeDex.Communication.Models
     /// </summary>
     public class ScheduleEvent : Group
     {
+        private const string emptyTime = "__:__ - __:__";
         private SideMenuState _sideMenuState;
+        private NewPlacementGroupModel.DayPartTime _morningTime;
+        private NewPlacementGroupModel.DayPartTime _afternoonTime;
 
         public DayPart PartDay { get; set; }
         public EventType Type { get; set; }
         public Actions Action { get; set; }
         public SheduleStatus SelectedStatus { get; set; }
-        public NewPlacementGroupModel.DayPartTime MorningTime { get; set; }
-        public NewPlacementGroupModel.DayPartTime AfternoonTime { get; set; }
+        public NewPlacementGroupModel.DayPartTime MorningTime
+        {
+            get => _morningTime;
+            set
+            {
+                if (_morningTime == value)
+                    return;
+                _morningTime = value;
+                OnPropertyChanged(nameof(MorningTimeString));
+                OnPropertyChanged();
+            }
+        }
+        public NewPlacementGroupModel.DayPartTime AfternoonTime
+        {
+            get => _afternoonTime;
+            set
+            {
+                if (_afternoonTime == value)
+                    return;
+                _afternoonTime = value;
+                OnPropertyChanged(nameof(AfternoonTimeString));
+                OnPropertyChanged();
+            }
+        }
         public string TypeOfCare { get; set; }
         public List<int> SiblingsIds { get; set; }
+        public string FlexBudget { get; set; }
+        public string AbsenceBudget { get; set; }
+        public string VacationBudget { get; set; }
+
+        public string MorningTimeString => MorningTime == null ? emptyTime : $"{MorningTime.StartTime.ToString(@"hh\:mm")}-{MorningTime.EndTime.ToString(@"hh\:mm")}";
+        public string AfternoonTimeString => AfternoonTime == null ? emptyTime : $"{AfternoonTime.StartTime.ToString(@"hh\:mm")}-{AfternoonTime.EndTime.ToString(@"hh\:mm")}";
 
         [JsonIgnore]
         public SideMenuState SideMenuState
@@ -99,19 +130,11 @@ namespace Parents.SoldeDex.Communication.Models
     }
 
     /// <summary>
-    /// An event of the parents' period schedule, with the siblings it applies to and their budgets.
+    /// An event of the parents' period schedule, with the siblings it applies to.
     /// </summary>
     public class ScheduleEventWithSiblings : ScheduleEvent
     {
-        private const string emptyTime = "__:__ - __:__";
-
         public ObservableCollection<SiblingDayPartModel> Siblings { get; set; }
-        public string FlexBudget { get; set; }
-        public string AbsenceBudget { get; set; }
-        public string VacationBudget { get; set; }
-
-        public string MorningTimeString => MorningTime == null ? emptyTime : $"{MorningTime.StartTime.ToString(@"hh\:mm")}-{MorningTime.EndTime.ToString(@"hh\:mm")}";
-        public string AfternoonTimeString => AfternoonTime == null ? emptyTime : $"{AfternoonTime.StartTime.ToString(@"hh\:mm")}-{AfternoonTime.EndTime.ToString(@"hh\:mm")}";
     }
 
     /// <summary>
@@ -121,6 +144,7 @@ namespace Parents.SoldeDex.Communication.Models
     public class SiblingModel
     {
         public int Id { get; set; }
+        public string FirstName { get; set; }
         public bool IsSelected { get; set; }
         public List<Group> Groups { get; set; }
     }

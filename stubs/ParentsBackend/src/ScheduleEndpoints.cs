@@ -107,10 +107,6 @@ namespace ParentsBackend
                                 FirstName = Child(store, e).Profile.FirstName,
                                 DayPart = ToEvent<ScheduleEventWithSiblings>(store, e)
                             }));
-                            var budget = Budget(store, Child(store, day.First()).TrajectId);
-                            shown.FlexBudget = budget.Flex;
-                            shown.AbsenceBudget = budget.Absence;
-                            shown.VacationBudget = budget.Vacation;
                             return shown;
                         }))
                 }).ToList();
@@ -213,6 +209,7 @@ namespace ParentsBackend
                 var siblings = store.ChildrenOf(Session(http), OrganizationId(http)).Select(c => new SiblingModel
                 {
                     Id = c.Profile.Id,
+                    FirstName = c.Profile.FirstName,
                     Groups = store.Events.Where(e => e.ChildId == c.Profile.Id && e.Day == day && e.DayPart == dayPart).Select(e => (Group)ToEvent<ScheduleEvent>(store, e)).ToList()
                 });
                 return Json(new GetSiblingsGroupsResponse { Success = true, Siblings = new ObservableCollection<SiblingModel>(siblings) });
@@ -314,6 +311,7 @@ namespace ParentsBackend
         {
             var group = store.Groups.First(g => g.Id == record.GroupId);
             var child = Child(store, record);
+            var budget = Budget(store, child.TrajectId);
             var times = new NewPlacementGroupModel.DayPartTime { StartTimeString = record.TimeStart, EndTimeString = record.TimeEnd };
             bool morning = record.DayPart == "morning";
             return new T
@@ -323,7 +321,8 @@ namespace ParentsBackend
                 TimeStart = record.TimeStart, TimeEnd = record.TimeEnd, TimeRange = $"{record.TimeStart} - {record.TimeEnd}",
                 Status = record.Status, Type = KindOf(record.Status), Comment = record.Comment, TypeOfCare = child.Profile.TypeOfCare, IndicatorColor = ColorOf(record.Status),
                 Description = store.DayStatuses.FirstOrDefault(s => s.TrajectId == child.TrajectId && s.Day == record.Day && s.DayPart == record.DayPart)?.Description,
-                MorningTime = morning ? times : null, AfternoonTime = morning ? null : times, SiblingsIds = new List<int> { record.ChildId }
+                MorningTime = morning ? times : null, AfternoonTime = morning ? null : times, SiblingsIds = new List<int> { record.ChildId },
+                FlexBudget = budget.Flex, AbsenceBudget = budget.Absence, VacationBudget = budget.Vacation
             };
         }
 

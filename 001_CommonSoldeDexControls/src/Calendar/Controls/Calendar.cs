@@ -272,7 +272,7 @@ namespace Common.SoldeDex.Controls.Calendar.Controls
             ICollection selectedDayEvents = null;
             if (SelectedDate.HasValue)
                 Events?.TryGetValue(SelectedDate.Value.Date, out selectedDayEvents);
-            BindableLayout.SetItemsSource(_selectedDayEvents, selectedDayEvents);
+            BindableLayout.SetItemsSource(_selectedDayEvents, selectedDayEvents?.Cast<object>().ToList());
         }
 
         private void UpdateDay(DayModel day, DateTime date, bool isInShownMonth)
