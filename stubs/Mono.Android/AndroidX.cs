@@ -38,10 +38,6 @@ namespace AndroidX.Core.App
             {
             }
 
-            public Builder(Context context, string channelId)
-            {
-            }
-
             public Builder SetSmallIcon(int icon)
             {
                 _notification.Icon = icon;
@@ -115,14 +111,6 @@ namespace AndroidX.Core.App
             {
                 Posted.RemoveAll(n => n.PackageName == _context.PackageName && n.Id == id);
                 Posted.Add(new StatusBarNotification(_context.PackageName, id, notification));
-            }
-        }
-
-        public void Cancel(int id)
-        {
-            lock (Posted)
-            {
-                Posted.RemoveAll(n => n.PackageName == _context.PackageName && n.Id == id);
             }
         }
 

@@ -76,10 +76,7 @@ namespace Android.App
         {
             var results = permissions.Select(p =>
             {
-                if (Instrumentation.GrantRequestedPermissions)
-                {
-                    Instrumentation.GrantedPermissions.Add(p);
-                }
+                Instrumentation.GrantedPermissions.Add(p);
                 return CheckSelfPermission(p);
             }).ToArray();
             OnRequestPermissionsResult(requestCode, permissions, results);
@@ -140,9 +137,6 @@ namespace Android.App
         internal static readonly List<Activity> Stack = new List<Activity>();
 
         internal static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
-
-        /// <summary>How the device user answers permission requests.</summary>
-        public static bool GrantRequestedPermissions { get; set; } = true;
 
         public static IReadOnlyList<Activity> RunningActivities
         {
@@ -213,7 +207,7 @@ namespace Android.App
         }
     }
 
-    public class Service : ContextWrapper
+    public abstract class Service : ContextWrapper
     {
         public virtual void OnCreate()
         {
@@ -223,12 +217,8 @@ namespace Android.App
         {
         }
 
-        public virtual void OnStart(Intent intent, int startId)
-        {
-        }
-
         /// <summary>Hands a start intent to the service; the service kinds below handle it their own way.</summary>
-        internal virtual void Deliver(Intent intent) => OnStart(intent, 1);
+        internal abstract void Deliver(Intent intent);
     }
 
     public abstract class IntentService : Service
@@ -250,10 +240,6 @@ namespace Android.App
     public enum PendingIntentFlags
     {
         OneShot = 0x40000000,
-        NoCreate = 0x20000000,
-        CancelCurrent = 0x10000000,
-        UpdateCurrent = 0x08000000,
-        Immutable = 0x04000000,
     }
 
     public sealed class PendingIntent : Java.Lang.Object
@@ -295,9 +281,6 @@ namespace Android.App
     public enum NotificationDefaults
     {
         All = -1,
-        Sound = 1,
-        Vibrate = 2,
-        Lights = 4,
     }
 
     [Flags]
@@ -325,10 +308,7 @@ namespace Android.App
     public enum Importance
     {
         Foreground = 100,
-        Visible = 200,
-        Service = 300,
         Background = 400,
-        Empty = 500,
     }
 
     public class ActivityManager : Java.Lang.Object
@@ -357,9 +337,7 @@ namespace Android.App
         public string Label { get; set; }
         public string Icon { get; set; }
         public string Theme { get; set; }
-        public string Name { get; set; }
         public bool MainLauncher { get; set; }
-        public bool Exported { get; set; }
         public LaunchMode LaunchMode { get; set; }
         public ConfigChanges ConfigurationChanges { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
@@ -368,7 +346,6 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ServiceAttribute : Attribute
     {
-        public string Name { get; set; }
         public bool Exported { get; set; }
     }
 
@@ -385,28 +362,13 @@ namespace Android.App
         public string DataScheme { get; set; }
         public string DataHost { get; set; }
     }
-
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class MetaDataAttribute : Attribute
-    {
-        public MetaDataAttribute(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; }
-        public string Value { get; set; }
-        public string Resource { get; set; }
-    }
 }
 
 namespace Android.Views
 {
     public enum SoftInput
     {
-        AdjustUnspecified = 0,
         AdjustResize = 16,
-        AdjustPan = 32,
     }
 
     public class Window : Java.Lang.Object
@@ -443,10 +405,6 @@ namespace Android.Graphics
         public byte R { get; }
         public byte G { get; }
         public byte B { get; }
-
-        public int ToArgb() => (A << 24) | (R << 16) | (G << 8) | B;
-
-        public override string ToString() => $"#{A:X2}{R:X2}{G:X2}{B:X2}";
     }
 }
 
@@ -474,7 +432,6 @@ namespace Android.Util
         public int WidthPixels => 1080;
         public int HeightPixels => 1920;
         public float Density => 2.625f;
-        public int DensityDpi => 420;
     }
 
     public static class Log

@@ -60,7 +60,7 @@ namespace Android.Content
             instance.OnCreate();
             instance.Deliver(new Intent(service));
             instance.OnDestroy();
-            return new ComponentName(PackageName, type.FullName);
+            return new ComponentName();
         }
 
         public void StartActivity(Intent intent)
@@ -75,26 +75,11 @@ namespace Android.Content
 
     public sealed class ComponentName : Java.Lang.Object
     {
-        public ComponentName(string pkg, string cls)
-        {
-            PackageName = pkg;
-            ClassName = cls;
-        }
-
-        public string PackageName { get; }
-
-        public string ClassName { get; }
     }
 
     /// <summary>A set of actions an intent is matched against (named by 006's usings only).</summary>
     public class IntentFilter : Java.Lang.Object
     {
-        public IntentFilter(string action)
-        {
-            Action = action;
-        }
-
-        public string Action { get; }
     }
 
     public class ContentResolver : Java.Lang.Object
@@ -109,8 +94,6 @@ namespace Android.Content
     [Flags]
     public enum ActivityFlags
     {
-        ClearTop = 0x04000000,
-        NewTask = 0x10000000,
         SingleTop = 0x20000000,
     }
 
@@ -123,10 +106,6 @@ namespace Android.Content
         public const string CategoryLauncher = "android.intent.category.LAUNCHER";
 
         private Bundle _extras;
-
-        public Intent()
-        {
-        }
 
         public Intent(string action)
         {
@@ -195,23 +174,6 @@ namespace Android.Content
         public Intent PutExtra(string name, Bundle value)
         {
             (_extras ?? (_extras = new Bundle())).PutBundle(name, value);
-            return this;
-        }
-
-        public Intent PutExtras(Bundle extras)
-        {
-            foreach (var key in extras.KeySet())
-            {
-                var value = extras.Get(key);
-                if (value is Bundle bundle)
-                {
-                    PutExtra(key, bundle);
-                }
-                else
-                {
-                    PutExtra(key, value?.ToString());
-                }
-            }
             return this;
         }
 
@@ -402,23 +364,17 @@ namespace Android.Content.PM
 
     public enum ScreenOrientation
     {
-        Unspecified = -1,
-        Landscape = 0,
         Portrait = 1,
     }
 
     [Flags]
     public enum PackageInfoFlags
     {
-        MetaData = 128,
     }
 
     public class ApplicationInfo : Java.Lang.Object
     {
         public int Icon { get; internal set; }
-
-        /// <summary>The manifest's android:label when it is plain text; null when it names a string resource.</summary>
-        public string NonLocalizedLabel { get; internal set; }
 
         internal string Label { get; set; }
 
@@ -429,34 +385,26 @@ namespace Android.Content.PM
 
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; internal set; }
-
         public string VersionName { get; internal set; }
-
-        public long LongVersionCode { get; internal set; }
     }
 
     public class PackageManager : Java.Lang.Object
     {
         public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags)
         {
-            var label = Package.ApplicationAttribute("label");
             return new ApplicationInfo
             {
                 PackageName = packageName,
-                Label = label,
-                NonLocalizedLabel = label != null && !label.StartsWith("@", StringComparison.Ordinal) ? label : null,
+                Label = Package.ApplicationAttribute("label"),
             };
         }
 
-        /// <summary>The manifest's android:versionName / android:versionCode.</summary>
+        /// <summary>The manifest's android:versionName.</summary>
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
             return new PackageInfo
             {
-                PackageName = packageName,
                 VersionName = Package.ManifestAttribute("versionName"),
-                LongVersionCode = long.TryParse(Package.ManifestAttribute("versionCode"), out var code) ? code : 0,
             };
         }
 

@@ -16,8 +16,6 @@ namespace Firebase
     public sealed class FirebaseOptions : Java.Lang.Object
     {
         public string GcmSenderId { get; internal set; }
-
-        public string ApplicationId { get; internal set; }
     }
 
     public sealed class FirebaseApp : Java.Lang.Object
@@ -31,7 +29,6 @@ namespace Firebase
             Options = new FirebaseOptions
             {
                 GcmSenderId = Package.Strings.TryGetValue("gcm_defaultSenderId", out value) ? value : null,
-                ApplicationId = Package.Strings.TryGetValue("google_app_id", out value) ? value : null,
             };
         }
 
@@ -104,10 +101,6 @@ namespace Firebase.Messaging
         {
             _bundle = bundle ?? new Bundle();
         }
-
-        public string From => _bundle.GetString("from");
-
-        public string MessageId => _bundle.GetString("google.message_id");
 
         public IDictionary<string, string> Data
         {

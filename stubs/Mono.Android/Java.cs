@@ -4,7 +4,7 @@ using System;
 
 namespace Java.Lang
 {
-    public class Object : IDisposable
+    public class Object
     {
         private readonly object _value;
 
@@ -23,8 +23,6 @@ namespace Java.Lang
             return value == null ? null : value as Object ?? new Object(value);
         }
 
-        internal object Value => _value ?? this;
-
         public static explicit operator bool(Object value)
         {
             return (bool)value._value;
@@ -33,10 +31,6 @@ namespace Java.Lang
         public override string ToString()
         {
             return _value != null ? Convert.ToString(_value, System.Globalization.CultureInfo.InvariantCulture) : base.ToString();
-        }
-
-        public void Dispose()
-        {
         }
     }
 

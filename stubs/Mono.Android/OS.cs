@@ -13,14 +13,7 @@ namespace Android.OS
         public static class VERSION
         {
             public static string Release => "13";
-
-            public static BuildVersionCodes SdkInt => BuildVersionCodes.Tiramisu;
         }
-    }
-
-    public enum BuildVersionCodes
-    {
-        Tiramisu = 33,
     }
 
     public sealed class Bundle : Java.Lang.Object

@@ -210,7 +210,6 @@ namespace Android.App
             var shortName = name.Substring(name.LastIndexOf('.') + 1);
             var types = Types().Where(t => typeof(Content.Context).IsAssignableFrom(t) && !t.IsAbstract).ToList();
             return types.FirstOrDefault(t => string.Equals(t.FullName, name, StringComparison.OrdinalIgnoreCase))
-                   ?? types.FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.Name == name)
                    ?? types.FirstOrDefault(t => t.Name == shortName);
         }
 

@@ -1,9 +1,10 @@
 // Stand-in for Xamarin.Essentials' Launcher, Browser, Share, Email and MediaPicker on the headless device: what the app
 // opens, browses to or composes is kept in a public list (the "other app" that would show it); the camera takes
-// the picture file a test or the person at the text screen put in front of it.
+// the newest image in the device's pictures folder, $PARENTS_PICTURES_DIR or else ~/Pictures.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
@@ -16,9 +17,6 @@ namespace Xamarin.Essentials
         }
 
         public string FullPath { get; }
-
-        public string FileName => Path.GetFileName(FullPath);
-
     }
 
     public class ReadOnlyFile : FileBase
@@ -37,18 +35,6 @@ namespace Xamarin.Essentials
 
     public class OpenFileRequest
     {
-        public OpenFileRequest()
-        {
-        }
-
-        public OpenFileRequest(string title, FileBase file)
-        {
-            Title = title;
-            File = file;
-        }
-
-        public string Title { get; set; }
-
         public FileBase File { get; set; }
     }
 
@@ -69,8 +55,6 @@ namespace Xamarin.Essentials
             }
             return Task.CompletedTask;
         }
-
-        public static Task OpenAsync(string uri) => OpenAsync(new Uri(uri));
 
         public static Task OpenAsync(Uri uri)
         {
@@ -173,12 +157,17 @@ namespace Xamarin.Essentials
 
     public static class MediaPicker
     {
-        /// <summary>The picture file in front of the camera; with none, taking a photo is cancelled.</summary>
-        public static string CameraPicture { get; set; }
+        private static readonly string[] ImageExtensions = { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" };
 
+        /// <summary>The photo is a copy of the newest image in the pictures folder; with none, taking it is cancelled.</summary>
         public static Task<FileResult> CapturePhotoAsync(MediaPickerOptions options = null)
         {
-            var picture = CameraPicture;
+            var folder = Environment.GetEnvironmentVariable("PARENTS_PICTURES_DIR");
+            folder = string.IsNullOrEmpty(folder) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Pictures") : folder;
+            var picture = Directory.Exists(folder)
+                ? new DirectoryInfo(folder).GetFiles().Where(f => ImageExtensions.Contains(f.Extension.ToLowerInvariant()))
+                    .OrderByDescending(f => f.LastWriteTimeUtc).ThenBy(f => f.Name, StringComparer.Ordinal).FirstOrDefault()?.FullName
+                : null;
             if (picture == null)
             {
                 return Task.FromResult<FileResult>(null);

@@ -12,9 +12,7 @@ namespace Xamarin.Essentials
     {
         Unknown = 0,
         Denied = 1,
-        Disabled = 2,
         Granted = 3,
-        Restricted = 4,
     }
 
     public static class Permissions
@@ -49,8 +47,6 @@ namespace Xamarin.Essentials
             public abstract Task<PermissionStatus> CheckStatusAsync();
 
             public abstract Task<PermissionStatus> RequestAsync();
-
-            public abstract bool ShouldShowRationale();
         }
 
         public abstract class BasePlatformPermission : BasePermission
@@ -83,8 +79,6 @@ namespace Xamarin.Essentials
                 Platform.CurrentActivity.RequestPermissions(RequiredPermissions.Select(p => p.androidPermission).ToArray(), code);
                 return await source.Task;
             }
-
-            public override bool ShouldShowRationale() => false;
         }
 
         public class Camera : BasePlatformPermission

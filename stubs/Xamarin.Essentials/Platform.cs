@@ -45,10 +45,6 @@ namespace Xamarin.Essentials
 
         public static DevicePlatform Android { get; } = new DevicePlatform("Android");
 
-        public static DevicePlatform iOS { get; } = new DevicePlatform("iOS");
-
-        public static DevicePlatform Unknown { get; } = new DevicePlatform("Unknown");
-
         public bool Equals(DevicePlatform other) => string.Equals(_name, other._name, StringComparison.Ordinal);
 
         public override bool Equals(object obj) => obj is DevicePlatform other && Equals(other);
@@ -81,33 +77,6 @@ namespace Xamarin.Essentials
             action();
         }
 
-        public static Task InvokeOnMainThreadAsync(Action action)
-        {
-            try
-            {
-                action();
-                return Task.CompletedTask;
-            }
-            catch (Exception e)
-            {
-                return Task.FromException(e);
-            }
-        }
-
-        public static Task<T> InvokeOnMainThreadAsync<T>(Func<T> func)
-        {
-            try
-            {
-                return Task.FromResult(func());
-            }
-            catch (Exception e)
-            {
-                return Task.FromException<T>(e);
-            }
-        }
-
         public static Task InvokeOnMainThreadAsync(Func<Task> funcTask) => funcTask();
-
-        public static Task<T> InvokeOnMainThreadAsync<T>(Func<Task<T>> funcTask) => funcTask();
     }
 }

@@ -12,8 +12,6 @@ namespace Xamarin.Essentials
         private static ISharedPreferences Store =>
             Platform.AppContext.GetSharedPreferences(AppInfo.PackageName + ".xamarinessentials", FileCreationMode.Private);
 
-        public static bool ContainsKey(string key) => Store.Contains(key);
-
         public static string Get(string key, string defaultValue) => Store.GetString(key, defaultValue);
 
         public static bool Get(string key, bool defaultValue) => Store.GetBoolean(key, defaultValue);
@@ -34,30 +32,14 @@ namespace Xamarin.Essentials
             Directory.CreateDirectory(Path.Combine(Application.DeviceDataDirectory, AppInfo.PackageName, "cache")).FullName;
     }
 
-    public enum DisplayOrientation
-    {
-        Unknown = 0,
-        Portrait = 1,
-        Landscape = 2,
-    }
-
     public readonly struct DisplayInfo
     {
-        public DisplayInfo(double width, double height, double density, DisplayOrientation orientation)
+        public DisplayInfo(double density)
         {
-            Width = width;
-            Height = height;
             Density = density;
-            Orientation = orientation;
         }
 
-        public double Width { get; }
-
-        public double Height { get; }
-
         public double Density { get; }
-
-        public DisplayOrientation Orientation { get; }
     }
 
     public static class DeviceDisplay
@@ -66,9 +48,7 @@ namespace Xamarin.Essentials
         {
             get
             {
-                var metrics = Platform.AppContext.Resources.DisplayMetrics;
-                return new DisplayInfo(metrics.WidthPixels, metrics.HeightPixels, metrics.Density,
-                    metrics.HeightPixels >= metrics.WidthPixels ? DisplayOrientation.Portrait : DisplayOrientation.Landscape);
+                return new DisplayInfo(Platform.AppContext.Resources.DisplayMetrics.Density);
             }
         }
     }

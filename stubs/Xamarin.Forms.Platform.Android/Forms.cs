@@ -116,7 +116,9 @@ namespace Xamarin.Forms.Platform.Android
             new IsolatedStorage(Path.Combine(global::Android.App.Application.DeviceDataDirectory,
                 global::Android.App.Application.Context.PackageName, "files"));
 
-        public void OpenUriAction(Uri uri) => TextScreen.Current.OpenedUris.Add(uri);
+        public void OpenUriAction(Uri uri)
+        {
+        }
 
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {

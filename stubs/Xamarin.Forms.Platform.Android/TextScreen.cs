@@ -38,9 +38,6 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>Set by the app's tab bar: a badge (e.g. an unread count) shown beside a Shell tab's title, or null.</summary>
         public static List<Func<BaseShellItem, string>> TabBadges { get; } = new List<Func<BaseShellItem, string>>();
 
-        /// <summary>Addresses the app asked the device to open (Device.OpenUri).</summary>
-        public List<Uri> OpenedUris { get; } = new List<Uri>();
-
         /// <summary>The activity showing the application (its back button is the screen's "back").</summary>
         public Activity Activity { get; internal set; }
 
@@ -402,10 +399,6 @@ namespace Xamarin.Forms.Platform.Android
             {
                 case NavigationPage navigation when navigation.CurrentPage != null:
                     return Innermost(navigation.CurrentPage);
-                case FlyoutPage flyout when flyout.IsPresented && flyout.Flyout != null:
-                    return Innermost(flyout.Flyout);
-                case FlyoutPage flyout when flyout.Detail != null:
-                    return Innermost(flyout.Detail);
 #pragma warning disable 618
                 case MasterDetailPage master when master.IsPresented && master.Master != null:
                     return Innermost(master.Master);
@@ -531,7 +524,7 @@ namespace Xamarin.Forms.Platform.Android
                     case InputView input:
                         return (input as Xamarin.Forms.Entry)?.Text ?? (input as Editor)?.Text;
                     case WebView web:
-                        return (web.Source as HtmlWebViewSource)?.Html ?? (web.Source as UrlWebViewSource)?.Url;
+                        return (web.Source as HtmlWebViewSource)?.Html;
                     default:
                         return null;
                 }
@@ -562,16 +555,6 @@ namespace Xamarin.Forms.Platform.Android
                 {
                     case Button button:
                         Add($"Button: {button.Text}{disabled}", () => Enabled(button, button.SendClicked));
-                        return;
-                    case ImageButton imageButton:
-                        Add($"ImageButton: {imageButton.Source}{disabled}", () => Enabled(imageButton, imageButton.SendClicked));
-                        return;
-                    case SearchBar search:
-                        Add($"Search: {search.Text} <{search.Placeholder}>", null, value =>
-                        {
-                            search.Text = value;
-                            search.OnSearchButtonPressed();
-                        });
                         return;
                     case Xamarin.Forms.Entry entry:
                         var shown = entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text;
@@ -604,12 +587,6 @@ namespace Xamarin.Forms.Platform.Android
                         return;
                     case RadioButton radio:
                         Add($"Radio: {(radio.IsChecked ? "(o)" : "( )")} {radio.Content}{disabled}", () => radio.IsChecked = true);
-                        return;
-                    case Slider slider:
-                        Add($"Slider: {slider.Value}", null, value => slider.Value = double.Parse(value, CultureInfo.InvariantCulture));
-                        return;
-                    case Stepper stepper:
-                        Add($"Stepper: {stepper.Value}", null, value => stepper.Value = double.Parse(value, CultureInfo.InvariantCulture));
                         return;
                     case ListView list:
                         List(list);

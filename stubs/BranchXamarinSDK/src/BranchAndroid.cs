@@ -18,7 +18,7 @@ namespace BranchXamarinSDK
             {
                 if (!Uri.TryCreate(link, UriKind.Absolute, out Uri uri))
                 {
-                    callback.SessionRequestError(new BranchError("Not a link: " + link));
+                    callback.SessionRequestError(new BranchError());
                     return;
                 }
 

@@ -32,11 +32,5 @@ namespace BranchXamarinSDK
 
     public class BranchError
     {
-        public BranchError(string errorMessage)
-        {
-            ErrorMessage = errorMessage;
-        }
-
-        public string ErrorMessage { get; }
     }
 }

@@ -10,8 +10,8 @@ namespace DLToolkit.Forms.Controls
 {
     /// <summary>
     /// Cuts FlowItemsSource into rows of FlowColumnCount items; each item is shown with
-    /// FlowColumnTemplate and its own binding context. A tap on an item sets FlowLastTappedItem
-    /// and runs FlowItemTappedCommand with it. When the last row appears and FlowLoadingCommand
+    /// FlowColumnTemplate and its own binding context. A tap on an item runs
+    /// FlowItemTappedCommand with it. When the last row appears and FlowLoadingCommand
     /// can run, FlowIsLoadingInfinite is set and the command runs; while FlowIsLoadingInfinite is
     /// true a last row shows FlowLoadingTemplate. Whoever loads sets FlowIsLoadingInfinite back.
     /// </summary>
@@ -31,9 +31,6 @@ namespace DLToolkit.Forms.Controls
 
         public static readonly BindableProperty FlowItemTappedCommandProperty =
             BindableProperty.Create(nameof(FlowItemTappedCommand), typeof(ICommand), typeof(FlowListView));
-
-        public static readonly BindableProperty FlowLastTappedItemProperty =
-            BindableProperty.Create(nameof(FlowLastTappedItem), typeof(object), typeof(FlowListView), null, BindingMode.TwoWay);
 
         public static readonly BindableProperty FlowLoadingCommandProperty =
             BindableProperty.Create(nameof(FlowLoadingCommand), typeof(ICommand), typeof(FlowListView));
@@ -81,12 +78,6 @@ namespace DLToolkit.Forms.Controls
         {
             get => (ICommand)GetValue(FlowItemTappedCommandProperty);
             set => SetValue(FlowItemTappedCommandProperty, value);
-        }
-
-        public object FlowLastTappedItem
-        {
-            get => GetValue(FlowLastTappedItemProperty);
-            set => SetValue(FlowLastTappedItemProperty, value);
         }
 
         public ICommand FlowLoadingCommand
@@ -143,7 +134,6 @@ namespace DLToolkit.Forms.Controls
 
         internal void OnFlowItemTapped(object item)
         {
-            FlowLastTappedItem = item;
             var command = FlowItemTappedCommand;
             if (command != null && command.CanExecute(item))
                 command.Execute(item);

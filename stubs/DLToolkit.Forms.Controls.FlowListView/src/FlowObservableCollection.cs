@@ -13,10 +13,6 @@ namespace DLToolkit.Forms.Controls
         {
         }
 
-        public FlowObservableCollection(IEnumerable<T> collection) : base(collection)
-        {
-        }
-
         /// <summary>Adds the items with one change notification, so the list lays out its rows once.</summary>
         public void AddRange(IEnumerable<T> range)
         {

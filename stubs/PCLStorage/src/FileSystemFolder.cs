@@ -8,16 +8,11 @@ namespace PCLStorage
 {
     public enum FileAccess
     {
-        Read,
-        ReadAndWrite
+        Read
     }
 
     public interface IFolder
     {
-        string Name { get; }
-
-        string Path { get; }
-
         Task<IFile> GetFileAsync(string name);
 
         Task<IList<IFile>> GetFilesAsync();
@@ -25,10 +20,6 @@ namespace PCLStorage
 
     public interface IFile
     {
-        string Name { get; }
-
-        string Path { get; }
-
         Task<Stream> OpenAsync(FileAccess fileAccess);
 
         Task DeleteAsync();
@@ -36,20 +27,17 @@ namespace PCLStorage
 
     public class FileSystemFolder : IFolder
     {
+        private readonly string _path;
+
         public FileSystemFolder(string path)
         {
-            Path = path;
-            Name = System.IO.Path.GetFileName(path);
+            _path = path;
         }
-
-        public string Name { get; }
-
-        public string Path { get; }
 
         // A name relative to this folder, or a full path; a missing file throws FileNotFoundException.
         public Task<IFile> GetFileAsync(string name)
         {
-            string path = System.IO.Path.Combine(Path, name);
+            string path = Path.Combine(_path, name);
             if (!File.Exists(path))
             {
                 throw new FileNotFoundException("File not found: " + path, path);
@@ -60,38 +48,32 @@ namespace PCLStorage
         // The files directly in this folder; subfolders are not included.
         public Task<IList<IFile>> GetFilesAsync()
         {
-            IList<IFile> files = Directory.GetFiles(Path).Select(f => (IFile)new FileSystemFile(f)).ToList();
+            IList<IFile> files = Directory.GetFiles(_path).Select(f => (IFile)new FileSystemFile(f)).ToList();
             return Task.FromResult(files);
         }
     }
 
     public class FileSystemFile : IFile
     {
+        private readonly string _path;
+
         public FileSystemFile(string path)
         {
-            Path = path;
-            Name = System.IO.Path.GetFileName(path);
+            _path = path;
         }
-
-        public string Name { get; }
-
-        public string Path { get; }
 
         public Task<Stream> OpenAsync(FileAccess fileAccess)
         {
-            Stream stream = fileAccess == FileAccess.Read
-                ? File.OpenRead(Path)
-                : File.Open(Path, FileMode.Open, System.IO.FileAccess.ReadWrite);
-            return Task.FromResult(stream);
+            return Task.FromResult<Stream>(File.OpenRead(_path));
         }
 
         public Task DeleteAsync()
         {
-            if (!File.Exists(Path))
+            if (!File.Exists(_path))
             {
-                throw new FileNotFoundException("File not found: " + Path, Path);
+                throw new FileNotFoundException("File not found: " + _path, _path);
             }
-            File.Delete(Path);
+            File.Delete(_path);
             return Task.CompletedTask;
         }
     }

@@ -70,15 +70,6 @@ namespace ParentsBackend
                 return Json(new SendRequestResponse { Success = true });
             });
 
-            // No NannyService method sends this yet: the device's token leaves the parent.
-            organization.MapPost("parents/push/remove-token", async (HttpContext http, Store store) =>
-            {
-                var form = await http.Request.ReadFormAsync();
-                return Session(http).PushTokens.RemoveAll(t => t.GetValueOrDefault("token") == form["token"]) > 0
-                    ? Json(new SendRequestResponse { Success = true })
-                    : Error(HttpStatusCode.NotFound, "No such token");
-            });
-
             organization.MapPost("save-report", async (HttpContext http, Store store) =>
             {
                 using var reader = new StreamReader(http.Request.Body);

@@ -8,7 +8,6 @@ namespace Plugin.Connectivity.Abstractions
 {
     public class ConnectivityChangedEventArgs : EventArgs
     {
-        public bool IsConnected { get; set; }
     }
 
     public delegate void ConnectivityChangedEventHandler(object sender, ConnectivityChangedEventArgs e);
@@ -35,7 +34,7 @@ namespace Plugin.Connectivity
         public NetworkConnectivity()
         {
             NetworkChange.NetworkAvailabilityChanged += (sender, e) =>
-                ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs { IsConnected = e.IsAvailable });
+                ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs());
         }
 
         // True while a network interface other than loopback or a tunnel is up.

@@ -9,11 +9,7 @@ namespace Plugin.Media.Abstractions
 {
     public enum PhotoSize
     {
-        Small,
-        Medium,
-        Large,
         Full,
-        Custom,
         MaxWidthHeight
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for Plugin.Toasts (IToastNotificator, NotificationOptions, ToastNotification): the device's
-// notifications; the ones delivered and not cancelled are kept in Delivered, oldest first.
+// notifications; the ones delivered and not cancelled are kept, oldest first.
 using System.Collections.Generic;
 using Android.App;
 
@@ -23,23 +23,8 @@ namespace Plugin.Toasts
     {
         private static readonly List<NotificationOptions> _delivered = new List<NotificationOptions>();
 
-        // The activity the notifications are shown from.
-        public static Activity Activity { get; private set; }
-
-        public static IReadOnlyList<NotificationOptions> Delivered
-        {
-            get
-            {
-                lock (_delivered)
-                {
-                    return _delivered.ToArray();
-                }
-            }
-        }
-
         public static void Init(Activity activity)
         {
-            Activity = activity;
         }
 
         public void Notify(NotificationOptions options)

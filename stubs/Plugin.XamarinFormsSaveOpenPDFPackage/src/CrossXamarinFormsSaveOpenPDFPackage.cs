@@ -10,17 +10,12 @@ namespace Plugin.XamarinFormsSaveOpenPDFPackage
 {
     public enum PDFOpenContext
     {
-        InApp,
-        ChooseApp
+        InApp
     }
 
     public class OpenedFile
     {
         public string FilePath { get; set; }
-
-        public string ContentType { get; set; }
-
-        public PDFOpenContext Context { get; set; }
     }
 
     public interface ISaveAndOpenPDF
@@ -66,7 +61,7 @@ namespace Plugin.XamarinFormsSaveOpenPDFPackage
             await File.WriteAllBytesAsync(filePath, stream.ToArray());
             lock (_opened)
             {
-                _opened.Add(new OpenedFile { FilePath = filePath, ContentType = contentType, Context = context });
+                _opened.Add(new OpenedFile { FilePath = filePath });
             }
         }
     }

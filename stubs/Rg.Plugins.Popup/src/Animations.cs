@@ -10,9 +10,6 @@ namespace Rg.Plugins.Popup.Enums
     public enum MoveAnimationOptions
     {
         Center,
-        Left,
-        Right,
-        Top,
         Bottom
     }
 }
@@ -70,10 +67,7 @@ namespace Rg.Plugins.Popup.Animations
             if (content == null)
                 return;
 
-            content.TranslationX = position == MoveAnimationOptions.Left ? -page.Width
-                : position == MoveAnimationOptions.Right ? page.Width : 0;
-            content.TranslationY = position == MoveAnimationOptions.Top ? -page.Height
-                : position == MoveAnimationOptions.Bottom ? page.Height : 0;
+            content.TranslationY = position == MoveAnimationOptions.Bottom ? page.Height : 0;
         }
     }
 }

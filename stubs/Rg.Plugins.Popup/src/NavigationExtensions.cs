@@ -17,10 +17,5 @@ namespace Rg.Plugins.Popup.Extensions
         {
             return PopupNavigation.Instance.PopAllAsync(animate);
         }
-
-        public static Task RemovePopupPageAsync(this INavigation sender, PopupPage page, bool animate = true)
-        {
-            return PopupNavigation.Instance.RemovePageAsync(page, animate);
-        }
     }
 }

@@ -6,9 +6,7 @@ using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: XmlnsDefinition("http://rotorgames.com", "Rg.Plugins.Popup.Pages")]
 [assembly: XmlnsDefinition("http://rotorgames.com", "Rg.Plugins.Popup.Animations")]
-[assembly: XmlnsDefinition("http://rotorgames.com", "Rg.Plugins.Popup.Enums")]
 
 namespace Rg.Plugins.Popup
 {

@@ -1,7 +1,6 @@
 // Stand-in for Rg.Plugins.Popup (PopupPage): a page shown above the app's pages on the popup stack.
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Interfaces.Animations;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
 namespace Rg.Plugins.Popup.Pages
@@ -22,9 +21,6 @@ namespace Rg.Plugins.Popup.Pages
 
         public static readonly BindableProperty HasKeyboardOffsetProperty =
             BindableProperty.Create(nameof(HasKeyboardOffset), typeof(bool), typeof(PopupPage), true);
-
-        public static readonly BindableProperty CloseWhenBackgroundIsClickedProperty =
-            BindableProperty.Create(nameof(CloseWhenBackgroundIsClicked), typeof(bool), typeof(PopupPage), true);
 
         public PopupPage()
         {
@@ -62,27 +58,9 @@ namespace Rg.Plugins.Popup.Pages
             set => SetValue(HasKeyboardOffsetProperty, value);
         }
 
-        public bool CloseWhenBackgroundIsClicked
-        {
-            get => (bool)GetValue(CloseWhenBackgroundIsClickedProperty);
-            set => SetValue(CloseWhenBackgroundIsClickedProperty, value);
-        }
-
-        /// <summary>
-        /// A tap on the veil outside the content: the popup is removed when OnBackgroundClicked
-        /// says so. Returns whether it was removed.
-        /// </summary>
-        public bool SendBackgroundClick()
-        {
-            var close = OnBackgroundClicked();
-            if (close)
-                PopupNavigation.Instance.RemovePageAsync(this);
-            return close;
-        }
-
         protected virtual bool OnBackgroundClicked()
         {
-            return CloseWhenBackgroundIsClicked;
+            return true;
         }
 
         /// <summary>
@@ -98,18 +76,6 @@ namespace Rg.Plugins.Popup.Pages
         {
         }
 
-        protected virtual void OnAppearingAnimationEnd()
-        {
-        }
-
-        protected virtual void OnDisappearingAnimationBegin()
-        {
-        }
-
-        protected virtual void OnDisappearingAnimationEnd()
-        {
-        }
-
         internal void PreparingAnimation(bool animate)
         {
             if (animate && IsAnimationEnabled)
@@ -121,15 +87,12 @@ namespace Rg.Plugins.Popup.Pages
             OnAppearingAnimationBegin();
             if (animate && IsAnimationEnabled && Animation != null)
                 await Animation.Appearing(Content, this);
-            OnAppearingAnimationEnd();
         }
 
         internal async Task DisappearingAnimation(bool animate)
         {
-            OnDisappearingAnimationBegin();
             if (animate && IsAnimationEnabled && Animation != null)
                 await Animation.Disappearing(Content, this);
-            OnDisappearingAnimationEnd();
         }
 
         internal void DisposingAnimation(bool animate)

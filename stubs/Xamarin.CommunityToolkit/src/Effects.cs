@@ -45,23 +45,13 @@ namespace Xamarin.CommunityToolkit.Effects
 
         public static ICommand GetCommand(BindableObject bindable) => (ICommand)bindable.GetValue(CommandProperty);
 
-        public static void SetCommand(BindableObject bindable, ICommand value) => bindable.SetValue(CommandProperty, value);
-
         public static object GetCommandParameter(BindableObject bindable) => bindable.GetValue(CommandParameterProperty);
-
-        public static void SetCommandParameter(BindableObject bindable, object value) => bindable.SetValue(CommandParameterProperty, value);
 
         public static ICommand GetLongPressCommand(BindableObject bindable) => (ICommand)bindable.GetValue(LongPressCommandProperty);
 
-        public static void SetLongPressCommand(BindableObject bindable, ICommand value) => bindable.SetValue(LongPressCommandProperty, value);
-
         public static object GetLongPressCommandParameter(BindableObject bindable) => bindable.GetValue(LongPressCommandParameterProperty);
 
-        public static void SetLongPressCommandParameter(BindableObject bindable, object value) => bindable.SetValue(LongPressCommandParameterProperty, value);
-
         public static int GetLongPressDuration(BindableObject bindable) => (int)bindable.GetValue(LongPressDurationProperty);
-
-        public static void SetLongPressDuration(BindableObject bindable, int value) => bindable.SetValue(LongPressDurationProperty, value);
     }
 
     /// <summary>A drop shadow of the given colour and blur radius; the text screen draws none.</summary>
@@ -75,11 +65,7 @@ namespace Xamarin.CommunityToolkit.Effects
 
         public static Color GetColor(BindableObject bindable) => (Color)bindable.GetValue(ColorProperty);
 
-        public static void SetColor(BindableObject bindable, Color value) => bindable.SetValue(ColorProperty, value);
-
         public static double GetRadius(BindableObject bindable) => (double)bindable.GetValue(RadiusProperty);
-
-        public static void SetRadius(BindableObject bindable, double value) => bindable.SetValue(RadiusProperty, value);
     }
 
     /// <summary>Tints an image or image button's icon; the text screen draws no icons.</summary>
@@ -89,7 +75,5 @@ namespace Xamarin.CommunityToolkit.Effects
             BindableProperty.CreateAttached("TintColor", typeof(Color), typeof(IconTintColorEffect), Color.Default);
 
         public static Color GetTintColor(BindableObject bindable) => (Color)bindable.GetValue(TintColorProperty);
-
-        public static void SetTintColor(BindableObject bindable, Color value) => bindable.SetValue(TintColorProperty, value);
     }
 }

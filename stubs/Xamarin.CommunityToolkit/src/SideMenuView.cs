@@ -52,15 +52,9 @@ namespace Xamarin.CommunityToolkit.UI.Views
 
         public static SideMenuPosition GetPosition(BindableObject bindable) => (SideMenuPosition)bindable.GetValue(PositionProperty);
 
-        public static void SetPosition(BindableObject bindable, SideMenuPosition value) => bindable.SetValue(PositionProperty, value);
-
         public static SideMenuAppearanceType GetMenuAppearanceType(BindableObject bindable) => (SideMenuAppearanceType)bindable.GetValue(MenuAppearanceTypeProperty);
 
-        public static void SetMenuAppearanceType(BindableObject bindable, SideMenuAppearanceType value) => bindable.SetValue(MenuAppearanceTypeProperty, value);
-
         public static double GetMenuWidthPercentage(BindableObject bindable) => (double)bindable.GetValue(MenuWidthPercentageProperty);
-
-        public static void SetMenuWidthPercentage(BindableObject bindable, double value) => bindable.SetValue(MenuWidthPercentageProperty, value);
 
         protected override void OnAdded(View view)
         {

@@ -11,10 +11,6 @@ namespace Xamarin.Forms.Extended
     /// </summary>
     public class InfiniteScrollCollection<T> : ObservableCollection<T>, IInfiniteScrollLoader
     {
-        public InfiniteScrollCollection()
-        {
-        }
-
         public InfiniteScrollCollection(IEnumerable<T> collection) : base(collection)
         {
         }

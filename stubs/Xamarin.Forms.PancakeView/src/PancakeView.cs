@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms.PancakeView (PancakeView): a content view with rounded corners, a border and a shadow.
+// Stand-in for Xamarin.Forms.PancakeView (PancakeView): a content view with rounded corners and a border.
 namespace Xamarin.Forms.PancakeView
 {
     public class PancakeView : ContentView
@@ -10,12 +10,6 @@ namespace Xamarin.Forms.PancakeView
             BindableProperty.Create(nameof(Border), typeof(Border), typeof(PancakeView), null,
                 propertyChanged: (bindable, oldValue, newValue) => ((PancakeView)bindable).OnBorderChanged());
 
-        public static readonly BindableProperty HasShadowProperty =
-            BindableProperty.Create(nameof(HasShadow), typeof(bool), typeof(PancakeView), false);
-
-        public static readonly BindableProperty ElevationProperty =
-            BindableProperty.Create(nameof(Elevation), typeof(int), typeof(PancakeView), 0);
-
         public CornerRadius CornerRadius
         {
             get => (CornerRadius)GetValue(CornerRadiusProperty);
@@ -26,18 +20,6 @@ namespace Xamarin.Forms.PancakeView
         {
             get => (Border)GetValue(BorderProperty);
             set => SetValue(BorderProperty, value);
-        }
-
-        public bool HasShadow
-        {
-            get => (bool)GetValue(HasShadowProperty);
-            set => SetValue(HasShadowProperty, value);
-        }
-
-        public int Elevation
-        {
-            get => (int)GetValue(ElevationProperty);
-            set => SetValue(ElevationProperty, value);
         }
 
         protected override void OnBindingContextChanged()
