@@ -1,7 +1,9 @@
 // Stand-in for the Android renderer's screen: a plain text screen. It prints what the phone would show - an open
 // alert, action sheet or prompt, else the top popup, else the current page (Shell tabs, toolbar, the page's
-// elements, list items) - with a number on each element a person can tap or type into, and reads "tap N",
-// "type N text", "back" and "quit". Tests drive it through Render, Tap, Type and Back.
+// elements, list items and their context actions) - with a number on each element a person can tap, type into,
+// hold or swipe, and reads "tap N", "type N text", "hold N", "swipe N direction", "end N" (scroll N's list to its
+// end), "back" and "quit". A date or time picker that the app focuses asks for its value in a prompt, as the
+// phone's picker dialog does. Tests drive it through Render, Tap, Type, Command and Back.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,6 +24,7 @@ namespace Xamarin.Forms.Platform.Android
         private List<Entry> _entries = new List<Entry>();
         private bool _listening;
         private bool _quit;
+        private string _typed;
 
         private TextScreen()
         {
@@ -34,6 +37,9 @@ namespace Xamarin.Forms.Platform.Android
 
         /// <summary>Set by effect libraries: for a view their effect makes tappable, the tap; else null.</summary>
         public static List<Func<View, Action>> TapFinders { get; } = new List<Func<View, Action>>();
+
+        /// <summary>Set by effect libraries: for a view their effect gives a long press, the long press; else null.</summary>
+        public static List<Func<View, Action>> LongPressFinders { get; } = new List<Func<View, Action>>();
 
         /// <summary>Set by the app's tab bar: a badge (e.g. an unread count) shown beside a Shell tab's title, or null.</summary>
         public static List<Func<BaseShellItem, string>> TabBadges { get; } = new List<Func<BaseShellItem, string>>();
@@ -56,6 +62,11 @@ namespace Xamarin.Forms.Platform.Android
             if (element is Page page)
             {
                 page.IsPlatformEnabled = true;
+            }
+            if (element is DatePicker || element is TimePicker)
+            {
+                ((VisualElement)element).FocusChangeRequested -= OpenPicker;
+                ((VisualElement)element).FocusChangeRequested += OpenPicker;
             }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
             {
@@ -83,6 +94,50 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
+        // As the renderer does: a date or time picker that gets the focus opens its dialog, here a prompt.
+        private static void OpenPicker(object sender, VisualElement.FocusRequestArgs args)
+        {
+            var picker = (View)sender;
+            if (args.Focus)
+            {
+                args.Result = true;
+                Focus(picker, true);
+                Current.Open(new PickerPrompt(picker));
+            }
+        }
+
+        private sealed class PickerPrompt : PromptArguments
+        {
+            public PickerPrompt(View picker)
+                : base(picker is DatePicker ? "Date" : "Time", null, "OK", "Cancel", null, -1, Keyboard.Default, Shown(picker))
+            {
+                Picker = picker;
+            }
+
+            public View Picker { get; }
+        }
+
+        private static string Shown(View picker) => picker is DatePicker date
+            ? date.Date.ToString(date.Format ?? "d", CultureInfo.CurrentCulture)
+            : ((TimePicker)picker).Time.ToString();
+
+        private static void Set(View picker, string value)
+        {
+            if (picker is DatePicker date)
+            {
+                date.Date = DateTime.TryParseExact(value, date.Format ?? "d", CultureInfo.CurrentCulture, DateTimeStyles.None, out var exact)
+                    ? exact
+                    : DateTime.Parse(value, CultureInfo.CurrentCulture);
+            }
+            else
+            {
+                ((TimePicker)picker).Time = TimeSpan.Parse(value, CultureInfo.InvariantCulture);
+            }
+        }
+
+        private static void Focus(VisualElement element, bool focused) =>
+            ((IVisualElementController)element).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, focused);
+
         private void Close(object dialog)
         {
             lock (_dialogs)
@@ -96,6 +151,9 @@ namespace Xamarin.Forms.Platform.Android
             public string Text;
             public Action Tap;
             public Action<string> Type;
+            public Action Hold;
+            public Action<SwipeDirection> Swipe;
+            public Action End;
         }
 
         /// <summary>The screen as text; numbers the elements that Tap and Type then address.</summary>
@@ -198,6 +256,50 @@ namespace Xamarin.Forms.Platform.Android
             _quit = true;
         }
 
+        /// <summary>Carries out one command as typed (all but "quit"); an empty one does nothing.</summary>
+        public void Command(string line)
+        {
+            var parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            int number = 0;
+            var numbered = parts.Length >= 2 && int.TryParse(parts[1], out number);
+            SwipeDirection direction;
+            if (parts.Length == 0)
+            {
+                return;
+            }
+            if (parts[0] == "back")
+            {
+                Back();
+            }
+            else if (parts[0] == "tap" && parts.Length == 2 && numbered)
+            {
+                Tap(number);
+            }
+            else if (parts[0] == "type" && numbered)
+            {
+                Type(number, parts.Length == 3 ? parts[2] : string.Empty);
+            }
+            else if (parts[0] == "hold" && parts.Length == 2 && numbered)
+            {
+                Gesture(number, e => e.Hold, "held")();
+            }
+            else if (parts[0] == "swipe" && parts.Length == 3 && numbered && Enum.TryParse(parts[2], true, out direction))
+            {
+                Gesture(number, e => e.Swipe, "swiped")(direction);
+            }
+            else if (parts[0] == "end" && parts.Length == 2 && numbered)
+            {
+                Gesture(number, e => e.End, "scrolled")();
+            }
+            else
+            {
+                throw new ArgumentException("Commands: tap N | type N text | hold N | swipe N left|right|up|down | end N | back | quit");
+            }
+        }
+
+        private T Gesture<T>(int number, Func<Entry, T> gesture, string name) where T : Delegate =>
+            gesture(Get(number)) ?? throw new InvalidOperationException($"{number} cannot be {name}");
+
         /// <summary>Shows the screen and reads commands until "quit" or the end of the input.</summary>
         public void Run(TextReader input, TextWriter output)
         {
@@ -212,34 +314,13 @@ namespace Xamarin.Forms.Platform.Android
                 {
                     break;
                 }
-                var parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+                if (line.Trim() == "quit")
+                {
+                    break;
+                }
                 try
                 {
-                    int number;
-                    if (parts.Length == 0)
-                    {
-                        continue;
-                    }
-                    if (parts[0] == "quit")
-                    {
-                        break;
-                    }
-                    if (parts[0] == "back")
-                    {
-                        Back();
-                    }
-                    else if (parts[0] == "tap" && parts.Length == 2 && int.TryParse(parts[1], out number))
-                    {
-                        Tap(number);
-                    }
-                    else if (parts[0] == "type" && parts.Length >= 2 && int.TryParse(parts[1], out number))
-                    {
-                        Type(number, parts.Length == 3 ? parts[2] : string.Empty);
-                    }
-                    else
-                    {
-                        output.WriteLine("Commands: tap N | type N text | back | quit");
-                    }
+                    Command(line);
                 }
                 catch (Exception e)
                 {
@@ -294,6 +375,13 @@ namespace Xamarin.Forms.Platform.Android
 
         private void Answer(object dialog, string button)
         {
+            var picker = (dialog as PickerPrompt)?.Picker;
+            if (picker != null && button != null)
+            {
+                // A value that is no date or time throws, and the dialog stays open.
+                Set(picker, button);
+            }
+            _typed = null;
             Close(dialog);
             switch (dialog)
             {
@@ -307,14 +395,19 @@ namespace Xamarin.Forms.Platform.Android
                     prompt.SetResult(button);
                     break;
             }
+            if (picker != null)
+            {
+                Focus(picker, false);
+            }
         }
 
         private void Draw(StringBuilder text, List<Entry> entries)
         {
-            void Add(string line, Action tap = null, Action<string> type = null)
+            Entry Add(string line, Action tap = null, Action<string> type = null)
             {
                 entries.Add(new Entry { Text = line, Tap = tap, Type = type });
                 text.AppendLine($"[{entries.Count}] {line}");
+                return entries[entries.Count - 1];
             }
 
             var dialog = TopDialog();
@@ -345,9 +438,8 @@ namespace Xamarin.Forms.Platform.Android
                 case PromptArguments prompt:
                     text.AppendLine($"== Prompt: {prompt.Title} ==");
                     text.AppendLine(prompt.Message);
-                    var typed = prompt.InitialValue ?? string.Empty;
-                    Add($"Entry: {typed} <{prompt.Placeholder}>", null, value => typed = value);
-                    Add("Button: " + prompt.Accept, () => Answer(prompt, typed));
+                    Add($"Entry: {_typed ?? prompt.InitialValue} <{prompt.Placeholder}>", null, value => _typed = value);
+                    Add("Button: " + prompt.Accept, () => Answer(prompt, _typed ?? prompt.InitialValue ?? string.Empty));
                     Add("Button: " + prompt.Cancel, () => Answer(prompt, null));
                     return;
             }
@@ -414,7 +506,7 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
-        private static void ShellChrome(Shell shell, Page page, Action<string, Action, Action<string>> add)
+        private static void ShellChrome(Shell shell, Page page, Func<string, Action, Action<string>, Entry> add)
         {
             var items = shell.Items.Where(i => i.IsVisible && Shell.GetFlyoutItemIsVisible(i)).ToList();
             if (items.Count > 1 && shell.FlyoutBehavior != FlyoutBehavior.Disabled)
@@ -452,15 +544,15 @@ namespace Xamarin.Forms.Platform.Android
         private sealed class Walker
         {
             private readonly StringBuilder _text;
-            private readonly Action<string, Action, Action<string>> _add;
+            private readonly Func<string, Action, Action<string>, Entry> _add;
 
-            public Walker(StringBuilder text, Action<string, Action, Action<string>> add)
+            public Walker(StringBuilder text, Func<string, Action, Action<string>, Entry> add)
             {
                 _text = text;
                 _add = add;
             }
 
-            private void Add(string line, Action tap = null, Action<string> type = null) => _add(line, tap, type);
+            private Entry Add(string line, Action tap = null, Action<string> type = null) => _add(line, tap, type);
 
             public void Page(Page page)
             {
@@ -544,6 +636,34 @@ namespace Xamarin.Forms.Platform.Android
                 return TapFinders.Select(f => f(view)).FirstOrDefault(a => a != null);
             }
 
+            // As the renderer does: a finger moved across the view drives its pan and swipe recognizers.
+            private static Action<SwipeDirection> Swipe(View view)
+            {
+                var swipes = view.GestureRecognizers.OfType<SwipeGestureRecognizer>().ToList();
+                var pans = view.GestureRecognizers.OfType<PanGestureRecognizer>().ToList();
+                if (swipes.Count == 0 && pans.Count == 0)
+                {
+                    return null;
+                }
+                return direction =>
+                {
+                    const double length = 200;
+                    var x = direction == SwipeDirection.Left ? -length : direction == SwipeDirection.Right ? length : 0;
+                    var y = direction == SwipeDirection.Up ? -length : direction == SwipeDirection.Down ? length : 0;
+                    foreach (var swipe in swipes)
+                    {
+                        ((ISwipeGestureController)swipe).SendSwipe(view, x, y);
+                        ((ISwipeGestureController)swipe).DetectSwipe(view, swipe.Direction);
+                    }
+                    foreach (var pan in pans)
+                    {
+                        pan.SendPanStarted(view, 1);
+                        pan.SendPan(view, x, y, 1);
+                        pan.SendPanCompleted(view, 1);
+                    }
+                };
+            }
+
             public void View(View view)
             {
                 if (!view.IsVisible)
@@ -573,11 +693,10 @@ namespace Xamarin.Forms.Platform.Android
                             });
                         return;
                     case DatePicker date:
-                        Add($"Date: {date.Date.ToString(date.Format ?? "d", CultureInfo.CurrentCulture)}", null,
-                            value => date.Date = DateTime.Parse(value, CultureInfo.CurrentCulture));
+                        Add($"Date: {Shown(date)}", null, value => Set(date, value));
                         return;
                     case TimePicker time:
-                        Add($"Time: {time.Time}", null, value => time.Time = TimeSpan.Parse(value, CultureInfo.InvariantCulture));
+                        Add($"Time: {Shown(time)}", null, value => Set(time, value));
                         return;
                     case Switch toggle:
                         Add($"Switch: {(toggle.IsToggled ? "on" : "off")}{disabled}", () => toggle.IsToggled = !toggle.IsToggled);
@@ -597,19 +716,30 @@ namespace Xamarin.Forms.Platform.Android
                 }
 
                 var tap = GestureTap(view);
+                var hold = LongPressFinders.Select(f => f(view)).FirstOrDefault(a => a != null);
+                var swipe = Swipe(view);
                 var own = Text(view);
-                if (tap != null)
+                if (tap != null || hold != null || swipe != null)
                 {
-                    var shown = own ?? Texts(view);
-                    Add($"{(view is Label ? "Link" : view.GetType().Name)}: {(string.IsNullOrEmpty(shown) ? (view as Image)?.Source?.ToString() : shown)}", tap);
-                    if (own != null)
+                    // A view that only takes a hold or a swipe is named without the texts inside it.
+                    var shown = tap == null ? null : own ?? Texts(view);
+                    var gestures = (hold == null ? string.Empty : " (hold)") + (swipe == null ? string.Empty : " (swipe)");
+                    var entry = Add($"{(view is Label && tap != null ? "Link" : view.GetType().Name)}: {(string.IsNullOrEmpty(shown) ? (view as Image)?.Source?.ToString() : shown)}{gestures}", tap);
+                    entry.Hold = hold;
+                    entry.Swipe = swipe;
+                    if (own != null && tap != null)
                     {
                         return;
                     }
                 }
-                else if (!string.IsNullOrWhiteSpace(own))
+                if (tap == null && !string.IsNullOrWhiteSpace(own))
                 {
                     _text.AppendLine("    " + own);
+                }
+                // A picture (not an icon) shows as its source.
+                if (tap == null && view is Image image && image.Source != null && !(image.Source is FontImageSource))
+                {
+                    _text.AppendLine("    Image: " + image.Source);
                 }
                 Children(view);
             }
@@ -617,8 +747,8 @@ namespace Xamarin.Forms.Platform.Android
             // A picker's list closes after the choice: the picker gets and then loses the focus.
             private static void Closed(VisualElement element)
             {
-                ((IVisualElementController)element).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
-                ((IVisualElementController)element).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+                Focus(element, true);
+                Focus(element, false);
             }
 
             private static void Enabled(VisualElement element, Action action)
@@ -663,6 +793,7 @@ namespace Xamarin.Forms.Platform.Android
                     ? (list.ItemsSource ?? new object[0]).Cast<object>().Select(g => (g, (g as IEnumerable)?.Cast<object>().ToList() ?? new List<object>())).ToList()
                     : new List<(object, List<object>)> { (null, (list.ItemsSource ?? new object[0]).Cast<object>().ToList()) };
                 var groupIndex = 0;
+                Cell last = null;
                 foreach (var (group, members) in groups)
                 {
                     if (group != null)
@@ -693,11 +824,17 @@ namespace Xamarin.Forms.Platform.Android
                             {
                                 list.NotifyRowTapped(i, cell);
                             }
-                        });
+                        }).End = () => list.SendCellAppearing(last);
+                        // The phone shows a cell's context actions on a long press; here they stand below the item.
+                        foreach (var action in cell.HasContextActions ? cell.ContextActions : new List<MenuItem>())
+                        {
+                            Add("Action: " + action.Text, ((IMenuItemController)action).Activate);
+                        }
                         if (cell is ViewCell viewCell && viewCell.View != null)
                         {
                             Inside(viewCell.View);
                         }
+                        last = cell;
                         index++;
                     }
                     groupIndex++;

@@ -13,7 +13,8 @@ namespace CarouselView.FormsPlugin.Abstractions
 
     /// <summary>
     /// Shows the item of ItemsSource at Position through ItemTemplate, the item being the
-    /// shown view's binding context. The indicator properties say how the page dots are drawn.
+    /// shown view's binding context; a swipe left shows the next item, a swipe right the one
+    /// before. The indicator properties say how the page dots are drawn.
     /// </summary>
     public class CarouselViewControl : ContentView
     {
@@ -40,6 +41,12 @@ namespace CarouselView.FormsPlugin.Abstractions
 
         public static readonly BindableProperty CurrentPageIndicatorTintColorProperty =
             BindableProperty.Create(nameof(CurrentPageIndicatorTintColor), typeof(Color), typeof(CarouselViewControl), Color.Gray);
+
+        public CarouselViewControl()
+        {
+            GestureRecognizers.Add(new SwipeGestureRecognizer { Direction = SwipeDirection.Left, Command = new Command(() => Move(1)) });
+            GestureRecognizers.Add(new SwipeGestureRecognizer { Direction = SwipeDirection.Right, Command = new Command(() => Move(-1)) });
+        }
 
         public IEnumerable ItemsSource
         {
@@ -93,6 +100,13 @@ namespace CarouselView.FormsPlugin.Abstractions
         }
 
         private void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e) => UpdateShownItem();
+
+        private void Move(int step)
+        {
+            var count = ItemsSource?.Cast<object>().Count() ?? 0;
+            if (Position + step >= 0 && Position + step < count)
+                Position += step;
+        }
 
         private void UpdateShownItem()
         {

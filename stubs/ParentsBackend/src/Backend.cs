@@ -29,10 +29,10 @@ namespace ParentsBackend
         /// </summary>
         public static void Main(string[] args)
         {
-            string dataFile = args.Length > 0 && !args[0].StartsWith("--", StringComparison.Ordinal)
-                ? args[0]
-                : Path.Combine(AppContext.BaseDirectory, "sample-data.json");
-            Build(args, dataFile).Run();
+            bool hasDataFile = args.Length > 0 && !args[0].StartsWith("--", StringComparison.Ordinal);
+            string dataFile = hasDataFile ? args[0] : Path.Combine(AppContext.BaseDirectory, "sample-data.json");
+            // The data file is not a setting: the server's settings are the other arguments.
+            Build(hasDataFile ? args.Skip(1).ToArray() : args, dataFile).Run();
         }
 
         /// <summary>

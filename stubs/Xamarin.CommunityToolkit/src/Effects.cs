@@ -1,4 +1,5 @@
 // Stand-in for Xamarin.CommunityToolkit (TouchEffect, ShadowEffect, IconTintColorEffect): the attached properties the app sets.
+using System;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -7,25 +8,27 @@ namespace Xamarin.CommunityToolkit.Effects
 {
     /// <summary>
     /// A tap on the element runs Command, a press held for LongPressDuration milliseconds runs
-    /// LongPressCommand, each with its parameter. The device's screen offers the tap; a long
-    /// press has no gesture there, so a driver runs LongPressCommand through the getters.
+    /// LongPressCommand, each with its parameter. The device's screen offers both.
     /// </summary>
     public static class TouchEffect
     {
         static TouchEffect()
         {
-            TextScreen.TapFinders.Add(view =>
+            TextScreen.TapFinders.Add(view => Gesture(GetCommand(view), () => GetCommandParameter(view)));
+            TextScreen.LongPressFinders.Add(view => Gesture(GetLongPressCommand(view), () => GetLongPressCommandParameter(view)));
+        }
+
+        // The gesture runs the command with the parameter of the moment; no command, no gesture.
+        private static Action Gesture(ICommand command, Func<object> parameter)
+        {
+            if (command == null)
+                return null;
+            return () =>
             {
-                var command = GetCommand(view);
-                if (command == null)
-                    return null;
-                return () =>
-                {
-                    var parameter = GetCommandParameter(view);
-                    if (command.CanExecute(parameter))
-                        command.Execute(parameter);
-                };
-            });
+                var value = parameter();
+                if (command.CanExecute(value))
+                    command.Execute(value);
+            };
         }
 
         public static readonly BindableProperty CommandProperty =

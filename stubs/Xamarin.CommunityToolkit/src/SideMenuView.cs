@@ -27,7 +27,7 @@ namespace Xamarin.CommunityToolkit.UI.Views
     /// Its children overlap: those whose Position is MainView fill it, those at LeftMenu are the
     /// menu, shown at the left while State is LeftMenuShown. A menu's MenuWidthPercentage (of
     /// this view's width) sets its width; with SlideOut the main view moves right by that width
-    /// while the menu is shown.
+    /// while the menu is shown. A swipe right shows the menu, a swipe left hides it.
     /// </summary>
     public class SideMenuView : Grid
     {
@@ -43,6 +43,12 @@ namespace Xamarin.CommunityToolkit.UI.Views
 
         public static readonly BindableProperty MenuWidthPercentageProperty =
             BindableProperty.CreateAttached("MenuWidthPercentage", typeof(double), typeof(SideMenuView), -1d);
+
+        public SideMenuView()
+        {
+            GestureRecognizers.Add(new SwipeGestureRecognizer { Direction = SwipeDirection.Right, Command = new Command(() => State = SideMenuState.LeftMenuShown) });
+            GestureRecognizers.Add(new SwipeGestureRecognizer { Direction = SwipeDirection.Left, Command = new Command(() => State = SideMenuState.MainViewShown) });
+        }
 
         public SideMenuState State
         {
