@@ -145,7 +145,7 @@ namespace App.Tests
                     || app.Store.Events.Any(e => e.Day == tomorrow && e.DayPart == "afternoon" && e.Status != SheduleStatus.Sick)));
             Assert.All(Schedule.Events[tomorrow].Cast<Group>().Where(e => e.DayPart == "afternoon"), e => Assert.Equal(SheduleStatus.Sick, e.Status));
             Assert.All(app.Store.Events.Where(e => e.Day == tomorrow && e.DayPart == "afternoon"), e => Assert.Equal(SheduleStatus.Sick, e.Status));
-            app.WaitFor("Change success");
+            app.WaitFor("The change has been saved.");
             app.Tap("Button: OK");
             Assert.Contains("08:00-13:00", app.WaitFor("13:00-18:00"));
         }
