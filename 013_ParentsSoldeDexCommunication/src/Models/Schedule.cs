@@ -145,6 +145,7 @@ namespace Parents.SoldeDex.Communication.Models
     {
         public int Id { get; set; }
         public string FirstName { get; set; }
+        public string UserPhoto { get; set; }
         public bool IsSelected { get; set; }
         public List<Group> Groups { get; set; }
     }

@@ -210,6 +210,7 @@ namespace ParentsBackend
                 {
                     Id = c.Profile.Id,
                     FirstName = c.Profile.FirstName,
+                    UserPhoto = c.Profile.UserPhoto,
                     Groups = store.Events.Where(e => e.ChildId == c.Profile.Id && e.Day == day && e.DayPart == dayPart).Select(e => (Group)ToEvent<ScheduleEvent>(store, e)).ToList()
                 });
                 return Json(new GetSiblingsGroupsResponse { Success = true, Siblings = new ObservableCollection<SiblingModel>(siblings) });
