@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using Parents.SoldeDex.ViewModels;
+using Xamarin.Forms;
 using Xunit;
 
 namespace App.Tests
@@ -20,6 +23,9 @@ namespace App.Tests
 
             Command("swipe {0} left", "(swipe)");
             app.WaitFor(DateTime.Today.AddMonths(1).ToString("MMMM yyyy"));
+            // The period's events are marked in the loaded months only: the next month's answer comes first.
+            var schedule = (ChildProfileViewModel)Shell.Current.CurrentPage.BindingContext;
+            RunningApp.WaitWhile(() => !schedule.Events.Keys.Any(day => day.Month == DateTime.Today.AddMonths(1).Month));
             RunningApp.WaitWhileTheServerIsBusy();
             Command("hold {0}", "Grid: 1 (hold)");
             Command("hold {0}", "Grid: 28 (hold)");
