@@ -860,6 +860,14 @@ namespace Xamarin.Forms.Platform.Android
                     }
                     return;
                 }
+                // Scrolling to the end of the items raises the threshold's event while one is set (0 or more).
+                Action end = () =>
+                {
+                    if (view.RemainingItemsThreshold >= 0)
+                    {
+                        view.SendRemainingItemsThresholdReached();
+                    }
+                };
                 foreach (var item in items)
                 {
                     var content = Create(view.ItemTemplate, item, view) as View ?? new Label { Text = item?.ToString() };
@@ -868,7 +876,7 @@ namespace Xamarin.Forms.Platform.Android
                     if (view is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
                     {
                         var chosen = selectable.SelectionMode == SelectionMode.Single ? Equals(selectable.SelectedItem, item) : selectable.SelectedItems?.Contains(item) == true;
-                        Add("Item: " + Texts(content) + (chosen ? " *" : string.Empty), () =>
+                        var entry = Add("Item: " + Texts(content) + (chosen ? " *" : string.Empty), () =>
                         {
                             if (selectable.SelectionMode == SelectionMode.Single)
                             {
@@ -879,11 +887,17 @@ namespace Xamarin.Forms.Platform.Android
                                 selectable.SelectedItems.Add(item);
                             }
                         });
+                        entry.End = end;
                         Inside(content);
                     }
                     else
                     {
-                        View(content);
+                        new Walker(_text, (line, tap, type) =>
+                        {
+                            var entry = _add(line, tap, type);
+                            entry.End = entry.End ?? end;
+                            return entry;
+                        }).View(content);
                     }
                 }
             }

@@ -134,7 +134,7 @@ namespace App.Tests
             var bookshelf = (Parents.SoldeDex.ViewModels.BookshelfViewModel)Shell.Current.CurrentPage.BindingContext;
             WaitUntilIdle();
 
-            bookshelf.BookshelfDocumentsThresholdReachedCommand.Execute(null);
+            ScrollToTheEnd("Link: Opening hours");
             var screen = app.WaitFor("Link: House rules");
             Assert.Contains("Link: Opening hours", screen);
             Assert.Equal(-1, bookshelf.BookshelfDocumentsRemainingItemsThreshold);
@@ -153,6 +153,12 @@ namespace App.Tests
             {
                 Thread.Sleep(100);
             }
+        }
+
+        private static void ScrollToTheEnd(string element)
+        {
+            RunningApp.Screen.Render();
+            RunningApp.Screen.Command("end " + RunningApp.Screen.Number(element));
         }
 
         private static void WaitWithout(string text)
@@ -212,7 +218,7 @@ namespace App.Tests
             app.WaitFor("Link: F01");
             var invoices = (Parents.SoldeDex.ViewModels.FinanceInvoicesViewModel)Shell.Current.CurrentPage.BindingContext;
             WaitUntilIdle();
-            invoices.InvoicesThresholdReachedCommand.Execute(null);
+            ScrollToTheEnd("Link: F01");
             Assert.Equal(new[] { "F01", "F02", "F03", "F04", "F05", "F06" }, Links(app.WaitFor("Link: F06")));
             Assert.Equal(-1, invoices.InvoicesRemainingItemsThreshold);
         }
@@ -222,15 +228,15 @@ namespace App.Tests
         {
             using var app = Open("Tab: Finance", "Link: F01");
             app.Tap("Top tab: Yearly reports");
-            Assert.Equal(new[] { "Yearly report 1", "Yearly report 3", "Yearly report 2" }, Links(app.WaitFor("Link: Yearly report 2")));
+            Assert.Equal(new[] { "Yearly report KDV 2025", "Yearly report BSO 2025", "Yearly report KDV 2024" }, Links(app.WaitFor("Link: Yearly report KDV 2024")));
 
             app.Type("Entry:", "BSO");
             app.Tap("Regenboog BSO");
-            WaitWithout("Link: Yearly report 1");
-            Assert.Equal(new[] { "Yearly report 3" }, Links(app.WaitFor("Link: Yearly report 3")));
+            WaitWithout("Link: Yearly report KDV 2025");
+            Assert.Equal(new[] { "Yearly report BSO 2025" }, Links(app.WaitFor("Link: Yearly report BSO 2025")));
 
             var opened = CrossXamarinFormsSaveOpenPDFPackage.OpenedFiles.Count;
-            app.Tap("Link: Yearly report 3");
+            app.Tap("Link: Yearly report BSO 2025");
             Assert.Equal("YearlyReport_3.pdf", Path.GetFileName(WaitForNew(() => CrossXamarinFormsSaveOpenPDFPackage.OpenedFiles, opened).FilePath));
 
             app.Tap("Button: Download");

@@ -209,10 +209,15 @@ namespace App.Tests
             app.WaitFor("Button: Remove");
             app.Tap("Button: Update");
             app.Type("0301234567", "0307654321");
+            app.Tap("CachedImage");
+            app.Tap("Button: " + MediaManager.MediaTakePhoto);
+            app.WaitFor("/IMG_");
             app.Tap("Button: Save");
             app.WaitFor("The contact person has been saved.");
             app.Tap("Button: OK");
-            Assert.Contains("0307654321", app.WaitFor("Button: Remove"));
+            var details = app.WaitFor("Button: Remove");
+            Assert.Contains("0307654321", details);
+            Assert.Contains("/IMG_", details); // the new photo
             Assert.Equal("0307654321", app.Store.ContactPersons.Single(p => p.Id == 1).Phone);
 
             app.Tap("Button: Remove");

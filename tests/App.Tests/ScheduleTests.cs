@@ -339,8 +339,11 @@ namespace App.Tests
             app.WaitFor("== Popup: ActionRequestConfirmationPopup");
             app.Tap("Button: OK");
             app.WaitFor("== ManageChildrenView");
-            app.Tap("Grid: Lotte | 13:00-18:00");
-            app.Tap("Grid: Daan | 13:00-18:00");
+            app.Tap("Button: Type of care");
+            Assert.Contains("Link: Lotte", app.WaitFor("== Popup: SelectionTypeOfCarePopup"));
+            app.Tap("CheckBox"); // the type of care: both children
+            app.Tap("AbsoluteLayout"); // closes the popup
+            app.WaitFor("CheckBox: [x]");
             app.Tap("Button: Next step"); // Care moments
 
             RunningApp.WaitWhile(() => app.Store.Events.Where(e => e.Id == 1 || e.Id == 2).Any(e => e.Status != SheduleStatus.Absent));

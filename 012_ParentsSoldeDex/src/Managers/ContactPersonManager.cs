@@ -151,8 +151,9 @@ namespace Parents.SoldeDex.Managers
             ContactPersonEntityViewModel item = ContactPersons.FirstOrDefault(x => x.Id == viewModel.Id);
             if (item != null)
             {
+                var photo = viewModel.Photo;
                 item.Entity = model;
-                item.Photo = viewModel.Photo;
+                item.Photo = photo;
                 // The signal returns the cached instance, so callers can go on working with the
                 // object shown in the list.
                 signal.ContactPerson = item;

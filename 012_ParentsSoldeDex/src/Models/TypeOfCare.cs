@@ -13,11 +13,7 @@ namespace Parents.SoldeDex.Models
         /// <summary>
         /// Raised when the name or the selection changes.
         /// </summary>
-        public new event PropertyChangedEventHandler PropertyChanged
-        {
-            add => base.PropertyChanged += value;
-            remove => base.PropertyChanged -= value;
-        }
+        public new event PropertyChangedEventHandler PropertyChanged;
 
         public string Name
         {
@@ -46,6 +42,16 @@ namespace Parents.SoldeDex.Models
 
                 _isSelected = value;
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(IsSelected)));
+            }
+        }
+
+        protected override void OnPropertyChanged(PropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+
+            if (e.PropertyName == nameof(Name) || e.PropertyName == nameof(IsSelected))
+            {
+                PropertyChanged?.Invoke(this, e);
             }
         }
 

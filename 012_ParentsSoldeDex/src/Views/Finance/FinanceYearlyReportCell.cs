@@ -18,7 +18,7 @@ namespace Parents.SoldeDex.Views.Finance
             BindableProperty.Create(nameof(OpenPdfCommand), typeof(ICommand), typeof(FinanceYearlyReportCell));
 
         public FinanceYearlyReportCell()
-            : base(nameof(YearlyReport), nameof(OpenPdfCommand), "YearlyReport.Id", AppResourcesService.Instance.GetValue("YearlyReport") + " {0}")
+            : base(nameof(YearlyReport), nameof(OpenPdfCommand), "YearlyReport.Name", AppResourcesService.Instance.GetValue("YearlyReport") + " {0}")
         {
         }
 
