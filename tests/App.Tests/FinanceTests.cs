@@ -134,7 +134,7 @@ namespace App.Tests
             var bookshelf = (Parents.SoldeDex.ViewModels.BookshelfViewModel)Shell.Current.CurrentPage.BindingContext;
             WaitUntilIdle();
 
-            ScrollToTheEnd("Link: Opening hours");
+            app.Command("end {0}", "Link: Opening hours");
             var screen = app.WaitFor("Link: House rules");
             Assert.Contains("Link: Opening hours", screen);
             Assert.Equal(-1, bookshelf.BookshelfDocumentsRemainingItemsThreshold);
@@ -153,12 +153,6 @@ namespace App.Tests
             {
                 Thread.Sleep(100);
             }
-        }
-
-        private static void ScrollToTheEnd(string element)
-        {
-            RunningApp.Screen.Render();
-            RunningApp.Screen.Command("end " + RunningApp.Screen.Number(element));
         }
 
         private static void WaitWithout(string text)
@@ -218,7 +212,7 @@ namespace App.Tests
             app.WaitFor("Link: F01");
             var invoices = (Parents.SoldeDex.ViewModels.FinanceInvoicesViewModel)Shell.Current.CurrentPage.BindingContext;
             WaitUntilIdle();
-            ScrollToTheEnd("Link: F01");
+            app.Command("end {0}", "Link: F01");
             Assert.Equal(new[] { "F01", "F02", "F03", "F04", "F05", "F06" }, Links(app.WaitFor("Link: F06")));
             Assert.Equal(-1, invoices.InvoicesRemainingItemsThreshold);
         }

@@ -125,6 +125,13 @@ namespace App.Tests
             Screen.Tap(Screen.Number(element));
         }
 
+        /// <summary>Types one of the text screen's gesture commands for the element shown with the given text.</summary>
+        public void Command(string command, string element)
+        {
+            Screen.Render();
+            Screen.Command(string.Format(command, Screen.Number(element)));
+        }
+
         public void LogIn(string email, string password)
         {
             WaitFor("Log in");

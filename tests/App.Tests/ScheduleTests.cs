@@ -210,27 +210,18 @@ namespace App.Tests
             Assert.Equal((1, "morning", "08:00", "13:00", SheduleStatus.Request), (request.GroupId, request.DayPart, request.TimeStart, request.TimeEnd, request.Status));
         }
 
-        /// <summary>
-        /// Types one of the text screen's gesture commands for the element shown with the given text.
-        /// </summary>
-        private static void Command(string command, string element)
-        {
-            RunningApp.Screen.Render();
-            RunningApp.Screen.Command(string.Format(command, RunningApp.Screen.Number(element)));
-        }
-
         [Fact]
         public void Gestures_SwipeToTheNextMonthAndHoldTwoDays_SelectsTheEventsBetween()
         {
             using var app = OpenSchedule();
 
-            Command("swipe {0} left", "(swipe)");
+            app.Command("swipe {0} left", "(swipe)");
             app.WaitFor(DateTime.Today.AddMonths(1).ToString("MMMM yyyy"));
             // The period's events are marked in the loaded months only: the next month's answer comes first.
             RunningApp.WaitWhile(() => !Schedule.Events.Keys.Any(day => day.Month == DateTime.Today.AddMonths(1).Month));
             RunningApp.WaitWhileTheServerIsBusy();
-            Command("hold {0}", "Grid: 1 (hold)");
-            Command("hold {0}", "Grid: 28 (hold)");
+            app.Command("hold {0}", "Grid: 1 (hold)");
+            app.Command("hold {0}", "Grid: 28 (hold)");
 
             app.WaitFor("Button: Clear selection");
         }
