@@ -97,13 +97,28 @@ namespace App.Tests
 
         public string WaitFor(string text) => Screen.WaitFor(text, Timeout);
 
-        /// <summary>The app answers on other threads: waits while <paramref name="pending"/> holds, at most the timeout.</summary>
+        /// <summary>
+        /// The app answers on other threads: waits while <paramref name="pending"/> holds, at most the timeout
+        /// (a collection that the app changes while <paramref name="pending"/> reads it counts as pending).
+        /// </summary>
         public static void WaitWhile(Func<bool> pending)
         {
             var deadline = DateTime.Now + Timeout;
-            while (pending() && DateTime.Now < deadline)
+            while (Pending(pending) && DateTime.Now < deadline)
             {
                 System.Threading.Thread.Sleep(100);
+            }
+        }
+
+        private static bool Pending(Func<bool> pending)
+        {
+            try
+            {
+                return pending();
+            }
+            catch (InvalidOperationException)
+            {
+                return true;
             }
         }
 
