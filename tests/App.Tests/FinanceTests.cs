@@ -258,6 +258,8 @@ namespace App.Tests
             Assert.DoesNotContain("Top tab:", screen);
 
             app.Tap("Tab: Home");
+            // The pages' answers are handled before the theme is reset and the tabs are rebuilt.
+            RunningApp.WaitWhileTheServerIsBusy();
             app.Tap("Toolbar: Log out");
             app.WaitFor("Button: OK");
             app.Tap("Button: OK");
@@ -265,6 +267,7 @@ namespace App.Tests
             app.WaitFor("De Regenboog");
             app.Tap("De Regenboog");
             app.WaitFor("Hello, Chris");
+            RunningApp.WaitWhileTheServerIsBusy();
             app.Tap("Tab: Finance");
             Assert.Contains("Top tab: Yearly reports", app.WaitFor("Top tab: Invoices"));
         }
