@@ -143,7 +143,8 @@ namespace App.Tests
 
             RunningApp.WaitWhile(() => (Schedule.Events[tomorrow].Cast<Group>().Where(e => e.DayPart == "afternoon").Any(e => e.Status != SheduleStatus.Sick)
                     || app.Store.Events.Any(e => e.Day == tomorrow && e.DayPart == "afternoon" && e.Status != SheduleStatus.Sick)));
-            Assert.All(Schedule.Events[tomorrow].Cast<Group>().Where(e => e.DayPart == "afternoon"), e => Assert.Equal(SheduleStatus.Sick, e.Status));
+            // A copy: the day's list is rebuilt when the month's answer comes again.
+            Assert.All(Schedule.Events[tomorrow].Cast<Group>().ToArray().Where(e => e.DayPart == "afternoon"), e => Assert.Equal(SheduleStatus.Sick, e.Status));
             Assert.All(app.Store.Events.Where(e => e.Day == tomorrow && e.DayPart == "afternoon"), e => Assert.Equal(SheduleStatus.Sick, e.Status));
             app.WaitFor("The change has been saved.");
             app.Tap("Button: OK");
