@@ -68,7 +68,8 @@ namespace Xamarin.Forms.Platform.Android
                 ((VisualElement)element).FocusChangeRequested -= OpenPicker;
                 ((VisualElement)element).FocusChangeRequested += OpenPicker;
             }
-            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+            // A copy, which the app may change meanwhile: a child it adds then may be read as null.
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList().Where(c => c != null))
             {
                 Enable(child);
             }
