@@ -145,6 +145,8 @@ namespace App.Tests
         {
             Screen.Render();
             Screen.Command(string.Format(command, Screen.Number(element)));
+            // A person's next gesture comes after the answers to this one.
+            WaitWhileTheServerIsBusy();
         }
 
         public void LogIn(string email, string password)

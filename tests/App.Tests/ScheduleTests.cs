@@ -52,6 +52,8 @@ namespace App.Tests
                 .First(v => v.BindingContext is Common.SoldeDex.Controls.Calendar.Models.DayModel d && d.Date == day && Xamarin.CommunityToolkit.Effects.TouchEffect.GetLongPressCommand(v) != null);
             Device.BeginInvokeOnMainThread(() => Xamarin.CommunityToolkit.Effects.TouchEffect.GetLongPressCommand(dayView)
                 .Execute(Xamarin.CommunityToolkit.Effects.TouchEffect.GetLongPressCommandParameter(dayView)));
+            // A person's next press comes after the answers to this one.
+            RunningApp.WaitWhileTheServerIsBusy();
         }
 
         /// <summary>
