@@ -35,12 +35,12 @@ namespace SelviLia.Framework.Extensibility
 			// 4. 이 경우에도 null이면 null, 서비스가 여러개면 예외
 
 			IDictionary<object, IEnumerable<string>> strategies;
-			// A type with no local registration returns null at once, so children are searched
-			// only for types also registered here.
-			if(_Strategies.TryGetValue(typeof(TService), out strategies) == false) return null;
+			// A type with no local registration has no local strategies, and children are still
+			// searched for it.
+			_Strategies.TryGetValue(typeof(TService), out strategies);
 			// A strategy matches when its key list contains the requested key, so a null key only
 			// finds strategies registered without keys.
-			var resolutions = strategies.Where(p => p.Value != null && p.Value.Contains(key)).Select(p => p.Key).ToArray();
+			var resolutions = strategies == null ? new object[0] : strategies.Where(p => p.Value != null && p.Value.Contains(key)).Select(p => p.Key).ToArray();
 			if(resolutions.Length == 1) return ((IServiceResolutionStrategy<TService>)resolutions[0]).Resolve(this, key);
 
 			// Two strategies for the same type and key are ambiguous. Register normally prevents
