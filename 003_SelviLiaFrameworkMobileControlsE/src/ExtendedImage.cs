@@ -209,18 +209,28 @@ namespace SelviLia.Framework.Mobile.Controls.ExtendedImage
 
             var task = new Task(taskAction);
 
-            taskQueue.Enqueue(task);
+            bool start;
+            lockSlim.EnterWriteLock();
+            try
+            {
+                taskQueue.Enqueue(task);
 
-            // The first three queued tasks are started here. From the fourth on, tasks start only
-            // from the completion chain in TaskRun.
-            if (taskQueue.Count < 4)
+                // The first three queued tasks are started here. From the fourth on, tasks start only
+                // from the completion chain in TaskRun.
+                start = taskQueue.Count < 4;
+            }
+            finally
+            {
+                lockSlim.ExitWriteLock();
+            }
+            if (start)
             {
                 TaskRun(lockSlim, taskQueue);
             }
         }
         private static void TaskRun(ReaderWriterLockSlim lockSlim, Queue<Task> taskQueue)
         {
-            lockSlim.EnterReadLock();
+            lockSlim.EnterWriteLock();
             try
             {
                 // Picks the first task that has not been started yet.
@@ -236,17 +246,28 @@ namespace SelviLia.Framework.Mobile.Controls.ExtendedImage
                 task.GetAwaiter().OnCompleted(() =>
                 {
 
-                    // The queue may already have been cleared by PageOnDisappearing.
-                    if (taskQueue.Any())
-                        taskQueue.Dequeue();
+                    bool hasMore;
+                    lockSlim.EnterWriteLock();
+                    try
+                    {
+                        // The queue may already have been cleared by PageOnDisappearing.
+                        if (taskQueue.Any())
+                            taskQueue.Dequeue();
 
-                    if (taskQueue.Any())
+                        hasMore = taskQueue.Any();
+                    }
+                    finally
+                    {
+                        lockSlim.ExitWriteLock();
+                    }
+
+                    if (hasMore)
                         TaskRun(lockSlim, taskQueue);
                 });
             }
             finally
             {
-                lockSlim.ExitReadLock();
+                lockSlim.ExitWriteLock();
             }
             
         }
@@ -260,7 +281,10 @@ namespace SelviLia.Framework.Mobile.Controls.ExtendedImage
                 {
 
                     // Runs on the main thread because Source is a UI property. The DefaultImage
-                    // string converts implicitly to a file ImageSource.
+                    // string converts implicitly to a file ImageSource. A value that is no longer
+                    // current is not applied.
+                    if (!Equals(newValue, control.SourceExtended) && !Equals(newValue, control.DefaultImage))
+                        return;
                     control.Source = imageSource == null && control.DefaultImage != null
                         ? (ImageSource) control.DefaultImage
                         : imageSource;
@@ -326,10 +350,26 @@ namespace SelviLia.Framework.Mobile.Controls.ExtendedImage
                 _listView = null;
             }
 
-            if (Tasks.Any())
-                Tasks.Clear();
-            if (TasksForDefaultImage.Any())
-                TasksForDefaultImage.Clear();
+            LockSlim.EnterWriteLock();
+            try
+            {
+                if (Tasks.Any())
+                    Tasks.Clear();
+            }
+            finally
+            {
+                LockSlim.ExitWriteLock();
+            }
+            LockSlimForDefaultImage.EnterWriteLock();
+            try
+            {
+                if (TasksForDefaultImage.Any())
+                    TasksForDefaultImage.Clear();
+            }
+            finally
+            {
+                LockSlimForDefaultImage.ExitWriteLock();
+            }
         }
     }
 }
