@@ -8,7 +8,7 @@ using SelviLia.Framework.Mobile.Signaling;
 
 namespace SelviLia.Framework.Mobile.Push.DroidFcm.Services
 {
-    [Service(Exported = true)]
+    [Service(Exported = false)]
     [IntentFilter(new[] {"com.google.firebase.MESSAGING_EVENT"})]
     internal class MessagingService : FirebaseMessagingService
     {
