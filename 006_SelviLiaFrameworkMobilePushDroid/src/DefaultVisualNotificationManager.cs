@@ -35,7 +35,7 @@ namespace SelviLia.Framework.Mobile.Push.DroidGcm
             var applicationInfo = context.PackageManager.GetApplicationInfo(context.PackageName, 0);
             // Request code 0 with OneShot means each new notification's intent replaces the
             // previous pending one, and it can fire only once.
-            var pendingIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.OneShot);
+            var pendingIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
             var builder = new NotificationCompat.Builder(context)
                 .SetSmallIcon(applicationInfo.Icon)

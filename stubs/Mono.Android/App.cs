@@ -240,6 +240,7 @@ namespace Android.App
     public enum PendingIntentFlags
     {
         OneShot = 0x40000000,
+        UpdateCurrent = 0x08000000,
     }
 
     public sealed class PendingIntent : Java.Lang.Object
