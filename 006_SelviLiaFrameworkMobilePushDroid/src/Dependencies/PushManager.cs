@@ -57,6 +57,10 @@ namespace SelviLia.Framework.Mobile.Push.DroidGcm.Dependencies
                 return;
             }
             var notificationData = intent.GetBundleExtra("notificationData");
+            if (notificationData == null)
+            {
+                return;
+            }
 
 
             var parser = ServiceContainerManager.Default.Resolve<IPushParser>() ?? new DefaultPushParser();
