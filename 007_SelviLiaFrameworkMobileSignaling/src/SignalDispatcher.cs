@@ -128,7 +128,7 @@ namespace SelviLia.Framework.Mobile.Signaling
 
             var listenerType = instance is Type ? instance as Type : instance.GetType();
 
-            AddToMap(typeof(TSignal), stage, CreateSignalListener(attr, handler.GetMethodInfo(), instance, listenerType));
+            AddToMap(typeof(TSignal), stage, CreateSignalListener(attr, handler.GetMethodInfo(), handler.Target, listenerType));
         }
 
         private static SignalListenerHandler CreateSignalListener(SignalListenerAttribute attr, MethodInfo info,
@@ -269,10 +269,16 @@ namespace SelviLia.Framework.Mobile.Signaling
             }
             finally
             {
-                ExecuteListenersForExecutionTime(signal, ExecutionStage.Finalizer);
-                // Setting the event last means a waiting SendSignalSync resumes only after every
-                // stage, including Finalizer.
-                mre?.Set();
+                try
+                {
+                    ExecuteListenersForExecutionTime(signal, ExecutionStage.Finalizer);
+                }
+                finally
+                {
+                    // Setting the event last means a waiting SendSignalSync resumes only after every
+                    // stage, including Finalizer.
+                    mre?.Set();
+                }
             }
         }
 
