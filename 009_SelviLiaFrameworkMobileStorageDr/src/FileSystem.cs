@@ -64,8 +64,13 @@ namespace SelviLia.Framework.Mobile.Storage.Droid
             using (var stream = File.Open(fullPath,File.Exists(fullPath) ? FileMode.Truncate : FileMode.OpenOrCreate,FileAccess.Write))
             {
                 var buffer = new byte[content.Length];
-                content.Read(buffer, 0, buffer.Length);
-                stream.Write(buffer, 0, buffer.Length);
+                var total = 0;
+                int read;
+                while (total < buffer.Length && (read = content.Read(buffer, total, buffer.Length - total)) > 0)
+                {
+                    total += read;
+                }
+                stream.Write(buffer, 0, total);
             }
         }
 
