@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using SelviLia.Framework.Mobile.Signaling.Interfaces;
 using Xamarin.Forms;
@@ -24,18 +25,30 @@ namespace SelviLia.Framework.Mobile.UI.Managers
         public TResult Sync<TResult>(Func<TResult> action)
         {
             var res = default(TResult);
+            ExceptionDispatchInfo error = null;
             using (ManualResetEvent mre = new ManualResetEvent(false))
             {
                 Device.BeginInvokeOnMainThread(
                     () =>
                     {
-                        res = action();
-                        mre.Set();
+                        try
+                        {
+                            res = action();
+                        }
+                        catch (Exception ex)
+                        {
+                            error = ExceptionDispatchInfo.Capture(ex);
+                        }
+                        finally
+                        {
+                            mre.Set();
+                        }
                     });
-                // An exception in the function skips Set, so this wait never ends.
+                // An exception in the function is passed back to the calling thread.
                 mre.WaitOne();
             }
 
+            error?.Throw();
             return res;
         }
     }
