@@ -75,7 +75,12 @@ namespace Parents.SoldeDex.CustomControls
             if (picker.IsDatePicker)
             {
                 // In date mode SelectedItem holds a date string, not a DateTime. It is read
-                // through ToString, so it must not be null here.
+                // through ToString; a null value only clears the entry text.
+                if (newvalue == null)
+                {
+                    picker.ExtendedEntry.Text = null;
+                    return;
+                }
                 picker.DatePicker.Date = newvalue.ToString().ToDateTime();
                 picker.ExtendedEntry.Text = picker.DatePicker.Date.ToAppString();
                 return;
@@ -190,9 +195,8 @@ namespace Parents.SoldeDex.CustomControls
         static void OnBorderWidthProperty(BindableObject bindable, object oldvalue, object newvalue)
         {
             var control = (DropdownFromEmployees)bindable;
-            // Only whole widths parse: 2 becomes "2" and then 2, while 1.5 becomes "1.5", which
-            // int.Parse rejects with a FormatException.
-            var newValue = int.Parse(newvalue?.ToString());
+            // The width is parsed as a float and truncated: 2 gives 2 and 1.5 gives 1.
+            var newValue = (int)float.Parse(newvalue?.ToString());
             control.ExtendedEntry.BorderWidth = newValue;
             control.Image.BorderWidth = newValue;
         }
@@ -409,11 +413,11 @@ namespace Parents.SoldeDex.CustomControls
             {
                 if (Picker.ItemDisplayBinding != null)
                 {
-                    // ItemDisplayBinding is looked up by reflection as a single property name. It
-                    // must name a public property of the item type whose value is not null. A
-                    // dotted path that the Picker's own Binding can follow finds no property here.
+                    // ItemDisplayBinding is looked up by reflection as a single property name. A
+                    // missing property or a null value leaves the text empty. A dotted path that
+                    // the Picker's own Binding can follow finds no property here.
                     var property = SelectedItem.GetType().GetRuntimeProperty(ItemDisplayBinding);
-                    ExtendedEntry.Text = property.GetValue(SelectedItem).ToString();
+                    ExtendedEntry.Text = property?.GetValue(SelectedItem)?.ToString();
                 }
                 else
                 {
