@@ -36,7 +36,12 @@ namespace Parents.SoldeDex.CustomControls
         }
 
         public static readonly BindableProperty PancakePositiveBorderColorProperty =
-            BindableProperty.Create(nameof(PancakePositiveBorderColor), typeof(Color), typeof(ExpandedPancakeRadioButton));
+            BindableProperty.Create(nameof(PancakePositiveBorderColor), typeof(Color), typeof(ExpandedPancakeRadioButton), propertyChanged: OnBorderColorValueChanged);
+
+        private static void OnBorderColorValueChanged(BindableObject bindable, object oldvalue, object newvalue)
+        {
+            ((ExpandedPancakeRadioButton) bindable).OnPropertyChanged(nameof(ExpandedPancakeRadioButton.PancakeColor));
+        }
 
         public Color PancakePositiveBorderColor
         {
@@ -52,7 +57,7 @@ namespace Parents.SoldeDex.CustomControls
         }
 
         public static readonly BindableProperty PancakeNegativeBorderColorProperty =
-            BindableProperty.Create(nameof(PancakeNegativeBorderColor), typeof(Color), typeof(ExpandedPancakeRadioButton));
+            BindableProperty.Create(nameof(PancakeNegativeBorderColor), typeof(Color), typeof(ExpandedPancakeRadioButton), propertyChanged: OnBorderColorValueChanged);
 
         public Color PancakeNegativeBorderColor
         {
@@ -208,7 +213,7 @@ namespace Parents.SoldeDex.CustomControls
 		private void RadioCheckedChanged(object sender, CheckedChangedEventArgs e)
         {
 	        Task.Delay(1000);
-            RadioButtonCommand.Execute(sender);
+            RadioButtonCommand?.Execute(sender);
         }
 
         /// <summary>
