@@ -71,9 +71,9 @@ namespace Parents.SoldeDex.Managers
             }
             else
             {
-                // This alert is not marshalled to the UI thread, although it can run after an
+                // This alert is marshalled to the UI thread, because it can run after an
                 // await.
-                ViewManager.ShowAlert(AppResourcesService.Instance.GetValue("PermissionDenied"), "fail permission", AppResourcesService.Instance.GetValue("Ok"));
+                await MainThreadHelper.InvokeOnMainThreadAsync(() => ViewManager.ShowAlert(AppResourcesService.Instance.GetValue("PermissionDenied"), "fail permission", AppResourcesService.Instance.GetValue("Ok")));
             }
         }
     }
