@@ -99,7 +99,7 @@ namespace Parents.SoldeDex.Services
 
             try
             {
-                return resourceManager.GetString(key);
+                return resourceManager.GetString(key, GetCulture());
             }
             catch (Exception)
             {
