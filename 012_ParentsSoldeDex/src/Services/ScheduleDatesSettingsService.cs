@@ -91,10 +91,12 @@ namespace Parents.SoldeDex.Services
                         // colour is added to it, so that entry's day part, description and status
                         // stay those of the first status seen. Dates match by exact DateTime
                         // equality.
-                        if (datesSettings.Any(ds => ds.Date == DateTime.Parse(dateStatus.Date, CultureInfo.InvariantCulture)) &&
-                            !datesSettings.First(ds => ds.Date == DateTime.Parse(dateStatus.Date, CultureInfo.InvariantCulture)).BorderColors.Contains(GetOutlineColor(dateStatus)))
+                        if (datesSettings.Any(ds => ds.Date == DateTime.Parse(dateStatus.Date, CultureInfo.InvariantCulture)))
                         {
-                            datesSettings.First(ds => ds.Date == DateTime.Parse(dateStatus.Date, CultureInfo.InvariantCulture)).BorderColors.Add(GetOutlineColor(dateStatus));
+                            if (!datesSettings.First(ds => ds.Date == DateTime.Parse(dateStatus.Date, CultureInfo.InvariantCulture)).BorderColors.Contains(GetOutlineColor(dateStatus)))
+                            {
+                                datesSettings.First(ds => ds.Date == DateTime.Parse(dateStatus.Date, CultureInfo.InvariantCulture)).BorderColors.Add(GetOutlineColor(dateStatus));
+                            }
                         }
                         else
                         {
