@@ -383,6 +383,8 @@ namespace Parents.SoldeDex.ViewModels
 				}
 			}
 
+			TypesOfCare = types;
+
 			types.ForEach(toc => toc.Init());
 
 			// A selection made on a type of care sets _isTypeOfCareSelection. While it is set, the
