@@ -60,6 +60,7 @@ namespace Parents.SoldeDex.ViewModels
                 _selectedEvents = value.OrderBy(gr => gr.Day).ToList();
                 // Grouping is rebuilt from the sorted list, so events inside each group keep day
                 // order.
+                EventsGroups.Clear();
                 SetEventsGroups();
                 OnPropertyChanged();
             }
