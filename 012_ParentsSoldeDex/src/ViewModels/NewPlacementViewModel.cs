@@ -414,12 +414,18 @@ namespace Parents.SoldeDex.ViewModels
         [SelviLia.Framework.Mobile.Signaling.Attributes.SignalListener(SelviLia.Framework.Mobile.Signaling.ExecutionStage.Success)]
         void GetBudgetsSuccess(GetBudgetsSignal signal)
         {
-            // Matches the budget reply to its group by route id. If no group or more than one
-            // group in the current Groups has that route, Single throws.
-            var group = Groups.Single(gr => gr.RouteId == signal.TrajectId);
-            group.FlexBudget = signal.FlexBudget;
-            group.AbsenceBudget = signal.AbsenceBudget;
-            group.VacationBudget = signal.VacationBudget;
+            // A budget belongs to a route on a date: a reply for a date that is no longer selected
+            // is ignored, and every group on the route gets it.
+            if (signal.Date != SelectedDate.ToServerString())
+            {
+                return;
+            }
+            foreach (var group in Groups.Where(gr => gr.RouteId == signal.TrajectId))
+            {
+                group.FlexBudget = signal.FlexBudget;
+                group.AbsenceBudget = signal.AbsenceBudget;
+                group.VacationBudget = signal.VacationBudget;
+            }
         }
 
         [SelviLia.Framework.Mobile.Signaling.Attributes.SignalListener(SelviLia.Framework.Mobile.Signaling.ExecutionStage.Fail)]
