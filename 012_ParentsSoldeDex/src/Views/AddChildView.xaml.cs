@@ -60,9 +60,9 @@ namespace Parents.SoldeDex.Views
 
         public Task RefreshAsync(Enum reason, object payload = null)
         {
-            // The update runs on a thread-pool thread, and the returned task completes when it
+            // The update runs on the main thread, and the returned task completes when it
             // finishes.
-            return Task.Run(() =>
+            return Device.InvokeOnMainThreadAsync(() =>
             {
                 // Only a List<AddChildDataEntityViewModel> payload is applied. Any other payload,
                 // including null, leaves the view model unchanged.
