@@ -32,8 +32,8 @@ namespace Parents.SoldeDex.Views {
         }
 
         public Task RefreshAsync(Enum reason, object payload = null) {
-            // The update runs on a thread-pool thread, not the UI thread.
-            return Task.Run(() => {
+            // The update runs on the UI thread.
+            return Device.InvokeOnMainThreadAsync(() => {
                 // Null or other payload types leave the page unchanged; reason is never read.
                 if (payload is GroupMessageViewModel message) {
                     this._viewModel.Message = message;
