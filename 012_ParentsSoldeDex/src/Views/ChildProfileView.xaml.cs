@@ -114,9 +114,9 @@ namespace Parents.SoldeDex.Views
 
         public Task RefreshAsync(Enum reason, object payload = null)
         {
-            // The work runs on a thread-pool thread, so the view-model updates below happen off
-            // the main thread.
-            return Task.Run(() =>
+            // The work runs on the main thread, so the view-model updates below stay on the UI
+            // thread.
+            return Device.InvokeOnMainThreadAsync(() =>
             {
                 // in the case when event is want to be deleted
                 if (payload is List<ScheduleEvent> eventsToDelete)
@@ -125,10 +125,10 @@ namespace Parents.SoldeDex.Views
                     foreach (var selectedEvent in _context.SelectedEvents)
                     {
                         // A selection is cleared only when no pending-deletion event shares its
-                        // id, its part of day or its date; matching any one of the three keeps it
+                        // id, its part of day and its date; only a match on all three keeps it
                         // selected.
                         var canRemoveSelection = eventsToDelete.All(schEv =>
-                            schEv.Id != selectedEvent.Id && schEv.PartDay != selectedEvent.PartDay &&
+                            schEv.Id != selectedEvent.Id || schEv.PartDay != selectedEvent.PartDay ||
                             schEv.Day.Date != selectedEvent.Day.Date);
 
                         if (canRemoveSelection)
