@@ -43,9 +43,9 @@ namespace Parents.SoldeDex.Views
 		}
 		public Task RefreshAsync(Enum reason, object payload=null)
 		{
-			// Runs on a thread-pool thread; any payload other than a GroupMessageViewModel is
+			// Runs on the main thread; any payload other than a GroupMessageViewModel is
 			// ignored.
-			return Task.Run(() =>
+			return Device.InvokeOnMainThreadAsync(() =>
 			{
 				if (payload is GroupMessageViewModel value)
 				{
