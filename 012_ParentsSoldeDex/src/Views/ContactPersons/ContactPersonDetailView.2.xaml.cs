@@ -139,7 +139,7 @@ namespace Parents.SoldeDex.Views.ContactPersons
         /// </summary>
         private void EditButton_Clicked(object sender, EventArgs e)
         {
-            Navigation.PushAsync(new ContactPersonDetailEditView(_contactPersonDetail, contactPersonDetailView));
+            Navigation.PushAsync(new ContactPersonDetailEditView(_contactPersonDetail, this));
         }
 
         /// <summary>
@@ -153,16 +153,16 @@ namespace Parents.SoldeDex.Views.ContactPersons
         private void workButton_Clicked(object sender, EventArgs e)
         {
             // A call starts only when a work number is present.
-            if (_contactPersonDetail.WorkPhoneNumber10 != null) PhoneCaller.CallPhone(_contactPersonDetail.WorkPhoneNumber10);
+            if (_contactPersonDetail?.WorkPhoneNumber10 != null) PhoneCaller.CallPhone(_contactPersonDetail.WorkPhoneNumber10);
         }
         private void homeButton_Clicked(object sender, EventArgs e)
         {
-            if (_contactPersonDetail.HomePhoneNumber10 != null) PhoneCaller.CallPhone(_contactPersonDetail.HomePhoneNumber10);
+            if (_contactPersonDetail?.HomePhoneNumber10 != null) PhoneCaller.CallPhone(_contactPersonDetail.HomePhoneNumber10);
         }
 
         private async void emailButton_Clicked(object sender, EventArgs e)
         {
-            if (_contactPersonDetail.Email != null) await Xamarin.Essentials.Email.ComposeAsync("", "", _contactPersonDetail.Email);
+            if (_contactPersonDetail?.Email != null) await Xamarin.Essentials.Email.ComposeAsync("", "", _contactPersonDetail.Email);
         }
         #endregion
         private async void backIcon_Tapped(object sender, EventArgs e)
