@@ -47,7 +47,7 @@ namespace Parents.SoldeDex.Views
 
         public Task RefreshAsync(System.Enum reason, object payload = null)
         {
-            return Task.Run(() =>
+            return Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
             {
                 // A null or non-message payload leaves the list unchanged; reason is ignored.
                 if (!(payload is GroupMessageViewModel groupMessageViewModel))
