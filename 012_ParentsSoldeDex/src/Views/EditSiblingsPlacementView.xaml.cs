@@ -33,8 +33,8 @@ namespace Parents.SoldeDex.Views
 
         public Task RefreshAsync(Enum reason, object payload = null)
         {
-            // This work runs on a thread-pool thread, not the UI thread.
-            return Task.Run(() =>
+            // This work runs on the UI thread.
+            return Device.InvokeOnMainThreadAsync(() =>
             {
                 // Any other payload, including null, leaves the model untouched.
                 if (payload is ScheduleEventWithSiblings schedule)
