@@ -29,8 +29,8 @@ namespace Parents.SoldeDex.Views
         /// </summary>
         public Task RefreshAsync(Enum reason, object payload = null)
         {
-            // Message is set and OnInitialize runs on a thread-pool thread, not the UI thread.
-            return Task.Run(() =>
+            // Message is set and OnInitialize runs on the UI thread.
+            return Device.InvokeOnMainThreadAsync(() =>
             {
                 if (payload is ViewModels.Entities.GroupMessageViewModel message)
                 {
