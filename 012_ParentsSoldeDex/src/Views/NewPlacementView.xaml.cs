@@ -151,9 +151,9 @@ namespace Parents.SoldeDex.Views
         /// </summary>
         public System.Threading.Tasks.Task RefreshAsync(Enum reason, object payload = null)
         {
-            // The body runs on a thread-pool thread, not the caller's thread. Payloads of any
+            // The body runs on the main thread. Payloads of any
             // other type, including null, leave the page unchanged.
-            return System.Threading.Tasks.Task.Run(() =>
+            return Device.InvokeOnMainThreadAsync(() =>
             {
                 if (payload is NewPlacementPayload newPlacement)
                 {
