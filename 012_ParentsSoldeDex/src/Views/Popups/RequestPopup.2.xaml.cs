@@ -298,6 +298,12 @@ namespace Parents.SoldeDex.Views.Popups
 					case (HttpResponseState.Fail, null):
 					{
 						await ShowErrorAsync();
+						if (retryRequested)
+						{
+							retryRequested = false;
+							OnRequestClicked(sender, e);
+							return;
+						}
 						break;
 					}
 					case (HttpResponseState.Success, RequestResponse result):
@@ -305,8 +311,8 @@ namespace Parents.SoldeDex.Views.Popups
 						break;
 					}
 				}
-				// The loading overlay is hidden and the popup closed even after an error, since
-				// ShowErrorAsync has already run to completion by then.
+				// The loading overlay is hidden and the popup closed even after a declined retry,
+				// since ShowErrorAsync has already run to completion by then.
 				UserDialogs.HideLoading();
 				await Disappear();
 			}
@@ -326,6 +332,12 @@ namespace Parents.SoldeDex.Views.Popups
 					case (HttpResponseState.Fail, null):
 					{
 						await ShowErrorAsync();
+						if (retryRequested)
+						{
+							retryRequested = false;
+							OnRequestClicked(sender, e);
+							return;
+						}
 						break;
 					}
 					case (HttpResponseState.Success, RequestResponse result):
@@ -341,7 +353,7 @@ namespace Parents.SoldeDex.Views.Popups
 
 		/// <summary>
 		/// Withdraws the placement request; a failure offers the same retry dialog, whose retry
-		/// path resends through OnRequestClicked rather than repeating the removal.
+		/// path repeats the removal.
 		/// </summary>
 		private async void OnRemovePlacementRequestClicked(object sender, EventArgs e)
 		{
@@ -362,6 +374,12 @@ namespace Parents.SoldeDex.Views.Popups
 				case (HttpResponseState.Fail, null):
 				{
 					await ShowErrorAsync();
+					if (retryRequested)
+					{
+						retryRequested = false;
+						OnRemovePlacementRequestClicked(sender, e);
+						return;
+					}
 					break;
 				}
 				case (HttpResponseState.Success, RequestResponse result):
@@ -373,6 +391,8 @@ namespace Parents.SoldeDex.Views.Popups
 			await Disappear();
 			
 		}
+
+		private bool retryRequested;
 
 		private async Task ShowErrorAsync()
 		{
@@ -389,10 +409,8 @@ namespace Parents.SoldeDex.Views.Popups
 				}
 				case true:
 				{
-					// Retry re-enters the request handler, which shows its own loading overlay
-					// again.
-					UserDialogs.ShowLoading(CommonStrings.LoadingData);
-					OnRequestClicked(null, null);
+					// Retry is left to the caller, which repeats its own operation.
+					retryRequested = true;
 					break;
 				}
 			}
