@@ -108,6 +108,8 @@ namespace Parents.SoldeDex.Views.Popups
 
         private void OnCancelButtonClicked(object sender, EventArgs e)
         {
+            TimeRange.StartTime = _oldTimeRange.StartTime;
+            TimeRange.EndTime = _oldTimeRange.EndTime;
             Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
         }
 
