@@ -73,9 +73,9 @@ namespace Parents.SoldeDex.Views
         /// <param name="payload">Payload</param>
         public Task RefreshAsync(Enum reason, object payload = null)
         {
-            // The body runs on a thread-pool thread, so the returned task completes only after the
+            // The body runs on the main thread, and the returned task completes only after the
             // context has been filled in.
-            return Task.Run(() =>
+            return Device.InvokeOnMainThreadAsync(() =>
             {
                 // A null payload or one of any other type leaves the page unchanged.
                 if (payload is EditPlacementPayload editPlacementPayload)

@@ -49,7 +49,7 @@ namespace Parents.SoldeDex.Views
 
         public Task RefreshAsync(Enum reason, object payload = null)
         {
-            return Task.Run(() =>
+            return Device.InvokeOnMainThreadAsync(() =>
             {
                 var price = (payload as ScheduleEventWithSiblings);
 

@@ -113,7 +113,7 @@ namespace Parents.SoldeDex.Views
 
 		public Task RefreshAsync(Enum reason, object payload = null)
 		{
-			return Task.Run(() =>
+			return Device.InvokeOnMainThreadAsync(() =>
 			{
 				if (payload is PhotoDetailsPayload photoDetailsPayload)
 				{

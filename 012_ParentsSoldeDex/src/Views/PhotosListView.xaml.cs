@@ -43,7 +43,7 @@ namespace Parents.SoldeDex.Views
 
         public Task RefreshAsync(Enum reason, object payload = null)
         {
-            return Task.Run(() =>
+            return Device.InvokeOnMainThreadAsync(() =>
             {
                 // A null payload or any other payload type is ignored.
                 if (payload is List<Photo> newPhotos)

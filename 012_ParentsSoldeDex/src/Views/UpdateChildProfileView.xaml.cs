@@ -36,7 +36,7 @@ namespace Parents.SoldeDex.Views
 
 		public Task RefreshAsync(Enum reason, object payload = null)
 		{
-			return Task.Run(() =>
+			return Device.InvokeOnMainThreadAsync(() =>
 			{
 				// A null payload or one of any other type leaves the view model unchanged.
 				if (payload is UpdateChildProfilePayload updateChildProfilePayload)
