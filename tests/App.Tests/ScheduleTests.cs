@@ -324,7 +324,7 @@ namespace App.Tests
             // The date pickers' dialogs.
             Device.BeginInvokeOnMainThread(() => page.FindByName<DatePicker>("LastDateSelector").Date = DateTime.Today.AddDays(2));
             app.WaitFor("Grid: Daan | 13:00-18:00");
-            var care = ((ManageChildrenViewModel)page.BindingContext).StatusEvents.Single(s => s.Type == EventType.CareMoments).Events.First();
+            var care = ((ManageChildrenViewModel)page.BindingContext).StatusEvents.Single(s => s.Type == EventType.CareMoments).Events.First(e => e.Day == DateTime.Today.AddDays(1));
             // The swipe that shows the event's menu.
             Device.BeginInvokeOnMainThread(() => care.SideMenuState = Xamarin.CommunityToolkit.UI.Views.SideMenuState.LeftMenuShown);
             app.Tap("Button: \uf044");
