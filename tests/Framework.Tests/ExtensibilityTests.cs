@@ -23,6 +23,19 @@ namespace Framework.Tests
         }
 
         [Fact]
+        public void ServiceRegisteredOnlyInAChildResolvesFromTheParent()
+        {
+            var container = new ServiceContainer();
+            var child = new ServiceContainer();
+            container.AddChild("child", child);
+            var service = new Service();
+            child.Register(service);
+
+            Assert.Same(service, container.Resolve<Service>());
+            Assert.Same(service, child.Resolve<Service>());
+        }
+
+        [Fact]
         public void NewDefaultReplacesOld()
         {
             ServiceContainerManager.Default.Register(new Service());

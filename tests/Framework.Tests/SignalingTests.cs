@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using SelviLia.Framework.Mobile.Signaling;
 using SelviLia.Framework.Mobile.Signaling.Attributes;
 using SelviLia.Framework.Mobile.Signaling.Base;
@@ -13,6 +14,8 @@ namespace Framework.Tests
         public class OrderSignal : BaseSignal { }
 
         public class FailSignal : BaseSignal { }
+
+        public class FinalizerFailSignal : BaseSignal { }
 
         public class Listener
         {
@@ -41,6 +44,9 @@ namespace Framework.Tests
 
             [SignalListener(ExecutionStage.Finalizer)]
             private void FailFinalizer(FailSignal s) => Calls.Add("Finalizer");
+
+            [SignalListener(ExecutionStage.Finalizer)]
+            private void FinalizerFail(FinalizerFailSignal s) => throw new InvalidOperationException();
         }
 
         private readonly SignalDispatcher _dispatcher;
@@ -70,6 +76,21 @@ namespace Framework.Tests
             // BaseViewModel.ShowErrorAsync classifies by the inner exception.
             Assert.IsType<InvalidOperationException>(signal.Exception.InnerException);
             Assert.Equal(new[] { "Fail", "Finalizer" }, _listener.Calls);
+        }
+
+        [Fact]
+        public void ThrowingFinalizerStillReleasesTheSyncSender()
+        {
+            Assert.True(Task.Run(() => _dispatcher.SendSignalSync(new FinalizerFailSignal())).Wait(5000));
+        }
+
+        [Fact]
+        public void ListenerRegisteredAsALambdaRuns()
+        {
+            _dispatcher.RegisterListener<OrderSignal>(_listener, s => _listener.Calls.Add("Lambda"), ExecutionStage.OnSuccess);
+            _dispatcher.SendSignalSync(new OrderSignal());
+
+            Assert.Contains("Lambda", _listener.Calls);
         }
 
         [Fact]
