@@ -11,7 +11,7 @@ namespace GcmPushExample
 {
     /// <summary>
     /// The example app's launcher activity: it starts Forms and the signal dispatcher, then registers
-    /// the device for GCM push through 006.
+    /// the device for GCM push through SelviLia.Framework.Mobile.Push.DroidGcm.
     /// </summary>
     public class MainActivity : FormsAppCompatActivity
     {

@@ -8,7 +8,7 @@ using SelviLia.Framework.Mobile.Signaling.Attributes;
 namespace GcmPushExample
 {
     /// <summary>
-    /// Listens to the push signals of 006, prints them and lets the example wait for them.
+    /// Listens to the push signals of SelviLia.Framework.Mobile.Push.DroidGcm, prints them and lets the example wait for them.
     /// </summary>
     public class PushLog
     {

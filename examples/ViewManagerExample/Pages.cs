@@ -35,7 +35,7 @@ namespace ViewManagerExample
     }
 
     /// <summary>
-    /// The tabbed page of 010 with one tab per view model, each the page registered for it.
+    /// The tabbed page of SelviLia.Framework.Mobile.UI with one tab per view model, each the page registered for it.
     /// </summary>
     public class TabsPage : CustomTabbedPage
     {

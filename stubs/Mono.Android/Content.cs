@@ -77,7 +77,7 @@ namespace Android.Content
     {
     }
 
-    /// <summary>A set of actions an intent is matched against (named by 006's usings only).</summary>
+    /// <summary>A set of actions an intent is matched against (named by SelviLia.Framework.Mobile.Push.DroidGcm's usings only).</summary>
     public class IntentFilter : Java.Lang.Object
     {
     }
