@@ -241,7 +241,7 @@ namespace Parents.SoldeDex.Managers
         }
 
         [SignalListener]
-        private void UpdateSсheduleStatusSignalOn(UpdateScheduleStatusSignal signal)
+        private void UpdateScheduleStatusSignalOn(UpdateScheduleStatusSignal signal)
         {
             // A date that fails to parse is not rejected: TryParse leaves DateTime.MinValue, and
             // that value is sent as start_date.
@@ -261,9 +261,9 @@ namespace Parents.SoldeDex.Managers
         }
 
         [SignalListener]
-        private void UpdateDaySсheduleStatusSignalOn(UpdateDayScheduleStatusSignal signal)
+        private void UpdateDayScheduleStatusSignalOn(UpdateDayScheduleStatusSignal signal)
         {
-            // Same request as UpdateSсheduleStatusSignalOn, but the id, date and route flag come
+            // Same request as UpdateScheduleStatusSignalOn, but the id, date and route flag come
             // from a group schedule entry instead of a schedule day.
             DateTime.TryParse(signal.GroupSchedule.Date, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date);
             var url = $"{UrlChildren}/{UrlUpdateSheduleStatus}";

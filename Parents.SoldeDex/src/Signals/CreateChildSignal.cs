@@ -8,13 +8,9 @@ namespace Parents.SoldeDex.Signals
     /// </summary>
     public class CreateChildSignal : BaseSignal
     {
-        /// <summary>
-        /// The parameter name starts with a non-Latin letter, so name-based lookups of this
-        /// parameter will not match a Latin spelling.
-        /// </summary>
-        public CreateChildSignal(ChildEntityViewModel сhildEntityViewModel)
+        public CreateChildSignal(ChildEntityViewModel childEntityViewModel)
         {
-            ChildEntityViewModel = сhildEntityViewModel;
+            ChildEntityViewModel = childEntityViewModel;
         }
 
         /// <summary>
