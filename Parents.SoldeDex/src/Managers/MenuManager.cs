@@ -218,7 +218,6 @@ namespace Parents.SoldeDex.Managers
                 loginTab.IsVisible = false;
             }
 
-            var seer = Newtonsoft.Json.JsonConvert.SerializeObject(Organization.Entity);
             // The "//" route makes HomeView the root of the shell.
             NavigationService.GetInstance().GoToAsync($"//HomeView");
         }

@@ -233,8 +233,8 @@ namespace Parents.SoldeDex.ViewModels
         private async void OnAdd(object obj)
         {
             // The add-child data is requested only when the user confirms the alert.
-            var i = await ViewManager.ShowAlert("", AppResourcesService.Instance.GetValue("AddChildPopup"), AppResourcesService.Instance.GetValue("Ok"), AppResourcesService.Instance.GetValue("Cancel"));
-            if (i)
+            var confirmed = await ViewManager.ShowAlert("", AppResourcesService.Instance.GetValue("AddChildPopup"), AppResourcesService.Instance.GetValue("Ok"), AppResourcesService.Instance.GetValue("Cancel"));
+            if (confirmed)
                 SignalDispatcher.SendSignal(new GetAddChildDataSignal());
         }
 

@@ -16,7 +16,7 @@ namespace Parents.SoldeDex.Views
         {
             // Star widths 0.9, 5, 1, 1 and 1 split the row into 8.9 parts. The month text gets
             // 5/8.9, about 56%, and each icon column gets about 11%.
-            var templateStack = new Grid()
+            var headerGrid = new Grid()
             {
                 Margin = new Thickness(0,2),
                 Padding = new Thickness(0,0,0,20),
@@ -40,7 +40,7 @@ namespace Parents.SoldeDex.Views
             Binding scheduleInfoCommandParameterBinding = new Binding(".", mode: BindingMode.OneWay, source: scheduleInfoLabel);
             scheduleInfo.SetBinding(TapGestureRecognizer.CommandParameterProperty, scheduleInfoCommandParameterBinding);
             scheduleInfoLabel.GestureRecognizers.Add(scheduleInfo);
-            templateStack.Children.Add(scheduleInfoLabel);
+            headerGrid.Children.Add(scheduleInfoLabel);
 
             Label choosedDateText = new Label()
             {
@@ -54,7 +54,7 @@ namespace Parents.SoldeDex.Views
             Binding choosedDateTextBinding = new Binding(path: "ChoosedMonth", mode: BindingMode.OneWay, source: control, stringFormat: "{0:MMMM yyyy}");
             choosedDateText.SetBinding(Label.TextProperty, choosedDateTextBinding);
 
-            templateStack.Children.Add(choosedDateText);
+            headerGrid.Children.Add(choosedDateText);
             // The column is an attached property, so setting it after Add still moves the label.
             Grid.SetColumn(choosedDateText, 1);
 
@@ -65,7 +65,7 @@ namespace Parents.SoldeDex.Views
             Binding choosedDateCommandBinding = new Binding("ToCurrentDateCommand", mode: BindingMode.OneWay, source: control);
             goToCurrentDate.SetBinding(TapGestureRecognizer.CommandProperty, choosedDateCommandBinding);
             chooseDate.GestureRecognizers.Add(goToCurrentDate);
-            templateStack.Children.Add(chooseDate);
+            headerGrid.Children.Add(chooseDate);
             Grid.SetColumn(chooseDate, 2);
 
             // Unlike the dynamic resources above, this colour is read once from this view's own
@@ -76,7 +76,7 @@ namespace Parents.SoldeDex.Views
             Binding previousDateCommandBinding = new Binding("PreviousMonthCommand", mode: BindingMode.OneWay, source: control);
             previousDate.SetBinding(TapGestureRecognizer.CommandProperty, previousDateCommandBinding);
             preiousMonth.GestureRecognizers.Add(previousDate);
-            templateStack.Children.Add(preiousMonth);
+            headerGrid.Children.Add(preiousMonth);
             Grid.SetColumn(preiousMonth, 3);
 
             // Mirrors the previous-month label, with its own command and column 4.
@@ -85,10 +85,10 @@ namespace Parents.SoldeDex.Views
             Binding nextMonthCommandBinding = new Binding("NextMonthCommand", mode: BindingMode.OneWay, source: control);
             nextmonthDate.SetBinding(TapGestureRecognizer.CommandProperty, nextMonthCommandBinding);
             nextMonth.GestureRecognizers.Add(nextmonthDate);
-            templateStack.Children.Add(nextMonth);
+            headerGrid.Children.Add(nextMonth);
             Grid.SetColumn(nextMonth, 4);
 
-            return templateStack;
+            return headerGrid;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Parents.SoldeDex.Views
             var groupSeparator = new BoxView();
 
             var scrollView = new ScrollView();
-            var stackLayout = new Grid();
+            var contentGrid = new Grid();
 
             var dateRow = new Grid();
             var dateIconLabel = new Label();
@@ -152,8 +152,8 @@ namespace Parents.SoldeDex.Views
             scrollView.SetValue(Grid.RowProperty, 1);
             scrollView.SetValue(ScrollView.VerticalScrollBarVisibilityProperty, ScrollBarVisibility.Never);
 
-            stackLayout.SetValue(Grid.RowDefinitionsProperty, new RowDefinitionCollectionTypeConverter().ConvertFromInvariantString("Auto, Auto, Auto, Auto, Auto"));
-            stackLayout.SetValue(Grid.RowSpacingProperty, 13d);
+            contentGrid.SetValue(Grid.RowDefinitionsProperty, new RowDefinitionCollectionTypeConverter().ConvertFromInvariantString("Auto, Auto, Auto, Auto, Auto"));
+            contentGrid.SetValue(Grid.RowSpacingProperty, 13d);
 
             dateRow.SetValue(Grid.RowProperty, 0);
             dateRow.SetValue(Grid.RowDefinitionsProperty, new RowDefinitionCollectionTypeConverter().ConvertFromInvariantString("Auto, 13"));
@@ -203,7 +203,7 @@ namespace Parents.SoldeDex.Views
             dateSeparator.Style = (Style)StaticResource("SeparatorBoxViewStyle");
             dateRow.Children.Add(dateSeparator);
 
-            stackLayout.Children.Add(dateRow);
+            contentGrid.Children.Add(dateRow);
 
             financeExpanded.SetValue(Grid.RowProperty, 1);
             financeExpanded.SetValue(global::Xamarin.CommunityToolkit.UI.Views.Expander.AnimationLengthProperty, 0u);
@@ -264,12 +264,12 @@ namespace Parents.SoldeDex.Views
             financeExpanded.SetValue(global::Xamarin.CommunityToolkit.UI.Views.Expander.HeaderProperty, financeExpanderHeader);
 
             var financeContentTemplate = new FinanceContentTemplate();
-            financeContentTemplate.parentValues = new object[] { financeTemplate, financeExpanded, stackLayout, scrollView, rootGrid, this };
+            financeContentTemplate.parentValues = new object[] { financeTemplate, financeExpanded, contentGrid, scrollView, rootGrid, this };
             financeContentTemplate.root = this;
             ((global::Xamarin.Forms.Internals.IDataTemplate)financeTemplate).LoadTemplate = financeContentTemplate.LoadDataTemplate;
             financeExpanded.SetValue(global::Xamarin.CommunityToolkit.UI.Views.Expander.ContentTemplateProperty, financeTemplate);
 
-            stackLayout.Children.Add(financeExpanded);
+            contentGrid.Children.Add(financeExpanded);
 
             timeExpanded.SetValue(Grid.RowProperty, 2);
             timeExpanded.SetValue(global::Xamarin.CommunityToolkit.UI.Views.Expander.AnimationLengthProperty, 0u);
@@ -330,12 +330,12 @@ namespace Parents.SoldeDex.Views
             timeExpanded.SetValue(global::Xamarin.CommunityToolkit.UI.Views.Expander.HeaderProperty, timeExpanderHeader);
 
             var timeContentTemplate = new TimeContentTemplate();
-            timeContentTemplate.parentValues = new object[] { timeTemplate, timeExpanded, stackLayout, scrollView, rootGrid, this };
+            timeContentTemplate.parentValues = new object[] { timeTemplate, timeExpanded, contentGrid, scrollView, rootGrid, this };
             timeContentTemplate.root = this;
             ((global::Xamarin.Forms.Internals.IDataTemplate)timeTemplate).LoadTemplate = timeContentTemplate.LoadDataTemplate;
             timeExpanded.SetValue(global::Xamarin.CommunityToolkit.UI.Views.Expander.ContentTemplateProperty, timeTemplate);
 
-            stackLayout.Children.Add(timeExpanded);
+            contentGrid.Children.Add(timeExpanded);
 
             commentRow.SetValue(Grid.RowProperty, 3);
             commentRow.SetValue(Grid.ColumnDefinitionsProperty, new ColumnDefinitionCollectionTypeConverter().ConvertFromInvariantString("30, *"));
@@ -365,9 +365,9 @@ namespace Parents.SoldeDex.Views
             shapeView.SetValue(ContentView.ContentProperty, editor);
             commentRow.Children.Add(shapeView);
 
-            stackLayout.Children.Add(commentRow);
+            contentGrid.Children.Add(commentRow);
 
-            scrollView.Content = stackLayout;
+            scrollView.Content = contentGrid;
 
             rootGrid.Children.Add(scrollView);
 

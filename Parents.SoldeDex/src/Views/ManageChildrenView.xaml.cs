@@ -51,10 +51,10 @@ namespace Parents.SoldeDex.Views
         {
             return Device.InvokeOnMainThreadAsync(() =>
             {
-                var price = (payload as ScheduleEventWithSiblings);
+                var changedEvent = (payload as ScheduleEventWithSiblings);
 
                 // A null payload, or one that is not ScheduleEventWithSiblings, changes nothing.
-                if (price != null)
+                if (changedEvent != null)
                 {
                     foreach (var status in context.StatusEvents)
                     {
@@ -62,13 +62,13 @@ namespace Parents.SoldeDex.Views
                         {
                             // Events match on Day, PartDay and GroupId. Every match is updated,
                             // not just the first.
-                            if (eve.Day == price.Day && eve.PartDay == price.PartDay && eve.GroupId == price.GroupId)
+                            if (eve.Day == changedEvent.Day && eve.PartDay == changedEvent.PartDay && eve.GroupId == changedEvent.GroupId)
                             {
-                                eve.Comment = price.Comment;
+                                eve.Comment = changedEvent.Comment;
                                 // The reason must be a Communication.Enums.Actions value.
                                 eve.Action = (Communication.Enums.Actions)reason;
-                                eve.MorningTime = price.MorningTime;
-                                eve.AfternoonTime = price.AfternoonTime;
+                                eve.MorningTime = changedEvent.MorningTime;
+                                eve.AfternoonTime = changedEvent.AfternoonTime;
                             }
                         }                        
                     }

@@ -10,8 +10,8 @@ namespace SelviLia.Framework.Mobile.Push.DroidFcm.Utils
         {
             // The Android ID serves as the device identifier for both registration and
             // unregistration signals.
-            var deviceIMEI = Settings.Secure.GetString(Forms.Context.ContentResolver, Settings.Secure.AndroidId);
-            return new DeviceInfo {Id = deviceIMEI, Platform = TargetPlatform.Android, RawRegistrationId = token};
+            var androidId = Settings.Secure.GetString(Forms.Context.ContentResolver, Settings.Secure.AndroidId);
+            return new DeviceInfo {Id = androidId, Platform = TargetPlatform.Android, RawRegistrationId = token};
         }
     }
 }

@@ -315,12 +315,12 @@ namespace Parents.SoldeDex.ViewModels.Entities
         /// </summary>
         private async void OnDeleteMessage(object obj)
         {
-            bool isOkShowed;
+            bool isConfirmed;
             // Nannies' messages and other messages use different confirmation texts. The delete
             // flow after the answer is the same for both.
             if (Type == MessageType.NanniesMessage)
             {
-                isOkShowed = await ViewManager.ShowAlert(
+                isConfirmed = await ViewManager.ShowAlert(
                     "",
                     AppResourcesService.Instance.GetValue("DeleteMessageConfirmation"),
                     AppResourcesService.Instance.GetValue("Ok"),
@@ -328,7 +328,7 @@ namespace Parents.SoldeDex.ViewModels.Entities
             }
             else
             {
-                isOkShowed = await ViewManager.ShowAlert(
+                isConfirmed = await ViewManager.ShowAlert(
                     "",
                     AppResourcesService.Instance.GetValue("RemoveMessageFromParentAlert"),
                     AppResourcesService.Instance.GetValue("Ok"),
@@ -337,7 +337,7 @@ namespace Parents.SoldeDex.ViewModels.Entities
 
             // Nothing happens on Cancel. On Ok, only a DeleteMessageSignal with this message's Id
             // is sent; this view model does not remove itself from any list.
-            if (isOkShowed)
+            if (isConfirmed)
             {
                 var signalDispatcher = ServiceContainerManager.Default.Resolve<SignalDispatcher>();
                 signalDispatcher.SendSignal(
