@@ -1825,14 +1825,14 @@ namespace Parents.SoldeDex.ViewModels
                 {
                     // Each group matching a day status by date, day part and route gets that
                     // status's description.
-                    ScheduleEvent existedEvent = signal.Month.Groups.FirstOrDefault(gr => DateTime.Parse(((Group)gr).Date, CultureInfo.InvariantCulture) == DateTime.Parse(date.Date, CultureInfo.InvariantCulture)
-                                                                                          && ((Group)gr).DayPart == date.DayPart
-                                                                                          && ((Group)gr).RouteId == date.TrajectId);
+                    ScheduleEvent existedEvent = signal.Month.Groups.FirstOrDefault(gr => DateTime.Parse(gr.Date, CultureInfo.InvariantCulture) == DateTime.Parse(date.Date, CultureInfo.InvariantCulture)
+                                                                                          && gr.DayPart == date.DayPart
+                                                                                          && gr.RouteId == date.TrajectId);
                     // The route check repeats the lookup condition; a null result skips the
                     // assignment.
-                    if (existedEvent != null && ((Group)existedEvent).RouteId == date.TrajectId)
+                    if (existedEvent != null && existedEvent.RouteId == date.TrajectId)
                     {
-                        ((Group)existedEvent).DateDescription = date.Description;
+                        existedEvent.DateDescription = date.Description;
                     }
                 }
             }
@@ -1848,13 +1848,13 @@ namespace Parents.SoldeDex.ViewModels
                 // Selection flags carry over to the freshly loaded groups by date, day part and
                 // route, since these are new objects.
                 ScheduleEvent existedEvent = signal.Month.Groups.FirstOrDefault(gr =>
-                                                                                 DateTime.Parse(((Group)gr).Date, CultureInfo.InvariantCulture)
-                                                                                 == DateTime.Parse(((Group)selectedEvent).Date, CultureInfo.InvariantCulture)
-                                                                                 && ((Group)gr).DayPart == ((Group)selectedEvent).DayPart
-                                                                                 && ((Group)gr).RouteId == ((Group)selectedEvent).RouteId);
-                if (existedEvent != null && ((Group)existedEvent).RouteId == ((Group)selectedEvent).RouteId)
+                                                                                 DateTime.Parse(gr.Date, CultureInfo.InvariantCulture)
+                                                                                 == DateTime.Parse(selectedEvent.Date, CultureInfo.InvariantCulture)
+                                                                                 && gr.DayPart == selectedEvent.DayPart
+                                                                                 && gr.RouteId == selectedEvent.RouteId);
+                if (existedEvent != null && existedEvent.RouteId == selectedEvent.RouteId)
                 {
-                    ((Group)existedEvent).IsSelected = ((Group)selectedEvent).IsSelected;
+                    existedEvent.IsSelected = selectedEvent.IsSelected;
                 }
             }
             
@@ -1868,7 +1868,7 @@ namespace Parents.SoldeDex.ViewModels
                 if (DateSetting is ScheduleDaySettingsModel model)
                 {
                     foreach (ScheduleEvent ev in signal.Month.Groups.Where(gr =>
-                        ((Group) gr).Day == DateSetting.Date
+                        gr.Day == DateSetting.Date
                         && ((int) gr.PartDay == (DateSetting.DayPart == DayPart.Morning.ToString().ToLowerInvariant()
                                 ? 1
                                 : 2))))
@@ -1878,7 +1878,7 @@ namespace Parents.SoldeDex.ViewModels
                         if (model.Status == ScheduleDayStatus.AdministrationNotFree ||
                             model.Status == ScheduleDayStatus.ManagementUnavailable)
                         {
-                            ((Group) ev).IsManagementUnavailable = true;
+                            ev.IsManagementUnavailable = true;
                         }
                     }
                 }
@@ -1895,9 +1895,9 @@ namespace Parents.SoldeDex.ViewModels
 
             // Ordering by start time first and then by date gives date order with time order
             // inside each day, as OrderBy is stable.
-            foreach (var e in signal.Month.Groups.OrderBy(gr => TimeSpan.Parse(((Group)gr).TimeStart, CultureInfo.InvariantCulture)).OrderBy(gr => DateTime.Parse(((Group)gr).Date, CultureInfo.InvariantCulture)))
+            foreach (var e in signal.Month.Groups.OrderBy(gr => TimeSpan.Parse(gr.TimeStart, CultureInfo.InvariantCulture)).OrderBy(gr => DateTime.Parse(gr.Date, CultureInfo.InvariantCulture)))
             {
-                Events.Add(DateTime.Parse(((Group)e).Date, CultureInfo.InvariantCulture), new List<ScheduleEvent>() { e });
+                Events.Add(DateTime.Parse(e.Date, CultureInfo.InvariantCulture), new List<ScheduleEvent>() { e });
             }
         }
 
@@ -1929,16 +1929,16 @@ namespace Parents.SoldeDex.ViewModels
             {
                 // Period results only mark events already present in the loaded months; days not
                 // loaded are skipped.
-                var p = Events.FirstOrDefault(e => e.Key == ((Group)item).Day).Value;
+                var p = Events.FirstOrDefault(e => e.Key == item.Day).Value;
                 if (p == null)
                 {
                     continue;
                 }
-                ScheduleEvent group = new List<ScheduleEvent>((IEnumerable<ScheduleEvent>)p).FirstOrDefault(gr => ((Group)gr).Id == ((Group)item).Id);
+                ScheduleEvent group = new List<ScheduleEvent>((IEnumerable<ScheduleEvent>)p).FirstOrDefault(gr => gr.Id == item.Id);
                 if (group != null)
                 {
-                    ((Group)group).IsSelected = true;
-                    if (((Group)group).IsSelected && !SelectedEvents.Contains(group))
+                    group.IsSelected = true;
+                    if (group.IsSelected && !SelectedEvents.Contains(group))
                     {
                         SelectedEvents.Add(group);
                     }

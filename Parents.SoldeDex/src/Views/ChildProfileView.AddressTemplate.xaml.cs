@@ -55,7 +55,7 @@ namespace Parents.SoldeDex.Views
 
             private static string Translate(string key)
             {
-                return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+                return (string)new TranslateExtension { Text = key }.ProvideValue(null);
             }
 
             /// <summary>

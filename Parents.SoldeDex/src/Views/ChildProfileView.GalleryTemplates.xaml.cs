@@ -38,7 +38,7 @@ namespace Parents.SoldeDex.Views
                     HorizontalOptions = LayoutOptions.Center,
                     VerticalOptions = LayoutOptions.Center,
                     TextColor = (Color)FindStaticResource("TextColorBlack"),
-                    Text = (string)((IMarkupExtension)new TranslateExtension { Text = "Loading" }).ProvideValue(null)
+                    Text = (string)new TranslateExtension { Text = "Loading" }.ProvideValue(null)
                 };
 
                 return new ViewCell { View = loadingLabel };

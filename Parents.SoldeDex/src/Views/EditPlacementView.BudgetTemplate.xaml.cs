@@ -111,7 +111,7 @@ namespace Parents.SoldeDex.Views
         {
             // ProvideValue is called with a null service provider, so the translation must not
             // depend on anything from a XAML context.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
     }
 }

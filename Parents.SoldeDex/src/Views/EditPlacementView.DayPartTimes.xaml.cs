@@ -97,7 +97,7 @@ namespace Parents.SoldeDex.Views
 			var titleLabel = new Label
 			{
 				FontSize = 12,
-				Text = (string)((IMarkupExtension)new TranslateExtension { Text = titleKey }).ProvideValue(null)
+				Text = (string)new TranslateExtension { Text = titleKey }.ProvideValue(null)
 			};
 			Grid.SetRow(titleLabel, 0);
 			Grid.SetColumn(titleLabel, 1);

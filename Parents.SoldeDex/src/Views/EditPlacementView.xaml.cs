@@ -84,7 +84,7 @@ namespace Parents.SoldeDex.Views
                     context.SelectedGroup = editPlacementPayload.ScheduleEvent;
                     // The selected slot must be a Group, or this cast throws InvalidCastException.
                     // The date is taken from that slot's Day.
-                    context.SelectedDate = ((Group)context.SelectedGroup).Day;
+                    context.SelectedDate = context.SelectedGroup.Day;
                     // Called only after the child, slot and date are all assigned.
                     context.OnInitialize();
                 }

@@ -53,7 +53,7 @@ namespace Parents.SoldeDex.Views
         {
             // ProvideValue is given a null service provider, so this works only while
             // TranslateExtension ignores that argument.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         static object CreateBudgetsView()

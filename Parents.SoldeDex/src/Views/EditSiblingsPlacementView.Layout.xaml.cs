@@ -14,7 +14,7 @@ namespace Parents.SoldeDex.Views
         /// </summary>
         private void InitializeComponent()
         {
-            string Translate(string key) => (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            string Translate(string key) => (string)new TranslateExtension { Text = key }.ProvideValue(null);
             object StaticResource(string key) => Application.Current.Resources[key];
 
             var fontImageSource = new FontImageSource();

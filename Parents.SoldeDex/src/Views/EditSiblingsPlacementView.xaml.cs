@@ -42,7 +42,7 @@ namespace Parents.SoldeDex.Views
                     // Both selections are set before OnInitialize is called, so it starts from
                     // this event and its day.
                     context.SelectedGroup = schedule;
-                    context.SelectedDate = ((Group)schedule).Day;
+                    context.SelectedDate = schedule.Day;
                     context.OnInitialize();
                 }
             });

@@ -61,7 +61,7 @@ public partial class NewPlacementView : ContentPage, INewPlacementPage, IRefresh
         {
             // The markup extension is called directly in code, so no XAML service provider exists;
             // it is given null and the result is cast to string.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
     }
 }

@@ -174,6 +174,6 @@ namespace Parents.SoldeDex.Views
         /// The markup extension is called directly with no service provider so translations can be
         /// used from code.
         /// </summary>
-        static string Translate(string key) => (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+        static string Translate(string key) => (string)new TranslateExtension { Text = key }.ProvideValue(null);
     }
 }

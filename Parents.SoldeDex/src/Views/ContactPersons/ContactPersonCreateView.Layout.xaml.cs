@@ -279,7 +279,7 @@ namespace Parents.SoldeDex.Views.ContactPersons
 		private static string Translate(string key)
 		{
 			// Called with no service provider.
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+			return (string)new TranslateExtension { Text = key }.ProvideValue(null);
 		}
 
 		private static Style GetStyle(string key)

@@ -286,7 +286,7 @@ namespace Parents.SoldeDex.Views.Popups
         private static string Translate(string key)
         {
             // ProvideValue is called with no service provider.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private T FindResource<T>(string key)

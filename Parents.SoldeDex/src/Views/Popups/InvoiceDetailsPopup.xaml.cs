@@ -27,7 +27,7 @@ namespace Parents.SoldeDex.Views.Popups
             // Popup is the x:Name of this page, so the cast reaches Rg.Plugins.Popup's padding
             // setting; turning it off on iOS lets the sheet sit flush at the bottom edge.
             if (Device.RuntimePlatform == Device.iOS)
-                ((PopupPage)Popup).HasSystemPadding = false;
+                Popup.HasSystemPadding = false;
         }
 
         void OnDownloadPDFButtonClicked(object sender, EventArgs e)

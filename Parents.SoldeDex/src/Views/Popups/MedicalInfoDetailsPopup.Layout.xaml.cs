@@ -195,7 +195,7 @@ namespace Parents.SoldeDex.Views.Popups
 		{
 			// ProvideValue is passed null, so this works only for keys resolved without a service
 			// provider.
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+			return (string)new TranslateExtension { Text = key }.ProvideValue(null);
 		}
 
 		private static T GetResource<T>(string key)

@@ -236,7 +236,7 @@ namespace Parents.SoldeDex.Views.Popups
 
 		private static string Translate(string key)
 		{
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+			return (string)new TranslateExtension { Text = key }.ProvideValue(null);
 		}
 #if OTHER_APP
 

@@ -74,7 +74,7 @@ namespace Parents.SoldeDex.Views.Popups
 
             if (Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS)
             {
-                (Popup as PopupPage).HasSystemPadding = false;
+                Popup.HasSystemPadding = false;
             }
         }
 
