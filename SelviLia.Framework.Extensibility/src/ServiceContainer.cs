@@ -73,13 +73,10 @@ namespace SelviLia.Framework.Extensibility
 			{
 				foreach(var pair in strategies)
 				{
-					// 람다식 내에서 쓸 수 있도록 변수에 캡쳐한다.
-					// 참고) C# 5.0 부터는 foreach 문 내의 변수가 자동으로 캡쳐된다.
-					var pair_ = pair;
 					// Every key of every strategy is resolved, so a strategy registered under
 					// three keys adds its service three times.
 					var items = pair.Value
-						.Select(key => ((IServiceResolutionStrategy<TService>)pair_.Key).Resolve(this, key))
+						.Select(key => ((IServiceResolutionStrategy<TService>)pair.Key).Resolve(this, key))
 						.Where(service => service != null);
 					services.AddRange(items);
 				}

@@ -224,8 +224,7 @@ namespace Parents.SoldeDex.Managers
             // ASCII digits on any device locale; for example, March 2024 gives month=2024-03.
             var monthPayload = $"month={signal.MonthDate.ToString("yyyy-MM", CultureInfo.InvariantCulture)}";
 
-            var data = NannyService.GetGroupsMonthSchedule(url, monthPayload);
-            signal.Month = data;
+            signal.Month = NannyService.GetGroupsMonthSchedule(url, monthPayload);
         }
 
         [SignalListener]

@@ -95,8 +95,7 @@ namespace Parents.SoldeDex.Managers
                         if (Device.RuntimePlatform == "Android")
                         {
                             FileResult result1 = await MediaPicker.CapturePhotoAsync();
-                            var filePath1 = result1.FullPath;
-                            return filePath1;
+                            return result1.FullPath;
                         }
                         else
                         {

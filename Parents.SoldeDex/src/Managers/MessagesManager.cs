@@ -46,7 +46,7 @@ namespace Parents.SoldeDex.Managers
         [SignalListener(ExecutionStage.BeforeMainEntry)]
         private void OnSendComment(SendCommentSignal signal)
         {
-            var model = NannyService.SendComment(signal.MessageId, signal.ParentId, signal.Text, signal.SendingDate);
+            NannyService.SendComment(signal.MessageId, signal.ParentId, signal.Text, signal.SendingDate);
         }
 
         [SignalListener(ExecutionStage.BeforeMainEntry)]

@@ -66,7 +66,6 @@ namespace Common.SoldeDex.Controls.Calendar.Controls
 
         private void OnCanvasViewPaintSurface(object sender, SKPaintSurfaceEventArgs args)
         {
-            var info = args.Info;
             var canvas = args.Surface.Canvas;
             // Cleared before the checks, so a canvas without a colour/border pair paints
             // transparent.

@@ -174,9 +174,7 @@ namespace Parents.SoldeDex.ViewModels.Entities
         {
             get
             {
-                var result = string.Empty;
-
-                result = $"{SendingDate:dd-MM-yyyy} ";
+                var result = $"{SendingDate:dd-MM-yyyy} ";
 
                 // Types other than Group and Me add nothing between the date and the children
                 // part.

@@ -21,7 +21,6 @@ namespace Parents.SoldeDex.Views.Popups
 
         private void OnCanvasViewPaintSurface(object sender, SkiaSharp.Views.Forms.SKPaintSurfaceEventArgs args)
         {
-            var info = args.Info;
             SkiaSharp.SKCanvas canvas = args.Surface.Canvas;
             // The surface is cleared on every paint so a redraw after resizing leaves no earlier
             // outline behind.
