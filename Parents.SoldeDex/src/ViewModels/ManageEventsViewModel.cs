@@ -210,15 +210,15 @@ namespace Parents.SoldeDex.ViewModels
                 {
                     case EventType.NewPlacement:
                         // Single throws if no group of this type exists; only events with a
-                        // non-zero Action are submitted, and none triggers the warning instead.
-                        if (EventsGroups.Single(eg => eg.Type == EventType.NewPlacement).Where(eg => eg.Action != 0).Count() == 0)
+                        // Action other than None are submitted, and none triggers the warning instead.
+                        if (EventsGroups.Single(eg => eg.Type == EventType.NewPlacement).Where(eg => eg.Action != Actions.None).Count() == 0)
                         {
                             ShowManageWarning();
                             break;
                         }
                         // The 0 is the extra-placement flag; it is set to 1 and the signal resent
                         // only after the user confirms the server's info message.
-                        SignalDispatcher.SendSignal(new Signals.ManageScheduleEventsSignal(EventsGroups.Single(eg => eg.Type == EventType.NewPlacement).Where(eg => eg.Action != 0), 0, ParentId));
+                        SignalDispatcher.SendSignal(new Signals.ManageScheduleEventsSignal(EventsGroups.Single(eg => eg.Type == EventType.NewPlacement).Where(eg => eg.Action != Actions.None), 0, ParentId));
                         break;
                     case EventType.ChangeOfPlace:
                         // Change of place is checked against the flat list and is handled by a
@@ -231,20 +231,20 @@ namespace Parents.SoldeDex.ViewModels
                         await new SetEventsUnavailabilityPopup(SelectedEvents.Where(eg => eg.Type == EventType.ChangeOfPlace), ParentId).ShowAsync();
                         break;
                     case EventType.Birthday:
-                        if (EventsGroups.Single(eg => eg.Type == EventType.Birthday).Where(eg => eg.Action != 0).Count() == 0)
+                        if (EventsGroups.Single(eg => eg.Type == EventType.Birthday).Where(eg => eg.Action != Actions.None).Count() == 0)
                         {
                             ShowManageWarning();
                             break;
                         }
-                        SignalDispatcher.SendSignal(new Signals.ManageScheduleEventsSignal(EventsGroups.Single(eg => eg.Type == EventType.Birthday).Where(eg => eg.Action != 0), 0, ParentId));
+                        SignalDispatcher.SendSignal(new Signals.ManageScheduleEventsSignal(EventsGroups.Single(eg => eg.Type == EventType.Birthday).Where(eg => eg.Action != Actions.None), 0, ParentId));
                         break;
                     case EventType.PlannedDay:
-                        if (EventsGroups.Single(eg => eg.Type == EventType.PlannedDay).Where(eg => eg.Action != 0).Count() == 0)
+                        if (EventsGroups.Single(eg => eg.Type == EventType.PlannedDay).Where(eg => eg.Action != Actions.None).Count() == 0)
                         {
                             ShowManageWarning();
                             break;
                         }
-                        SignalDispatcher.SendSignal(new Signals.ManageScheduleEventsSignal(EventsGroups.Single(eg => eg.Type == EventType.PlannedDay).Where(eg => eg.Action != 0), 0, ParentId));
+                        SignalDispatcher.SendSignal(new Signals.ManageScheduleEventsSignal(EventsGroups.Single(eg => eg.Type == EventType.PlannedDay).Where(eg => eg.Action != Actions.None), 0, ParentId));
                         break;
                     default:
                         break;
