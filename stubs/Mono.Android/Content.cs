@@ -45,12 +45,16 @@ namespace Android.Content
             return Instrumentation.GrantedPermissions.Contains(permission) ? Permission.Granted : Permission.Denied;
         }
 
-        /// <summary>Starts the service the intent names (or whose intent filter takes its action) and hands it the intent.</summary>
+        /// <summary>
+        /// Starts the service the intent names (or whose intent filter takes its action; a new messaging token goes
+        /// to the one that takes MESSAGING_EVENT) and hands it the intent.
+        /// </summary>
         public ComponentName StartService(Intent service)
         {
+            var action = service.Action == Firebase.Messaging.FirebaseMessaging.NewTokenEvent ? Firebase.Messaging.FirebaseMessaging.MessagingEvent : service.Action;
             var type = service.ComponentType ?? Package.Types().FirstOrDefault(t =>
                 typeof(Android.App.Service).IsAssignableFrom(t) && !t.IsAbstract &&
-                t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(service.Action)));
+                t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(action)));
             if (type == null)
             {
                 return null;

@@ -36,6 +36,15 @@ namespace Droid.Tests
         }
 
         [Fact]
+        public async Task NewTokenIsSentAsDeviceRegistered()
+        {
+            Activity.StartService(new Intent(FirebaseMessaging.NewTokenEvent).PutExtra("token", "rotated-token"));
+
+            var signal = await Signal<DeviceRegisteredSignal>();
+            Assert.Equal("rotated-token", signal.Device.RawRegistrationId);
+        }
+
+        [Fact]
         public async Task LaunchIntentExtrasAreSentAsNotification()
         {
             // An extra without a value must not stop the launch.

@@ -8,9 +8,11 @@ using SelviLia.Framework.Mobile.Signaling;
 
 namespace SelviLia.Framework.Mobile.Push.DroidFcm.Services
 {
+    // The service that takes MESSAGING_EVENT is also the one told of new tokens, so it registers
+    // them as TokenService does.
     [Service(Exported = false)]
     [IntentFilter(new[] {"com.google.firebase.MESSAGING_EVENT"})]
-    internal class MessagingService : FirebaseMessagingService
+    internal class MessagingService : TokenService
     {
         private readonly IPushParser _parser;
 
