@@ -37,7 +37,13 @@ namespace SelviLia.Framework.Mobile.Push.DroidGcm
             // previous pending one, and it can fire only once.
             var pendingIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
-            var builder = new NotificationCompat.Builder(context)
+            // Android 8 and later show a notification only in a channel the app has created; the
+            // package name is its id.
+            NotificationManagerCompat.From(context).CreateNotificationChannel(
+                new NotificationChannelCompat.Builder(context.PackageName, NotificationManagerCompat.ImportanceDefault)
+                    .SetName(context.GetAppName()).Build());
+
+            var builder = new NotificationCompat.Builder(context, context.PackageName)
                 .SetSmallIcon(applicationInfo.Icon)
                 .SetContentTitle(context.GetAppName())
                 .SetContentText(message)

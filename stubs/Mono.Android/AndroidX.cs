@@ -38,6 +38,11 @@ namespace AndroidX.Core.App
             {
             }
 
+            public Builder(Context context, string channelId)
+            {
+                _notification.ChannelId = channelId;
+            }
+
             public Builder SetSmallIcon(int icon)
             {
                 _notification.Icon = icon;
@@ -80,10 +85,40 @@ namespace AndroidX.Core.App
         }
     }
 
-    /// <summary>The device's notification shade: posting with an id already shown replaces that entry.</summary>
+    public sealed class NotificationChannelCompat : Java.Lang.Object
+    {
+        private NotificationChannelCompat(string id)
+        {
+            Id = id;
+        }
+
+        public string Id { get; }
+
+        public class Builder : Java.Lang.Object
+        {
+            private readonly string _id;
+
+            public Builder(string id, int importance)
+            {
+                _id = id;
+            }
+
+            public Builder SetName(string name) => this;
+
+            public NotificationChannelCompat Build() => new NotificationChannelCompat(_id);
+        }
+    }
+
+    /// <summary>
+    /// The device's notification shade: posting with an id already shown replaces that entry. As on
+    /// Android 8 and later, a notification that names no channel the app has created is not shown.
+    /// </summary>
     public sealed class NotificationManagerCompat : Java.Lang.Object
     {
+        public const int ImportanceDefault = 3;
+
         private static readonly List<StatusBarNotification> Posted = new List<StatusBarNotification>();
+        private static readonly HashSet<(string, string)> Channels = new HashSet<(string, string)>();
 
         private readonly Context _context;
 
@@ -105,10 +140,22 @@ namespace AndroidX.Core.App
             }
         }
 
+        public void CreateNotificationChannel(NotificationChannelCompat channel)
+        {
+            lock (Posted)
+            {
+                Channels.Add((_context.PackageName, channel.Id));
+            }
+        }
+
         public void Notify(int id, Android.App.Notification notification)
         {
             lock (Posted)
             {
+                if (!Channels.Contains((_context.PackageName, notification.ChannelId)))
+                {
+                    return;
+                }
                 Posted.RemoveAll(n => n.PackageName == _context.PackageName && n.Id == id);
                 Posted.Add(new StatusBarNotification(_context.PackageName, id, notification));
             }

@@ -295,6 +295,8 @@ namespace Android.App
         public const string ExtraTitle = "android.title";
         public const string ExtraText = "android.text";
 
+        public string ChannelId { get; internal set; }
+
         public PendingIntent ContentIntent { get; set; }
 
         public Bundle Extras { get; set; } = new Bundle();

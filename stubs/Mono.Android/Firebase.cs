@@ -3,7 +3,8 @@
 // system delivers it, an intent with the message's extras started at the service whose intent filter takes the
 // action (com.google.firebase.MESSAGING_EVENT, com.google.android.c2dm.intent.RECEIVE). As the Firebase SDK does,
 // a message with a notification part that arrives while the app is in the background is posted to the
-// notification shade instead, its tap opening the app with the message's data.
+// notification shade instead (in the SDK's fallback channel), its tap opening the app with the message's data.
+// A new token (com.google.firebase.messaging.NEW_TOKEN) goes to the service that takes MESSAGING_EVENT.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -175,7 +176,10 @@ namespace Firebase.Messaging
             {
                 launch?.PutExtra(pair.Key, pair.Value);
             }
-            var builder = new AndroidX.Core.App.NotificationCompat.Builder(this)
+            var shade = AndroidX.Core.App.NotificationManagerCompat.From(this);
+            shade.CreateNotificationChannel(new AndroidX.Core.App.NotificationChannelCompat.Builder(
+                "fcm_fallback_notification_channel", AndroidX.Core.App.NotificationManagerCompat.ImportanceDefault).Build());
+            var builder = new AndroidX.Core.App.NotificationCompat.Builder(this, "fcm_fallback_notification_channel")
                 .SetContentTitle(notification.Title ?? ApplicationInfo.LoadLabel(PackageManager))
                 .SetContentText(notification.Body)
                 .SetAutoCancel(true);
@@ -183,7 +187,7 @@ namespace Firebase.Messaging
             {
                 builder.SetContentIntent(PendingIntent.GetActivity(this, 0, launch, PendingIntentFlags.OneShot));
             }
-            AndroidX.Core.App.NotificationManagerCompat.From(this).Notify(System.Threading.Interlocked.Increment(ref _notificationId), builder.Build());
+            shade.Notify(System.Threading.Interlocked.Increment(ref _notificationId), builder.Build());
         }
     }
 }
