@@ -52,5 +52,17 @@ namespace Droid.Tests
             var signal = await Signal<DeviceRegisteredSignal>();
             Assert.Equal(InstanceID.GetInstance(Activity).GetToken("1234", "GCM", null), signal.Device.RawRegistrationId);
         }
+
+        [Fact]
+        public async Task TokenRefreshRegistersWithTheConfiguredSenderId()
+        {
+            SelviLia.Framework.Mobile.Push.DroidGcm.Push.Init();
+            SelviLia.Framework.Mobile.Push.Push.PushManager.Configure(new PushNotificationSettings { AndroidGcmProjectId = "1234" });
+
+            Activity.StartService(new Intent("com.google.android.gms.iid.InstanceID"));
+
+            var signal = await Signal<DeviceRegisteredSignal>();
+            Assert.Equal(InstanceID.GetInstance(Activity).GetToken("1234", "GCM", null), signal.Device.RawRegistrationId);
+        }
     }
 }

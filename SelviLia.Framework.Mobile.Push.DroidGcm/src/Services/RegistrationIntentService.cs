@@ -39,12 +39,10 @@ namespace SelviLia.Framework.Mobile.Push.DroidGcm.Services
                 {
                     var instanceId = InstanceID.GetInstance(this);
                     var senderId = intent.GetStringExtra("SenderId");
-                    // Any action other than UNREGISTER, including a null action from a token
-                    // refresh, is handled as registration.
+                    // Any action other than UNREGISTER is handled as registration.
                     if (intent.Action == UnregistrationAction)
                     {
-                        // The sender id comes from the intent extra; a refresh intent from
-                        // TokenService carries none.
+                        // The sender id comes from the intent extra.
                         instanceId.DeleteToken(senderId, "GCM");
 
                         ServiceContainerManager.Default.Resolve<SignalDispatcher>()

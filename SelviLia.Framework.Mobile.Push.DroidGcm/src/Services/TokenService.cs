@@ -12,9 +12,9 @@ namespace SelviLia.Framework.Mobile.Push.DroidGcm.Services
     {
         public override void OnTokenRefresh()
         {
-            // Starts registration with no action and no sender id.
-            var intent = new Intent(this, typeof(RegistrationIntentService));
-            this.StartService(intent);
+            // Registers again through the platform's push manager, which adds the registration
+            // action and the sender id that Configure gave it.
+            SelviLia.Framework.Mobile.Push.Push.PushManager?.Register();
         }
     }
 }
