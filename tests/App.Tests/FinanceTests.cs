@@ -144,6 +144,19 @@ namespace App.Tests
             WaitWithout("Link: Opening hours");
             screen = app.WaitFor("Link: Safety policy");
             Assert.Equal(new[] { "Safety policy", "Pedagogical policy" }, Links(screen));
+
+            // Without the server each search is sent three times more before the alert, also after
+            // an earlier search has used up its tries.
+            app.StopServer();
+            app.Type("Entry:", "house");
+            app.Tap("Frame");
+            app.WaitFor("No internet connection.");
+            app.Tap("Button: OK");
+            app.Type("Entry:", "hours");
+            app.Tap("Frame");
+            Thread.Sleep(1000);
+            Assert.DoesNotContain("No internet connection.", RunningApp.Screen.Render());
+            app.WaitFor("No internet connection.");
         }
 
         /// <summary>Waits until no request of the page is running (the end of the list asks only then).</summary>

@@ -75,6 +75,9 @@ namespace App.Tests
 
         public static TextScreen Screen => TextScreen.Current;
 
+        /// <summary>Takes the server away: the app's calls then fail as they do without a connection.</summary>
+        public void StopServer() => _backend.StopAsync().GetAwaiter().GetResult();
+
         /// <summary>
         /// Closes the app and starts it again from the launcher (or with the given intent) on the
         /// same device.

@@ -180,11 +180,10 @@ namespace Parents.SoldeDex.ViewModels
 
                     break;
                 case HttpRequestException httpEx:
-                    // && binds tighter than ||. The count restarts only when there is no stored
-                    // signal, or when the signal type differs and the old count is used up. A
-                    // different type seen before the limit keeps counting from the old value.
+                    // The count restarts when there is no stored signal or the old count is used
+                    // up, so each new run of a signal gets its retries. A different type seen
+                    // before the limit keeps counting from the old value.
                     if (_lastSignalReconnectionsAttemp.Key == null ||
-                        _lastSignalReconnectionsAttemp.Key.GetType() != signal.GetType() &&
                         _lastSignalReconnectionsAttemp.Value >= _maxReconnectionAttempts)
                     {
                         _lastSignalReconnectionsAttemp
@@ -214,7 +213,6 @@ namespace Parents.SoldeDex.ViewModels
                     // Same retry rule as the HttpRequestException case, sharing one counter, but
                     // it ends with the no-connection message.
                     if (_lastSignalReconnectionsAttemp.Key == null ||
-                        _lastSignalReconnectionsAttemp.Key.GetType() != signal.GetType() &&
                         _lastSignalReconnectionsAttemp.Value >= _maxReconnectionAttempts)
                     {
                         _lastSignalReconnectionsAttemp
