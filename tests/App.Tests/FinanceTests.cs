@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Newtonsoft.Json.Linq;
+using Parents.SoldeDex.Signals;
 using Parents.SoldeDex.ViewModels.Entities;
 using Plugin.XamarinFormsSaveOpenPDFPackage;
 using Xamarin.Essentials;
@@ -212,6 +213,11 @@ namespace App.Tests
             app.Tap("Regenboog BSO");
             WaitWithout("Link: F01");
             Assert.Equal(new[] { "B07" }, Links(app.WaitFor("Link: B07")));
+            // The unfiltered first page answered late leaves the filtered list as it is.
+            var invoices = (Parents.SoldeDex.ViewModels.FinanceInvoicesViewModel)Shell.Current.CurrentPage.BindingContext;
+            invoices.SignalDispatcher.SendSignal(new GetParentInvoicesSignal(11, 1, null, null, null));
+            RunningApp.WaitWhileTheServerIsBusy();
+            Assert.Equal(new[] { "B07" }, Links(RunningApp.Screen.Render()));
             app.Type("Entry:", string.Empty);
             app.WaitFor("Link: F01");
 
@@ -223,7 +229,6 @@ namespace App.Tests
 
             app.Type("choose: All | 2026", "All");
             app.WaitFor("Link: F01");
-            var invoices = (Parents.SoldeDex.ViewModels.FinanceInvoicesViewModel)Shell.Current.CurrentPage.BindingContext;
             WaitUntilIdle();
             app.Command("end {0}", "Link: F01");
             Assert.Equal(new[] { "F01", "F02", "F03", "F04", "F05", "F06" }, Links(app.WaitFor("Link: F06")));
@@ -241,6 +246,11 @@ namespace App.Tests
             app.Tap("Regenboog BSO");
             WaitWithout("Link: Yearly report KDV 2025");
             Assert.Equal(new[] { "Yearly report BSO 2025" }, Links(app.WaitFor("Link: Yearly report BSO 2025")));
+            // The unfiltered list answered late leaves the filtered one as it is.
+            var reports = (Parents.SoldeDex.ViewModels.FinanceYearlyReportsViewModel)Shell.Current.CurrentPage.BindingContext;
+            reports.SignalDispatcher.SendSignal(new GetYearlyReportsSignal(11, null));
+            RunningApp.WaitWhileTheServerIsBusy();
+            Assert.Equal(new[] { "Yearly report BSO 2025" }, Links(RunningApp.Screen.Render()));
 
             var opened = CrossXamarinFormsSaveOpenPDFPackage.OpenedFiles.Count;
             app.Tap("Link: Yearly report BSO 2025");

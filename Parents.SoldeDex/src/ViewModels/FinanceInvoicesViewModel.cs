@@ -288,6 +288,10 @@ namespace Parents.SoldeDex.ViewModels
         [SignalListener(ExecutionStage.Success)]
         private void GetParentInvoicesSuccess(GetParentInvoicesSignal signal)
         {
+            // A late answer for filters that are no longer selected is left out.
+            if (signal.AdministrationId != SelectedInvoiceAdministration?.Id || signal.Year != SelectedInvoiceYear
+                || signal.DebtorNumber != SelectedInvoiceDebtorNumber) return;
+
             // This value replaces the earlier one. When it is false, the threshold becomes -1 and
             // no more pages are requested.
             _isInvoicesHaveNextPage = signal.HasNextPage;

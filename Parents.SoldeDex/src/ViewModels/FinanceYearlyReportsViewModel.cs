@@ -139,11 +139,16 @@ namespace Parents.SoldeDex.ViewModels
             => IsBusy = true;
 
         /// <summary>
-        /// Appends rather than replaces; callers clear YearlyReports before each request.
+        /// Appends rather than replaces; callers clear YearlyReports before each request. A late
+        /// answer for another administration than the one now selected is left out.
         /// </summary>
         [SignalListener(ExecutionStage.Success)]
         private void GetYearlyReportsSuccess(GetYearlyReportsSignal signal)
-            => YearlyReports.AddRange(signal.YearlyReports, System.Collections.Specialized.NotifyCollectionChangedAction.Add);
+        {
+            if (signal.AdministrationId != SelectedYearlyReportsAdministration?.Id) return;
+
+            YearlyReports.AddRange(signal.YearlyReports, System.Collections.Specialized.NotifyCollectionChangedAction.Add);
+        }
 
         [SignalListener(ExecutionStage.Fail)]
         private void GetYearlyReportsOnFail(GetYearlyReportsSignal signal)
