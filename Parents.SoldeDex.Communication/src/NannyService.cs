@@ -432,7 +432,7 @@ namespace Parents.SoldeDex.Communication
 
         public SendRequestResponse SendRequest(int groupId, int trajectId, string dayPart, string date, int childId, int allowE, string startTime, string endTime, string comment)
         {
-            var content = $"group_id={groupId}&traject_id={trajectId}&day_part={dayPart}&date={date}&child_id={childId}&allow_e={allowE}&start_time={startTime}&end_time={endTime}&comment={comment}";
+            var content = $"group_id={groupId}&traject_id={trajectId}&day_part={dayPart}&date={date}&child_id={childId}&allow_e={allowE}&start_time={startTime}&end_time={endTime}&comment={comment.ToContent()}";
             return _restService.Post<SendRequestResponse>(_urlSendRequest, content);
         }
 

@@ -164,15 +164,15 @@ namespace App.Tests
             var popup = app.WaitFor("== Popup: RequestPopup");
             Assert.Contains("Maantjes", popup);
             Assert.Contains("Flex budget 10:00", popup);
-            app.Type("Editor", "Grandma brings her");
+            app.Type("Editor", "Grandma & Grandpa bring her");
             app.Tap("Button: OK");
 
             Assert.Contains("Maantjes is full", app.WaitFor("== Alert"));
             app.Tap("Button: OK");
 
             var request = app.Store.Events.Single(e => e.ChildId == 101 && e.Day == day);
-            RunningApp.WaitWhile(() => request.Comment != "Grandma brings her");
-            Assert.Equal("Grandma brings her", request.Comment);
+            RunningApp.WaitWhile(() => request.Comment != "Grandma & Grandpa bring her");
+            Assert.Equal("Grandma & Grandpa bring her", request.Comment);
 
             app.Tap("\uf142");
             app.WaitFor("== Popup: ThreeDotsEventsMenuPopup");
