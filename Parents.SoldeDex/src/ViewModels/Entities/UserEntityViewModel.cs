@@ -354,11 +354,11 @@ namespace Parents.SoldeDex.ViewModels.Entities
             get => Entity.PhotoPermission == "1";
             set
             {
-                if (_photoPermission == value)
+                if (PhotoPermission == value)
                     return;
                 _photoPermission = value;
-                OnPropertyChanged(nameof(PhotoPermission));
                 Entity.PhotoPermission = value ? "1" : "0";
+                OnPropertyChanged(nameof(PhotoPermission));
             }
         }
 
