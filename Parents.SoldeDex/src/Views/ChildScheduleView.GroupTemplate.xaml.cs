@@ -38,12 +38,17 @@ namespace Parents.SoldeDex.Views
                 var groupNameLabel = new Label { FontAttributes = FontAttributes.Bold };
                 groupNameLabel.SetBinding(Label.TextProperty, nameof(Group.GroupName));
 
+                // Both taps open the row's day through the ChildScheduleView that shows the row.
+                var scheduleView = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(ChildScheduleView));
+
                 var timeTap = new TapGestureRecognizer();
+                timeTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding(nameof(OpenDayScheduleCommand), source: scheduleView));
                 // "." binds the parameter to the whole Group item rather than one property.
                 timeTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
                 timeLayout.GestureRecognizers.Add(timeTap);
 
                 var groupNameTap = new TapGestureRecognizer();
+                groupNameTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding(nameof(OpenDayScheduleCommand), source: scheduleView));
                 groupNameTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
                 groupNameLabel.GestureRecognizers.Add(groupNameTap);
 
