@@ -164,11 +164,10 @@ namespace App.Tests
         {
             _activity.Finish();
             // The calls that the app's last answers start still reach the server, so that nothing
-            // of this app is left to fail on the next one.
+            // of this app is left to fail on the next one. The server stays up for the calls that
+            // come later still: a failed call is tried again seconds later, and its alert would
+            // cover the next app's pages.
             WaitWhileTheServerIsBusy();
-            _backend.StopAsync().GetAwaiter().GetResult();
-            // Calls the app still had on their way fail once the server is gone, and say so.
-            System.Threading.Thread.Sleep(300);
             // The screen is the device's: alerts and popups left open would cover the next app's pages.
             while (Screen.Render().StartsWith("== Alert", StringComparison.Ordinal) || Screen.Render().StartsWith("== Popup", StringComparison.Ordinal))
             {
